@@ -1,0 +1,7 @@
+namespace App.Settings
+{
+    enum ExtraKind
+    {
+        ExtraOff = 0, ExtraOn,
+    }
+}

@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Drawing;
+using Core;
+using Binding;
+using Queues;
+using Models;
+using Icons2;
+using Sorting;
+
+namespace ListItems {
+	partial class RecordListView: ListView, ControlBinder.ILayoutItem {
+		const int renewNum = 200;
+		ListViewSorter<UrlListItem> listViewItemSorter;
+		DownloadManager model;
+		bool updating;
+		///<summary>要素更新</summary>
+		ThreadSafeQueue<UrlListItem[]> pending = new ThreadSafeQueue<UrlListItem[]>();
+
+
+		public RecordListView() {
+			SetAppearance();
+			SmallImageList = IconCatalog.Instance.UrlListImages;
+			SetColumns(CommandColumn.CreateColumns(CommandColumn.DefaultCommands));
+			listViewItemSorter = new ListViewSorter<UrlListItem>(this);
+		}
+
+		///<summary>見栄え的なのを整える</summary>
+		void SetAppearance() {
+			FullRowSelect = true;
+			GridLines = true;
+			View = View.Details;
+		}
+
+		///<summary>表示する一覧</summary>
+		public DownloadManager Model {
+			get {
+				return model;
+			}
+			set {
+				if(model == value)
+					return;
+				if(model != null) {
+					model.ItemsAdded -= new DownloadManager.ItemsEventHandler(OnItemsAdded);
+					model.ItemsChanged -= new DownloadManager.ItemsEventHandler(OnItemsChanged);
+					model.StateChanged -= new EventHandler(OnStateChanged);
+				}
+				pending.Clear();
+				model = value;
+
+				foreach(IDisposable i in Items)
+					i.Dispose();
+
+				Items.Clear();
+				if(model == null)
+					return;
+				model.ItemsAdded += new DownloadManager.ItemsEventHandler(OnItemsAdded);
+				model.ItemsChanged += new DownloadManager.ItemsEventHandler(OnItemsChanged);
+				model.StateChanged += new EventHandler(OnStateChanged);
+				ItemList p;
+				UrlListItem[] r = new UrlListItem[(p = model.FailedItems).Count];
+				for(int i = 0;i < r.Length;i++)
+					r[i] = new UrlListItem(p[i]);
+				pending.Enqueue(r);
+				ListViewItemSorter = listViewItemSorter;
+			}
+		}
+
+		///<summary>列の並び替え</summary>
+		public void SetColumns(CommandColumn[] s) {
+			CommandId[] so = new CommandId[s.Length];
+			for(int i = 0;i < s.Length;i++)
+				so[i] = s[i].Command;
+			UrlListItem.ColumnCommands = so;
+			Columns.Clear();
+			Columns.AddRange(s);
+		}
+		void OnItemsAdded(object sender,DownloadManager.ItemsEventArgs e) {
+			AddItems(e.Items);
+		}
+		void OnItemsChanged(object sender,DownloadManager.ItemsEventArgs e) {
+			DownloadManager current = model;
+			Model = null;
+			Model = current;
+		}
+		void OnStateChanged(object sender,EventArgs e) {
+			if(InvokeRequired) {
+				Invoke(new EventHandler(OnStateChanged), new object[] { sender, e });
+				return;
+			}
+			DownloadManager current = model;
+			Model = null;
+			Model = current;
+		}
+		void AddItems(UrlEntry2[] e) {
+			List<UrlListItem> l = new List<UrlListItem>();
+			int num = 0;
+			foreach(UrlEntry2 m in e) {
+				l.Add(new UrlListItem(m));
+				num++;
+				if(renewNum <= num) {
+					pending.Enqueue(l.ToArray());
+					l.Clear();
+					num = 0;
+				}
+			}
+			pending.Enqueue(l.ToArray());
+		}
+
+		///<summary>要素を更新する</summary>
+		public void RebuildItems() {
+			int countDisp = renewNum;
+			Stack<UrlListItem> remove = new Stack<UrlListItem>();
+			Stack<UrlListItem> removeUnselect = new Stack<UrlListItem>();
+			foreach(UrlListItem i in Items) {
+				i.UpdateState();
+				if(countDisp < 0)
+					break;
+				UrlEntry2.StateFlags q = i.Entry.Flags;
+				if(q == UrlEntry2.StateFlags.Completed || q == UrlEntry2.StateFlags.Removed) {
+					i.Dispose();
+					if(i.Selected)
+						remove.Push(i);
+					else
+						removeUnselect.Push(i);
+				}
+			}
+
+			List<UrlListItem> addItem = new List<UrlListItem>();
+			while(0 < pending.Count && 0 < countDisp) {
+				UrlListItem[] reg = pending.Dequeue();
+				if(Core.AppContext.Settings.HideFinished) {
+					List<UrlListItem> tm = new List<UrlListItem>();
+					foreach(UrlListItem em in reg) {
+						if(em.Entry.ErrorState == 0 && em.Entry.Image != null)
+							tm.Add(em);
+						else {
+							addItem.Add(em);
+							countDisp--;
+						}
+					}
+				} else {
+					addItem.AddRange(reg);
+					countDisp -= reg.Length;
+				}
+			}
+
+			ListViewItemSorter = null;
+			while(0 != remove.Count) {
+				UrlListItem n = remove.Pop();
+				Items.Remove(n);
+				if(n.Selected) {
+					n.Focused = false;
+					n.Selected = false;
+				}
+			}
+			updating = true;
+			while(0 != removeUnselect.Count) {
+				UrlListItem s = removeUnselect.Pop();
+				Items.Remove(s);
+				if(s.Selected) {
+					s.Focused = false;
+					s.Selected = false;
+				}
+			}
+			if(0 != addItem.Count)
+				Items.AddRange(addItem.ToArray());
+			updating = false;
+			if(0 != addItem.Count)
+				ListViewItemSorter = listViewItemSorter;
+			foreach(UrlListItem n in Items)
+				n.FlushRefresh();
+		}
+
+		protected override void WndProc(ref Message m) {
+			base.WndProc(ref m);
+			switch(m.Msg) {
+			case 0x004E:
+			case 0x204E:
+				if(updating)
+					m.Result = (IntPtr)64L;
+				else {
+					if(((Native.Header2)m.GetLParam(typeof(Native.Header2))).Code == Native.ErrorCode.CustomDraw)
+						Message_Notify(ref m);
+				}
+				break;
+			default:
+				break;
+			}
+		}
+		void Message_Notify(ref Message m) {
+			Native.DrawState ndp = (Native.DrawState)m.GetLParam(typeof(Native.DrawState));
+			switch(ndp.Bounds.Stage) {
+			case Native.RecordKind.RecordThree:
+			case Native.RecordKind.PostErase:
+				m.Result = (IntPtr)0;
+				break;
+			case Native.RecordKind.PrePaint:
+				m.Result = (IntPtr)32;
+				break;
+			case Native.RecordKind.ItemPrePaint:
+				int num = (int)ndp.Bounds.ItemSpec;
+				if(num < Items.Count)
+					((UrlListItem)Items[num]).BuildSubItems();
+				break;
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace BrowserProfiles
+{
+    public interface IFilterSource
+    {
+        string Text { get; }
+        bool Matches(string text);
+    }
+}

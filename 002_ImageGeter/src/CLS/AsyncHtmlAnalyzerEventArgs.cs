@@ -1,0 +1,21 @@
+using System.IO;
+
+namespace Downloader
+{
+	class ParseJob
+	{
+		public readonly Stream SourceStream;
+		public readonly StreamBodyHandler Callback;
+
+		public ParseJob(Stream stream, StreamBodyHandler callback)
+		{
+			this.SourceStream = stream;
+			this.Callback = callback;
+		}
+
+		public void Process()
+		{
+			Callback.Invoke(SourceStream);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using System.IO;
+
+namespace Delegates
+{
+    delegate void StreamBodyHandler(Stream BodyData);
+}

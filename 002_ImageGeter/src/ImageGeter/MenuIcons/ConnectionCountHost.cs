@@ -1,0 +1,73 @@
+// ========== ========== ========== ========== ==========
+
+using System;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+
+namespace MenuIcons
+{
+	/// <summary>
+	/// ツールバーに置く数値入力
+	/// </summary>
+	[ToolStripItemDesignerAvailability(ToolStripItemDesignerAvailability.ToolStrip | ToolStripItemDesignerAvailability.StatusStrip)]
+	public class ConnectionCountHost : ToolStripControlHost
+	{
+		public ConnectionCountHost()
+			: base(new NumericUpDown())
+		{
+		}
+
+		public NumericUpDown NumericControl
+		{
+			get { return Control as NumericUpDown; }
+		}
+
+		public decimal Value
+		{
+			get { return NumericControl.Value; }
+			set { NumericControl.Value = value; }
+		}
+
+		public HorizontalAlignment NumberAlignment
+		{
+			get { return NumericControl.TextAlign; }
+			set { NumericControl.TextAlign = value; }
+		}
+
+		public decimal Maximum
+		{
+			get { return NumericControl.Maximum; }
+			set { NumericControl.Maximum = value; }
+		}
+
+		public decimal Minimum
+		{
+			get { return NumericControl.Minimum; }
+			set { NumericControl.Minimum = value; }
+		}
+
+		protected override void OnSubscribeControlEvents(Control control)
+		{
+			base.OnSubscribeControlEvents(control);
+			NumericUpDown numeric = control as NumericUpDown;
+			numeric.ValueChanged += new EventHandler(OnNumericValueChanged);
+		}
+
+		protected override void OnUnsubscribeControlEvents(Control control)
+		{
+			base.OnUnsubscribeControlEvents(control);
+			NumericUpDown numeric = control as NumericUpDown;
+			numeric.ValueChanged -= new EventHandler(OnNumericValueChanged);
+		}
+
+		public event EventHandler ValueChanged;
+
+		void OnNumericValueChanged(object sender, EventArgs e)
+		{
+			if (ValueChanged != null)
+				ValueChanged(this, e);
+		}
+	}
+}
+
+// ========== ========== ========== ========== ==========

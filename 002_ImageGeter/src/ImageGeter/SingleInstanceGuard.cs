@@ -1,0 +1,13 @@
+using System.Threading;
+
+namespace App
+{
+    public class SingleInstanceGuard
+    {
+        private static Mutex mutex = null;
+
+        public SingleInstanceGuard()
+        {
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using Models;
+using Extraction;
+using Urls;
+using Filtering2;
+
+namespace SearchAnalyzers
+{
+    class PlainLinkAnalyzer : IAnalyzer
+    {
+        /// <summary>
+        /// シングルトンであることを保証するためのコンストラクタ。
+        /// </summary>
+        private PlainLinkAnalyzer()
+        {
+        }
+
+        /// <summary>
+        /// シングルトンであることを保証するためのクラス。
+        /// </summary>
+        class SingletonHolder
+        {
+            public SingletonHolder() { }
+            /// <summary>
+            /// このクラスのオブジェクト。
+            /// </summary>
+            public static readonly PlainLinkAnalyzer Instance = new PlainLinkAnalyzer();
+        }
+
+        /// <summary>
+        /// シングルトンのインスタンスを取得します。
+        /// </summary>
+        public static PlainLinkAnalyzer Instance { get { return SingletonHolder.Instance; } }
+
+        /// <summary>
+        /// 次に使用するアナライザを選択します。
+        /// </summary>
+        /// <param name="settings">ノードの設定。</param>
+        /// <returns>このインスタンス。</returns>
+        public IAnalyzer SelectAnalyzer(NodeSettings settings)
+        {
+            return this;
+        }
+
+        /// <summary>
+        /// ページを解析し、接続に使うデータとファイル名に使うデータの MIME を抽出します。
+        /// </summary>
+        /// <param name="content">解析する対象のデータ。</param>
+        /// <param name="rList">生成される接続に使うデータ。</param>
+        /// <param name="imgTitle">生成されるファイル名に使うデータの MIME 。</param>
+        /// <param name="analyzeUrl">解析するデータの元である URI。</param>
+        /// <param name="refUrl">参照元の URI。</param>
+        /// <param name="prefix">訪問済み URI の接頭詞。</param>
+        /// <param name="procOpt">データの処理を設定するオプション。</param>
+        public void Analyze(HtmlTokenizer content, ref List<UrlEntry> rList, ref string imgTitle, UrlInfo analyzeUrl, UrlInfo refUrl, string prefix, NodeSettings procOpt)
+        {
+            NullAnalyzer.Instance.Analyze(content, ref rList, ref imgTitle, analyzeUrl, refUrl, prefix, procOpt);
+
+            foreach (TextToken v in content.TextTokens)
+            {
+                // 改行等が含まれている可能性のある部分を後処理する
+                foreach (string line in v.FindUrls())
+                {
+                    string url = line;
+
+                    // URI がページアンカーである場合は除去する
+                    if (url == null) break;
+                    int anc = url.IndexOf('#');
+                    if (anc != -1) url = url.Substring(0, anc);
+
+                    try
+                    {
+                        UrlInfo url1 = new UrlInfo(analyzeUrl, url);
+                        if (procOpt.IsExcluded(url1)) continue;
+                        if (procOpt.IsVisited(url1, prefix)) continue;
+                        UrlEntry url2 = new UrlEntry(url1, AnalyzerKind.Link, refUrl);
+                        if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
+                        break;
+                    }
+                    catch (UriFormatException)
+                    {
+                        break;
+                    }
+                    catch (IndexOutOfRangeException)
+                    {
+                        break;
+                    }
+                    catch (NullReferenceException)
+                    {
+                        break;
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using Models;
+using Extraction;
+using Urls;
+using Filtering2;
+
+namespace SearchAnalyzers
+{
+    /// <summary>
+    /// Yahoo! 画像検索の検索結果ページを解析するための機能を提要します。
+    /// </summary>
+    class YahooImageAnalyzer : IAnalyzer
+    {
+        /// <summary>
+        /// <see cref="YahooImageAnalyzer"/> クラスの新しいインスタンスを初期化します。
+        /// </summary>
+        private YahooImageAnalyzer()
+        {
+        }
+
+        /// <summary>
+        /// シングルトンであることを保証するためのクラス。
+        /// </summary>
+        class SingletonHolder
+        {
+            public SingletonHolder() { }
+            /// <summary>
+            /// このクラスのオブジェクト。
+            /// </summary>
+            public static readonly YahooImageAnalyzer Instance = new YahooImageAnalyzer();
+        }
+
+        /// <summary>
+        /// シングルトンのインスタンスを取得します。
+        /// </summary>
+        public static YahooImageAnalyzer Instance { get { return SingletonHolder.Instance; } }
+
+        /// <summary>
+        /// 設定に応じて次に使用するアナライザを選択します。
+        /// </summary>
+        /// <param name="settings">ノードの設定。</param>
+        /// <returns>選択した <see cref="IAnalyzer"/>。</returns>
+        public IAnalyzer SelectAnalyzer(NodeSettings settings)
+        {
+            if (settings.SearchForUrlInText) return PlainLinkAnalyzer.Instance;
+            return NullAnalyzer.Instance;
+        }
+
+        /// <summary>
+        /// 文字列に URL が含まれているかどうかを返します。
+        /// </summary>
+        /// <param name="text">検査する文字列。</param>
+        /// <returns>含まれている場合は <see langword="true"/>。</returns>
+        static bool ContainsUrl(string text)
+        {
+            return text.Contains(@"**http://");
+        }
+
+        /// <summary>
+        /// ページを解析し、接続に使うデータとファイル名に使うデータの MIME を抽出します。
+        /// </summary>
+        /// <param name="content">解析する対象のデータ。</param>
+        /// <param name="rList">生成される接続に使うデータ。</param>
+        /// <param name="imgTitle">生成されるファイル名に使うデータの MIME 。</param>
+        /// <param name="analyzeUrl">解析するデータの元である URI。</param>
+        /// <param name="refUrl">参照元の URI。</param>
+        /// <param name="prefix">訪問済み URI の接頭詞。</param>
+        /// <param name="procOpt">データの処理を設定するオプション。</param>
+        public void Analyze(HtmlTokenizer content, ref List<UrlEntry> rList, ref string imgTitle, UrlInfo analyzeUrl, UrlInfo refUrl, string prefix, NodeSettings procOpt)
+        {
+            NullAnalyzer.Instance.Analyze(content, ref rList, ref imgTitle, analyzeUrl, refUrl, prefix, procOpt);
+
+            // URI が http://image.search.yahoo.co.jp/search? の形かどうかチェックする
+            if (!analyzeUrl.AbsoluteUri.StartsWith(@"http://image.search.yahoo.co.jp/search?")) return;
+
+            // 要素のタグを取り出す
+            List<Token> elements = content.ElementTokens;
+            {
+                bool inResult = true;
+                for (int element = 0; element < elements.Count; ++element)
+                {
+                    Token spElement = elements[element];
+                    if (spElement.Kind == TokenKind.Tag)	// <要素>かどうか
+                    {
+                        MarkupTag tag = (MarkupTag)spElement;
+                        if (inResult)
+                        {
+                            if (tag.TagName == @"img")	// <img>かどうか
+                            {
+                                foreach (HtmlAttribute kvp in tag.Attributes)
+                                {
+                                    if (kvp.Name == @"rel")	// rel 属性か
+                                    {
+                                        string[] urls = kvp.Value.Split('|');
+                                        foreach (string candidate in Array.FindAll(urls, ContainsUrl))
+                                        {
+                                            // *の二つ後から?を除く場所を得る
+                                            string address = candidate.Substring(candidate.IndexOf(@"**http://") + 2);
+                                            address = address.Substring(0, (address + "?").IndexOf('?'));
+                                            address = Uri.UnescapeDataString(address);
+
+                                            UrlInfo url1 = new UrlInfo(address);
+                                            if (procOpt.IsExcluded(url1)) continue;
+                                            if (procOpt.IsVisited(url1, prefix)) continue;
+                                            UrlEntry url2 = new UrlEntry(url1, AnalyzerKind.Link, refUrl);
+                                            if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        else if (tag.TagName == @"cite")	// <cite>かどうか
+                        {
+                            inResult = true;
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Network
+{
+    enum ModeKind
+    {
+        ModeNone = 0,
+        ModeRead,
+        ModeWrite,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Network
+{
+    enum SortKind
+    {
+        SortNone = 0,
+        SortAscending,
+        SortDescending,
+    }
+}

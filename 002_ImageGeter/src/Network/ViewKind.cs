@@ -1,0 +1,7 @@
+namespace Network
+{
+    enum ViewKind
+    {
+        ViewList = 0, ViewDetails, ViewTiles
+    }
+}

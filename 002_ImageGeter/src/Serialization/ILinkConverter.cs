@@ -1,0 +1,10 @@
+using Models;
+
+namespace Serialization
+{
+    interface ILinkConverter
+    {
+        string ToText(QueueEntry entry);
+        QueueEntry FromText(string text);
+    }
+}

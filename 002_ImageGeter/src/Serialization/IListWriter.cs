@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Models;
+
+namespace Serialization
+{
+    interface IListWriter
+    {
+        void Save(bool flag, List<QueueEntry> entries, string path);
+        void Load(bool flag, List<QueueEntry> entries, string path);
+    }
+}

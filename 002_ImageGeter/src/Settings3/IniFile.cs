@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace Settings3
+{
+    class IniFile : SettingsBinder
+    {
+        public IniFile(string path)
+        {
+            aro = path;
+        }
+
+        List<SettingEntry> ParseSection(byte[] buffer, string section)
+        {
+            var entries = new List<SettingEntry>();
+
+            int start = 0;
+            while (start < 4096)
+            {
+                int end;
+                for (end = start; buffer[end] != '\0'; end++)
+                {
+                    if (end == 4096)
+                        break;
+                }
+
+                if (start != end)
+                {
+                    var line = Encoding.GetEncoding("sjis").GetString(buffer, start, end - start);
+                    entries.Add(new SettingEntry(section, line.Substring(0, line.IndexOf('=')), line.Substring(line.IndexOf('=') + 1)));
+                }
+
+                start = end + 1;
+            }
+            return entries;
+        }
+
+        protected override string ReadValue2(string key, string defaultValue, string section)
+        {
+            var result = new StringBuilder(4096);
+            GetPrivateProfileString(section, key, defaultValue, result, 4096, aro);
+            return result.ToString();
+        }
+
+        protected override List<SettingEntry> ReadSection(string section)
+        {
+            var buffer = new byte[4096];
+            GetPrivateProfileSection(section, buffer, 4096, aro);
+
+            var entries = ParseSection(buffer, section);
+            return entries;
+        }
+
+        protected override void WriteSection(string key, string section)
+        {
+            if (key == null)
+            {
+                WritePrivateProfileSection(section, null, aro);
+                return;
+            }
+
+            var entries = ReadEntries(section);
+            WritePrivateProfileSection(section, null, aro);
+
+            foreach (var entry in entries)
+            {
+                if (entry.Name.ToLower() == key.ToLower())
+                    continue;
+                WriteValue(entry.Name, entry.Value, section);
+            }
+        }
+
+        protected override void WriteValue(string key, string value, string section)
+        {
+            WritePrivateProfileString(section, key, value, aro);
+        }
+    }
+}

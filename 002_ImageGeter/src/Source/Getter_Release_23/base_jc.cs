@@ -1,0 +1,6 @@
+namespace App.Downloads
+{
+    class ThumbnailQueue : Queues.ThreadSafeQueue<ThumbnailPanel>
+    {
+    }
+}

@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.ComponentModel;
+using System.Drawing;
+
+namespace Layout
+{
+    /// <summary>
+    /// コントロールを切り替えて表示するパネル
+    /// </summary>
+    partial class SplitPanel : Panel, Binding.ControlBinder.ILayoutItem
+    {
+        /// <summary>
+        /// 表示状態を変更したときに発生する
+        /// </summary>
+        public event EventHandler LayoutChanged;
+
+        /// <summary>
+        /// LayoutChangedイベントを呼び出す
+        /// </summary>
+        /// <param name="e"></param>
+        protected virtual void OnLayoutChanged(EventArgs e)
+        {
+            if (LayoutChanged != null)
+            {
+                LayoutChanged(this, e);
+            }
+        }
+
+        /// <summary>
+        /// 表示するコントロール
+        /// </summary>
+        public Control Content
+        {
+            get { return content; }
+            set
+            {
+                if (content == value) return;
+                if (content != null)
+                {
+                    content.DockChanged -= OnContentDockChanged;
+                }
+                content = value;
+                content.DockChanged += OnContentDockChanged;
+                ArrangeControls();
+            }
+        }
+        
+        /// <summary>
+        /// コントロールの表示・非表示を切り替えます
+        /// </summary>
+        [DefaultValue(true), Browsable(false)]
+        public bool Expanded
+        {
+            get { return expanded; }
+            set
+            {
+                if (expanded == value) return;
+                if (!value && !showOnRestore)
+                {
+                    showOnRestore = true;
+                }
+                expanded = value;
+                det();
+                OnLayoutChanged(EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// コントロールを表示したときのパネルのサイズ
+        /// </summary>
+        [DefaultValue(100)]
+        public int SplitDistance
+        {
+            get { return splitDistance; }
+            set 
+            {
+                splitDistance = value;
+                det();
+            }
+        }
+
+        /// <summary>
+        /// Splitterの幅
+        /// </summary>
+        [DefaultValue(6)]
+        public int SplitterThickness
+        {
+            get { return splitterThickness; }
+            set
+            {
+                if (value < 1) return;
+                splitterThickness = value;
+                splitter.Size = new Size(splitterThickness, splitterThickness);
+            }
+        }
+
+        /// <summary>
+        /// Dock可能な最小サイズを取得・設定します。
+        /// </summary>
+        [DefaultValue(25)]
+        public int SplitterMinSize
+        {
+            get { return splitter.MinSize; }
+            set { splitter.MinSize = value; }
+        }
+         
+        /// <summary>
+        /// 表示するコントロール
+        /// </summary>
+        private Control content;
+
+        /// <summary>
+        /// 今はみえているコントロール
+        /// </summary>
+        private Control dockedControl;
+
+        /// <summary>
+        /// ダブルクリックするとDockする
+        /// </summary>
+        private Splitter splitter;
+
+        /// <summary>
+        /// Dockする位置
+        /// </summary>
+        private DockStyle dockStyle = DockStyle.Top;
+
+        /// <summary>
+        /// 表示する状態
+        /// </summary>
+        private bool showOnRestore = true;
+
+        /// <summary>
+        /// 表示しているかどうか
+        /// </summary>
+        private bool expanded = true;
+
+        /// <summary>
+        /// 表示するときのサイズ
+        /// </summary>
+        private int splitDistance = 100;
+
+        /// <summary>
+        /// Splitterの幅
+        /// </summary>
+        private int splitterThickness = 6;
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public SplitPanel()
+        {
+            splitter = new Splitter();
+            splitter.MinSize = 25;
+            splitter.SplitterMoved += ben;
+        }
+
+        /// <summary>
+        /// コントロールを入れ替えてPanelに配置しなおします
+        /// </summary>
+        public void ArrangeControls()
+        {
+            Controls.Clear();
+
+            if (dockedControl == null || content == null || dockedControl == content) return;
+
+            SuspendLayout();
+            dockedControl.Dock = dockStyle;
+            splitter.Dock = dockStyle;
+            splitter.Size = new Size(splitterThickness, splitterThickness);
+            content.Dock = DockStyle.Fill;
+            dockedControl.Visible = false;
+            splitter.Visible = false;
+            content.Visible = false;
+            Controls.AddRange(new Control[] { content, splitter, dockedControl });
+            Controls.SetChildIndex(dockedControl, Controls.GetChildIndex(splitter) + 1);
+            Controls.SetChildIndex(content, Controls.GetChildIndex(splitter) - 1);
+            det();
+            ResumeLayout();
+        }
+
+        /// <summary>
+        /// Dockする位置が変わった事が通知されたとき呼び出されます
+        /// </summary>
+        /// <param name="e"></param>
+        /// <param name="x"></param>
+        private void OnContentDockChanged(object e, EventArgs x)
+        {
+            content.Dock = DockStyle.Fill;
+        }
+    }
+}

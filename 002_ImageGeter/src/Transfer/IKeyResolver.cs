@@ -1,0 +1,9 @@
+using Urls;
+
+namespace Transfer
+{
+    interface IKeyResolver
+    {
+        TransferBase Resolve(UrlInfo url);
+    }
+}

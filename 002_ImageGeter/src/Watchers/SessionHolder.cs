@@ -1,0 +1,8 @@
+namespace Watchers
+{
+    class SessionHolder
+    {
+        private Model.FolderNode folder;
+        public bool IsActive;
+    }
+}
