@@ -5,7 +5,7 @@ namespace PublicLibrary.Setting
     /// <summary>
     /// 設定圖，設定實際型別的容器
     /// </summary>
-    public class SettingDataCollection : CollectionBase
+    class SettingDataCollection : CollectionBase
     {
         public void Add(SettingData Data) => base.List.Add(Data);
     }
