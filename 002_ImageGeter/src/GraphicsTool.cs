@@ -10,6 +10,7 @@ namespace Extraction {
 		private TextNode next;
 		private TextNode previous;
 		private char separator;
+		private TextNode head;
 
 		public TextNode Next {
 			get { return next; }
@@ -22,6 +23,48 @@ namespace Extraction {
 			this.start = start;
 			this.length = length;
 			this.text = null;
+		}
+
+		/// <summary>切り出した文字列</summary>
+		public string cmq {
+			get {
+				if (text == null)
+					text = new string(buffer, start, length);
+				return text;
+			}
+		}
+
+		/// <summary>aaz で分けた先頭部分</summary>
+		public TextNode cms {
+			get { return head; }
+		}
+
+		/// <summary>
+		/// 最初の区切り文字で先頭部分(cms)と残り(Next)に分けます。空白 ' ' は空白文字全般を表します。
+		/// </summary>
+		/// <param name="separators">区切り文字</param>
+		/// <param name="blanks">区切りの前後で読み飛ばす文字</param>
+		public void aaz(char[] separators, char[] blanks) {
+			int end = start + length;
+			int p = start;
+			while (p < end && Contains(blanks, buffer[p]))
+				p++;
+			int s = p;
+			while (s < end && !Contains(separators, buffer[s]))
+				s++;
+			head = new TextNode(buffer, p, s - p);
+			head.parent = this;
+			if (s == end)
+				return;
+			separator = buffer[s];
+			for (s++; s < end && Contains(blanks, buffer[s]); s++) { }
+			next = new TextNode(buffer, s, end - s);
+			next.previous = this;
+			next.parent = parent;
+		}
+
+		static bool Contains(char[] set, char c) {
+			return System.Array.IndexOf(set, c) != -1 || (char.IsWhiteSpace(c) && System.Array.IndexOf(set, ' ') != -1);
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace Model
 
 		public void Save( SettingsBinder fw, FileInfo file )
 		{
-			fw.Post( this, "Proxy" ) ;
+			fw.LoadObject( this, "Proxy" ) ;
 
 			CreateProxyObject( file );
 		}

@@ -84,7 +84,7 @@ namespace Models
             get
             {
                 QueueCounts counts = Counts;
-                int total = counts.Active + counts.Paused + counts.Failed + counts.Queued;
+                int total = counts.Active + counts.Paused + counts.Failed + counts.Analyzing;
                 return (total == 0 && !updating);
             }
         }
@@ -95,7 +95,7 @@ namespace Models
             get
             {
                 QueueCounts counts = Counts;
-                int total = counts.Waiting + counts.Active + counts.Paused + counts.Failed + counts.Queued;
+                int total = counts.Waiting + counts.Active + counts.Paused + counts.Failed + counts.Analyzing;
                 return total != 0;
             }
         }
@@ -264,7 +264,7 @@ namespace Models
             foreach (UrlEntry2 item in items)
             {
                 //削除対象
-                if (item.Kind == UrlEntry2.RootKind.Saved)
+                if (item.IsFinished)
                 {
                     removed.Add(item);
                     item.Entry.Selected = false;
@@ -539,22 +539,22 @@ namespace Models
         {
             UrlEntry2 item = (UrlEntry2)sender;
 
-            if (!item.Status.IsWebPage)
+            if (!item.Range.Followable)
             {
                 e.Cancel = true;
                 return;
             }
 
-            if (item.Response.ContentType.ToLower() == "html")
+            if (item.Headers.MediaSubType.ToLower() == "html")
             {
                 return;
             }
 
             if (settings.Accepts(item.Target))
             {
-                long length = item.Response.ContentLength.GetValueOrDefault();
+                long length = item.Headers.ContentLength.GetValueOrDefault();
 
-                if (item.Response.ContentLength == 0 || settings.Accepts(length))
+                if (item.Headers.ContentLength == 0 || settings.Accepts(length))
                 {
                     return;
                 }
@@ -575,6 +575,106 @@ namespace Models
             }
         }
 
+
+        /// <summary>ページ解析スレッド</summary>
+        public static readonly Downloader.WorkerPool Parsers = new Downloader.WorkerPool();
+
+        private int idleNotified;
+
+        /// <summary>履歴を読み込み、サイトのURLを登録します。</summary>
+        public void Initialize()
+        {
+            store = new ItemCache(settings);
+            items.RefreshTarget = store;
+            AddUrls(settings.SiteUrls);
+        }
+
+        /// <summary>URL一覧を初期化し、サイトのURLから登録し直します。</summary>
+        public void InitializationUrlList()
+        {
+            UrlEntry2[] removed;
+            lock (itemsLock)
+            {
+                removed = items.ToArray();
+                items.RemoveItems(removed);
+            }
+            foreach (UrlEntry2 item in removed)
+            {
+                Detach(item);
+                item.Stop();
+            }
+            OnItemsChanged(new ItemsEventArgs(removed));
+            OnCleared(EventArgs.Empty);
+            AddUrls(settings.SiteUrls);
+        }
+
+        /// <summary>接続を待つ項目のうち重みの最も大きいものを返します。</summary>
+        public UrlEntry2 NextItem()
+        {
+            UrlEntry2 best = null;
+            lock (itemsLock)
+            {
+                foreach (UrlEntry2 item in items)
+                {
+                    if (item.State == UrlEntry2.StateFlags.Active && (best == null || best.Weight < item.Weight))
+                        best = item;
+                }
+            }
+            return best;
+        }
+
+        /// <summary>サイトの接続数と次の接続までの時間が新しい接続を許すかどうかを返します。</summary>
+        public bool CanConnect
+        {
+            get
+            {
+                QueueCounts counts = Counts;
+                int connecting = counts.Paused + counts.Failed;
+                if (settings.ConnectionCountLimiter && settings.MaxConnectionCount <= connecting)
+                    return false;
+                if (Core.AppContext.Settings.MaxConnectionsPerSite <= connecting)
+                    return false;
+                return lastChecked.AddSeconds(settings.NextConnectionTime) <= DateTime.Now;
+            }
+        }
+
+        /// <summary>項目の接続を始めます。</summary>
+        public void Connect(UrlEntry2 item)
+        {
+            lastChecked = DateTime.Now;
+            Interlocked.Exchange(ref idleNotified, 0);
+            item.Start();
+        }
+
+        /// <summary>画像の大きさをサイトの規則で調べます。</summary>
+        private void OnImageSaved(object sender, UrlEntry2.ImageArgs e)
+        {
+            try
+            {
+                using (System.Drawing.Image image = System.Drawing.Image.FromStream(e.Stream))
+                {
+                    e.ThumbSize = image.Size;
+                }
+                e.Ready = settings.AcceptsSize(e.ThumbSize);
+            }
+            catch (ArgumentException)
+            {
+                e.Ready = false;
+            }
+            OnItemUpdated(new ItemEventArgs((UrlEntry2)sender));
+        }
+
+        /// <summary>項目の終了。残りがなくなったら完了音を鳴らします。</summary>
+        private void OnItemFinished(object sender, EventArgs e)
+        {
+            OnItemUpdated(new ItemEventArgs((UrlEntry2)sender));
+            if (paused && IsIdle && Interlocked.Exchange(ref idleNotified, 1) == 0)
+            {
+                OnStateChanged(EventArgs.Empty);
+                if (settings.CompleteSound && !string.IsNullOrEmpty(settings.CompleteSoundFile))
+                    new Audio.SoundPlayer(settings.CompleteSoundFile).Play(Audio.SoundPlayer.SoundFlags.Async);
+            }
+        }
 
         #region "update"
 
@@ -642,6 +742,26 @@ namespace Models
             public int Completed
             {
                 get { return completed; }
+            }
+            public int Analyzing
+            {
+                get { return errors; }
+            }
+
+            public static QueueCounts Increment(QueueCounts counts, UrlEntry2.StateFlags state)
+            {
+                switch (state)
+                {
+                    case UrlEntry2.StateFlags.Hold: counts.waiting++; break;
+                    case UrlEntry2.StateFlags.Active: counts.active++; break;
+                    case UrlEntry2.StateFlags.Paused: counts.paused++; break;
+                    case UrlEntry2.StateFlags.Failed: counts.failed++; break;
+                    case UrlEntry2.StateFlags.Error: counts.errors++; break;
+                    case UrlEntry2.StateFlags.Stopped: counts.stopped++; break;
+                    case UrlEntry2.StateFlags.Removed: counts.removed++; counts.stopped++; break;
+                    case UrlEntry2.StateFlags.Completed: counts.completed++; break;
+                }
+                return counts;
             }
 
             public static QueueCounts Decrement(QueueCounts counts, UrlEntry2.StateFlags state)

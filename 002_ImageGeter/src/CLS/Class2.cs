@@ -17,6 +17,8 @@ namespace Core
 		}
 		public static void LogErrorWithMessage(Exception e, string s)
 		{
+			lock (SharedLocks.SharedLock)
+				File.AppendAllText(Path.Combine(AppPaths.AppDataFolder.FullName, "error.log"), DateTime.Now + "\t" + s + Environment.NewLine + e + Environment.NewLine);
 		}
 	}
 }

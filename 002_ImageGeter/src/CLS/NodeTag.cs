@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using Binding;
 using Core;
+using Settings3;
 
 namespace Model
 {
@@ -149,10 +150,10 @@ namespace Model
 			this.ExtensionOnSaveFolder = false;
 			this.PageTitleOnSaveFolder = false;
 			this.SavePathPatternType = 321;
-			this.FileNamePreservationType = OrientationKind.OriginalName;
-			this.FolderPreservationType = LayoutKind.Default;
+			this.FileNamePreservationType = OrientationKind.UseWebTitle;
+			this.FolderPreservationType = LayoutKind.SaveFolderFile;
 			this.InvalidPathCharsExchange = "_";
-			this.FileUpdateType = ScanMode.Off;
+			this.FileUpdateType = ScanMode.NoSave;
 			this.FilterSettings = new Scheduling.RequestQueue();
 			this.ProxySettings = new ProxySettings();
 			this.CompleteSound = true;
@@ -209,7 +210,7 @@ namespace Model
 		public void LoadFrom(DirectoryInfo dir)
 		{
 			SettingsBinder ini = OpenSettingFile(dir);
-			ini.Read(this, "DownLoad");
+			ini.LoadObject(this, "DownLoad");
 			this.FilterSettings.Load(ini);
 			this.ProxySettings.Save(ini, new FileInfo(Path.Combine(dir.FullName, "Proxy.txt")));
 			this.AuthSettings.LoadFromStore(ini, this.DownLoadFileExists);
@@ -228,8 +229,8 @@ namespace Model
 		private SettingsBinder OpenSettingFile(DirectoryInfo dir)
 		{
 			SettingsBinder ini = new IniFile(Path.Combine(dir.FullName, "DownLoadSetting.ini"));
-			ini.CreateSectionIfExists<DownloadSettingsSection>();
-			ini.CreateSectionIfExists<ProxySettingsSection>();
+			ini.AddHandlers<DownloadSettingsSection>();
+			ini.AddHandlers<ProxySettingsSection>();
 			return ini;
 		}
 

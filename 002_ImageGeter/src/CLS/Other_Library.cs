@@ -79,6 +79,48 @@ namespace Urls
 		{
 			get { return ParsedUri.Query; }
 		}
+		public Uri ParsedUri
+		{
+			get
+			{
+				if (uri == null)
+					uri = new Uri(originalUrl);
+				return uri;
+			}
+		}
+		public int Port
+		{
+			get
+			{
+				if (port == 0)
+					port = ParsedUri.Port;
+				return port;
+			}
+		}
+		public string AbsoluteUri
+		{
+			get { return ParsedUri.AbsoluteUri; }
+		}
+		public string FullUrl
+		{
+			get { return AbsoluteUri; }
+		}
+		public string Address
+		{
+			get { return AbsoluteUri; }
+		}
+		public string DisplayName
+		{
+			get { return AbsoluteUri; }
+		}
+		public string Key
+		{
+			get { return AbsoluteUri; }
+		}
+		public string SortKey
+		{
+			get { return AbsoluteUri; }
+		}
 
 		public UrlInfo(string url)
 		{
@@ -133,7 +175,7 @@ namespace Network
 
 		public bool Connect(string hostName, int port, bool secure)
 		{
-			state = StatusKind.Connecting;
+			state = StatusKind.StatusBusy;
 			try
 			{
 				client = new TcpClient();
@@ -153,14 +195,14 @@ namespace Network
 			writer.AutoFlush = true;
 			bytesReceived = 0L;
 			reader = new BufferedStreamReader(stream);
-			state = StatusKind.Connected;
+			state = StatusKind.StatusOk;
 			return true;
 		}
 
 		public void Disconnect()
 		{
 			client.Close();
-			state = StatusKind.Disconnected;
+			state = StatusKind.StatusClosed;
 		}
 
 		private IPAddress ResolveAddress(string hostName)
@@ -231,6 +273,38 @@ namespace Network
 				this.stream = stream;
 				this.position = 0;
 				this.length = 0;
+			}
+
+			public bool HasBufferedData
+			{
+				get { return position < length; }
+			}
+
+			public byte ReadByte()
+			{
+				if (position >= length)
+				{
+					if (buffer == null)
+						buffer = new byte[ProtocolLimits.MaxPayloadSize];
+					TrafficMonitor.BeginRead();
+					length = stream.Read(buffer, 0, buffer.Length);
+					TrafficMonitor.EndRead(length);
+					position = 0;
+					if (length <= 0)
+					{
+						length = 0;
+						throw new EndOfStreamException();
+					}
+				}
+				return buffer[position++];
+			}
+
+			public int Read(byte[] destination, int count)
+			{
+				int read = Math.Min(count, length - position);
+				Buffer.BlockCopy(buffer, position, destination, 0, read);
+				position += read;
+				return read;
 			}
 		}
 	}

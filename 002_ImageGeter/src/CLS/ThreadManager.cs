@@ -28,5 +28,22 @@ namespace Downloader
 		{
 			m_threadStop = true;
 		}
+
+		private void ThreadMethod()
+		{
+			while (!m_threadStop)
+			{
+				ParseJob job = null;
+				lock (m_que)
+				{
+					if (m_que.Count == 0)
+						Monitor.Wait(m_que, 1000);
+					else
+						job = m_que.Dequeue();
+				}
+				if (job != null)
+					job.Process();
+			}
+		}
 	}
 }

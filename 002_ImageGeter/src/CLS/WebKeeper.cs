@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using Network;
 
 namespace Http
@@ -10,7 +11,7 @@ namespace Http
 		private TcpConnection connection;
 		private ResponseHeaders headers;
 		private Stream inputStream;
-		private Stream outputStream;
+		protected Stream outputStream;
 		private long downloadedSize;
 		private ProgressCallback progressCallback;
 		private DateTime lastProgressTime = DateTime.MinValue;
@@ -28,6 +29,101 @@ namespace Http
 		public long DownloadedSize
 		{
 			get { return downloadedSize; }
+		}
+
+		public bool Process(TcpConnection connection, ResponseHeaders headers, ProgressCallback callback)
+		{
+			this.connection = connection;
+			this.headers = headers;
+			this.progressCallback = callback;
+			downloadedSize = 0L;
+			Start();
+			if (IsCompleted)
+				return true;
+			OnBeginTransfer();
+			Stream output = outputStream;
+			bool result = false;
+			try
+			{
+				if (headers.ContentEncoding != ViewKind.None)
+					outputStream = inputStream = new MemoryStream();
+				if (headers.IsChunked)
+					result = ReadChunkedBody();
+				else
+					result = ReadBody(headers.ContentLength);
+				outputStream = output;
+				if (result && !headers.ContentLength.HasValue)
+					ReportProgress(downloadedSize, downloadedSize);
+				if (result && inputStream != null)
+				{
+					inputStream.Position = 0;
+					Stream decoder;
+					if (headers.ContentEncoding == ViewKind.Gzip)
+						decoder = new GZipStream(inputStream, CompressionMode.Decompress);
+					else
+						decoder = new DeflateStream(inputStream, CompressionMode.Decompress);
+					decoder.CopyTo(outputStream);
+					decoder.Close();
+				}
+			}
+			catch (IOException)
+			{
+				result = false;
+			}
+			catch (ObjectDisposedException)
+			{
+				result = false;
+			}
+			catch (InvalidDataException)
+			{
+				result = false;
+			}
+			finally
+			{
+				outputStream = output;
+				inputStream = null;
+				OnEndTransfer();
+			}
+			return result;
+		}
+
+		private bool ReadBody(long? contentLength)
+		{
+			byte[] buffer = new byte[Network.ProtocolLimits.MaxPayloadSize];
+			long total = contentLength ?? 0L;
+			long remaining = contentLength ?? long.MaxValue;
+			while (remaining > 0)
+			{
+				int read;
+				try
+				{
+					read = connection.Read(buffer, (int)Math.Min(buffer.Length, remaining));
+				}
+				catch (IOException)
+				{
+					if (contentLength.HasValue)
+						throw;
+					read = 0;
+				}
+				if (read == 0)
+					return !contentLength.HasValue;
+				outputStream.Write(buffer, 0, read);
+				remaining -= read;
+				ReportProgress(total, outputStream.Length);
+			}
+			return true;
+		}
+
+		private void ReportProgress(long total, long downsize)
+		{
+			downloadedSize = downsize;
+			OnDownloading();
+			if (progressCallback == null)
+				return;
+			if (downsize != total && (DateTime.Now - lastProgressTime).TotalMilliseconds < 100)
+				return;
+			lastProgressTime = DateTime.Now;
+			progressCallback(total, downsize);
 		}
 
 		private bool ReadChunkedBody()

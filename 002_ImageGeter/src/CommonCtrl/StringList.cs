@@ -190,5 +190,68 @@ namespace App.Controls
 			}
 			ItemList.Items[ItemList.SelectedIndex] = newString.EnteredText;
 		}
+
+		// 文字列追加
+		private void _AddString_Click( object sender, EventArgs e )
+		{
+			int count = ItemList.Items.Count;
+			AddItem();
+			if( ItemList.Items.Count != count )
+			{
+				OnValuesChanged( EventArgs.Empty );
+			}
+		}
+
+		protected virtual void AddItem()
+		{
+			StringInputDialog	newString = new StringInputDialog();
+			newString.DialogTitle = _Caption;
+			newString.PromptText = _EditCaption;
+			newString.Validator = _IsValid;
+			if( DialogResult.OK != newString.ShowDialog() )
+			{
+				return;
+			}
+			ItemList.Items.Add( newString.EnteredText );
+		}
+
+		protected virtual void OnValuesChanged( EventArgs e )
+		{
+			StringListEventArgs args = new StringListEventArgs();
+			args.Modified = true;
+			if( _ValuesChanged != null ) { _ValuesChanged( this, args ); }
+			if( _Changed != null ) { _Changed( this, e ); }
+		}
+
+		public event StringListEventHandler ValuesChanged
+		{
+			add { _ValuesChanged += value; }
+			remove { _ValuesChanged -= value; }
+		}
+		public event EventHandler Changed
+		{
+			add { _Changed += value; }
+			remove { _Changed -= value; }
+		}
+
+		// 文字列リストの内容
+		public string[] Strings
+		{
+			get
+			{
+				string[] result = new string[ItemList.Items.Count];
+				ItemList.Items.CopyTo( result, 0 );
+				return result;
+			}
+			set
+			{
+				ItemList.Items.Clear();
+				foreach( string s in value ) { ItemList.Items.Add( s ); }
+			}
+		}
+		public IEnumerable Values
+		{
+			get { return ItemList.Items; }
+		}
 	}
 }

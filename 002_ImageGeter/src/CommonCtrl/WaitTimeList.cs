@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using App.Controls;
-using BindingBase = Binding.SettingsBinder2.BindingBase;
+using BindingBase = Settings3.SettingsBinder2.BindingBase;
 
 namespace App.Browser
 {
@@ -34,7 +34,7 @@ namespace App.Browser
 				return( type == typeof( TimeSpan[] ) );
 			}
 
-			public override bool Has( object key )
+			public override bool OwnsControl( object key )
 			{
 				return( _List == key );
 			}

@@ -7,10 +7,14 @@ namespace Http
     {
         public override bool IsCompleted { get { return false; } }
         public override FileInfo OutputFile { get { throw new Exception(); } }
+        public override long TotalSize { get { return outputStream == null ? 0L : outputStream.Length; } }
+        public MemoryStream Stream { get { return (MemoryStream)outputStream; } }
 
         public override void Start() { }
-        public override void Close() { }
+        public override void Stop() { }
 
-        protected override void OnBeginTransfer() { ckx = new MemoryStream(); }
+        protected override void OnBeginTransfer() { outputStream = new MemoryStream(); }
+        protected override void OnEndTransfer() { outputStream.Position = 0; }
+        protected override void OnDownloading() { }
     }
 }

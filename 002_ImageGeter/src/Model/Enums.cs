@@ -2,15 +2,15 @@ namespace Model
 {
     public enum ImageFormat
     {
-        FormatPng = 0, FormatJpeg, FormatGif
+        None = 0, Open, List
     }
     public enum PriorityKind
     {
-        PriorityLow = 0, PriorityNormal, PriorityHigh
+        Root = 0, Normal, NonRoot
     }
     public enum ExportKind
     {
-        ExportText = 0, ExportCsv, ExportXml
+        Text = 0, ExportCsv, ExportXml
     }
     public enum FilterKind
     {
@@ -18,14 +18,14 @@ namespace Model
     }
     public enum LayoutKind
     {
-        LayoutLeft = 0, LayoutCenter, LayoutRight
+        SaveFolderFile = 0, SaveFolderUrlFolderFile, LiteralDelivery
     }
     public enum OrientationKind
     {
-        Horizontal = 0, Vertical
+        UseWebTitle = 0, UsePageTitle
     }
     public enum ScanMode
     {
-        ScanQuick = 0, ScanFull, ScanCustom
+        NoSave = 0, AddSequential, Overwrite
     }
 }

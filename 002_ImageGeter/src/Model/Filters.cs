@@ -5,6 +5,8 @@ namespace Model
 {
     class ExactFilter : ParserBase
     {
+        string[] vq;
+
         public override FilterKind Kind
         {
             get { return FilterKind.Exact; }
@@ -20,7 +22,7 @@ namespace Model
             }
         }
 
-        public override bool vr(Urls.UrlInfo url)
+        public override bool IsMatch(Urls.UrlInfo url)
         {
             foreach (var extension in vq)
             {
@@ -33,6 +35,8 @@ namespace Model
 
     class ContainsFilter : ParserBase
     {
+        string[] vs;
+
         public override FilterKind Kind
         {
             get { return FilterKind.Contains; }
@@ -48,7 +52,7 @@ namespace Model
             }
         }
 
-        public override bool vr(Urls.UrlInfo url)
+        public override bool IsMatch(Urls.UrlInfo url)
         {
             foreach (var name in vs)
             {
@@ -61,6 +65,8 @@ namespace Model
 
     class WordFilter : ParserBase
     {
+        string[] vt;
+
         public override FilterKind Kind
         {
             get { return FilterKind.Word; }
@@ -76,7 +82,7 @@ namespace Model
             }
         }
 
-        public override bool vr(Urls.UrlInfo url)
+        public override bool IsMatch(Urls.UrlInfo url)
         {
             foreach (var region in vt)
             {
@@ -89,6 +95,8 @@ namespace Model
 
     class RegexFilter : ParserBase
     {
+        Regex vu;
+
         public override FilterKind Kind
         {
             get { return FilterKind.Regex; }
@@ -107,7 +115,7 @@ namespace Model
             }
         }
 
-        public override bool vr(Urls.UrlInfo url)
+        public override bool IsMatch(Urls.UrlInfo url)
         {
             return vu != null && vu.IsMatch(url.NormalizedUrl);
         }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.ComponentModel;
 using System.Drawing;
+using Settings3;
 
 namespace Binding {
 	partial class ControlBinder {
@@ -22,6 +23,18 @@ namespace Binding {
 		void Register(object control) {
 			if(control is ILayoutItem)
 				controlItems.Add(new CommandTarget((ILayoutItem)control));
+			if(control is Form) {
+				controlItems.Add(new FormTarget((Form)control));
+				ContentHolderHandle = delegate { Save(); };
+				((Form)control).Load += delegate { Apply(); };
+				((Form)control).Closed += ContentHolderHandle;
+			}
+			if(control is ListView)
+				controlItems.Add(new ListViewTarget((ListView)control));
+			if(control is Splitter)
+				controlItems.Add(new SplitterTarget((Splitter)control));
+			if(control is ToolStripContainer)
+				controlItems.Add(new ToolStripContainerTarget((ToolStripContainer)control));
 		}
 
 		interface IBindingTarget {
@@ -66,10 +79,10 @@ namespace Binding {
 				return Target == ctrl;
 			}
 			public void Load(SettingsBinder binder) {
-				Target.Load(binder);
+				Target.ReadSettings(binder);
 			}
 			public void Save(SettingsBinder binder) {
-				Target.Save(binder);
+				Target.WriteSettings(binder);
 			}
 		}
 		///<summary>ツールバー</summary>

@@ -5,5 +5,7 @@ namespace Network
         ModeNone = 0,
         ModeRead,
         ModeWrite,
+        Succeeded,
+        Failed,
     }
 }

@@ -5,5 +5,8 @@ namespace Network
         SortNone = 0,
         SortAscending,
         SortDescending,
+        Not,
+        Alive,
+        Close,
     }
 }

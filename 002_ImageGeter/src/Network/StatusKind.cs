@@ -11,5 +11,6 @@ namespace Network
     {
         LevelLow = 0,
         LevelHigh,
+        Normal,
     }
 }

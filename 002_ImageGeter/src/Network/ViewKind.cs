@@ -2,6 +2,6 @@ namespace Network
 {
     enum ViewKind
     {
-        ViewList = 0, ViewDetails, ViewTiles
+        ViewList = 0, ViewDetails, ViewTiles, None, Gzip, Deflate
     }
 }

@@ -1,3 +1,5 @@
+using Binding;
+
 namespace Settings3
 {
     interface ISectionMapper

@@ -1,11 +1,25 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Text;
+using Binding;
 
 namespace Settings3
 {
     class IniFile : SettingsBinder
     {
+        [DllImport("kernel32.dll")]
+        static extern int GetPrivateProfileString(string section, string key, string defaultValue, StringBuilder result, int size, string path);
+        [DllImport("kernel32.dll")]
+        static extern int GetPrivateProfileSection(string section, byte[] result, int size, string path);
+        [DllImport("kernel32.dll")]
+        static extern int WritePrivateProfileString(string section, string key, string value, string path);
+        [DllImport("kernel32.dll")]
+        static extern int WritePrivateProfileSection(string section, string lines, string path);
+
+        /// <summary>INIファイルのパス</summary>
+        readonly string aro;
+
         public IniFile(string path)
         {
             aro = path;
@@ -36,14 +50,14 @@ namespace Settings3
             return entries;
         }
 
-        protected override string ReadValue2(string key, string defaultValue, string section)
+        protected override string ReadValue(string key, string defaultValue, string section)
         {
             var result = new StringBuilder(4096);
             GetPrivateProfileString(section, key, defaultValue, result, 4096, aro);
             return result.ToString();
         }
 
-        protected override List<SettingEntry> ReadSection(string section)
+        protected override List<SettingEntry> ReadEntries(string section)
         {
             var buffer = new byte[4096];
             GetPrivateProfileSection(section, buffer, 4096, aro);
@@ -52,7 +66,7 @@ namespace Settings3
             return entries;
         }
 
-        protected override void WriteSection(string key, string section)
+        protected override void DeleteValue(string key, string section)
         {
             if (key == null)
             {

@@ -10,7 +10,7 @@ namespace Transfer
         public ValueReference(Urls.UrlInfo url)
         {
             label = url.Host;
-            priority = url.ckq;
+            priority = url.Port;
         }
 
         public override void Complete() { }
@@ -19,6 +19,9 @@ namespace Transfer
 
     class CountedReference : TransferBase
     {
+        int cbn;
+        int cbl;
+
         public int ReferenceCount { get { return cbn; } }
         public override bool IsReady { get { return true; } }
 

@@ -2,6 +2,6 @@ namespace App.Settings
 {
     enum ExtraKind
     {
-        ExtraOff = 0, ExtraOn,
+        AutoSelect = 0, OnlyLeaf,
     }
 }

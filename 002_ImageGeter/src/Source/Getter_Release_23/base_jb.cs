@@ -48,6 +48,39 @@ namespace Threading.Runner
             maxThreads = x;
         }
 
+        /// <summary>
+        /// 処理を待機中のスレッドに渡して実行します。待機中のスレッドがなければ新しく作ります。
+        /// </summary>
+        /// <param name="e">処理</param>
+        public void bix(ThreadStart e)
+        {
+            Worker worker = null;
+            lock (syncRoot)
+            {
+                if (workers.Count != 0)
+                    worker = workers.Dequeue();
+            }
+            if (worker == null)
+                worker = new Worker(name);
+            worker.Assign(e, new WorkerCallback(ReturnWorker));
+        }
+
+        /// <summary>
+        /// 処理を終えたスレッドを上限まで待機させ、超えた分は消します。
+        /// </summary>
+        private void ReturnWorker(Worker worker)
+        {
+            lock (syncRoot)
+            {
+                if (workers.Count < maxThreads)
+                {
+                    workers.Enqueue(worker);
+                    return;
+                }
+            }
+            worker.Stop();
+        }
+
         /// <remarks>
         /// 処理を受け取って別スレッドで実行する
         /// </remarks>

@@ -108,7 +108,7 @@ namespace Extraction
                 string y = e.GetAttribute("content");
                 if (y != null)
                 {
-                    foreach (string entry in y.Split(';'))
+                    foreach (string entry in y.Split(new char[] { ';' }, 2))
                     {
                         string part = entry.Trim();
                         if (part.ToLower().StartsWith("url="))

@@ -487,11 +487,14 @@ namespace Models
 
 
             OnChanged(EventArgs.Empty);
+            Connection_Finished(sender, e);
         }
 
 
         private void Connection_Finished(object sender, EventArgs e)
         {
+            if (Retry())
+                return;
             this.finished = true;
             this.completedCount++;
             status = ConnectStatus.Ready;
@@ -564,6 +567,15 @@ namespace Models
 
 
             AllStates = 0x9F0,
+
+            Active = Suspended,
+            Paused = Queued,
+            Error = Skipped,
+            Stopped = Limited,
+            Removed = Throttled,
+            Completed = Finished,
+            規可済 = Limited,
+            規封 = Throttled,
         }
 
         public enum ActivityState
@@ -574,6 +586,7 @@ namespace Models
             Loading,
             Saving,
             Waiting,
+            Finished = Stopped,
         }
 
 

@@ -2,17 +2,99 @@
 
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Binding;
+using Urls;
 namespace Scheduling
 {
 	class RequestQueue
 	{
-		public void RemoveRequest(AuthorizationInfo rp)
+		public void RemoveRequest(AuthorizationEntry rp)
 		{
 			TabPageDatas.Remove(rp);
 		}
 
-		List<AuthorizationInfo> TabPageDatas = new List<AuthorizationInfo>();
+		List<AuthorizationEntry> TabPageDatas = new List<AuthorizationEntry>();
 
+		public AuthorizationEntry[] Items
+		{
+			get { return TabPageDatas.ToArray(); }
+		}
+
+		public void Add(AuthorizationEntry entry)
+		{
+			TabPageDatas.Add(entry);
+		}
+
+		public void Add(RequestQueue queue)
+		{
+			foreach (AuthorizationEntry entry in queue.TabPageDatas)
+				TabPageDatas.Add(entry.Clone());
+		}
+
+		/// <summary>
+		/// URL が認証サイトで始まる認証情報を返します。
+		/// </summary>
+		public AuthorizationEntry Find(UrlInfo url)
+		{
+			foreach (AuthorizationEntry entry in TabPageDatas)
+			{
+				if (!string.IsNullOrEmpty(entry.Site) && url.AbsoluteUri.StartsWith(entry.Site))
+					return entry;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// 設定ファイルの Authorization セクションから読み込みます。
+		/// </summary>
+		public void Load(SettingsBinder ini)
+		{
+			AuthorizationCount count = new AuthorizationCount();
+			ini.LoadObject(count, "Authorization");
+			TabPageDatas.Clear();
+			for (int i = 0; i < count.Count; i++)
+			{
+				AuthorizationEntry entry = new AuthorizationEntry();
+				ini.LoadObject(entry, "Authorization_" + i);
+				TabPageDatas.Add(entry);
+			}
+		}
+
+		public void Save(SettingsBinder ini)
+		{
+			AuthorizationCount count = new AuthorizationCount();
+			count.Count = TabPageDatas.Count;
+			ini.SaveObject(count, "Authorization");
+			for (int i = 0; i < TabPageDatas.Count; i++)
+				ini.SaveObject(TabPageDatas[i], "Authorization_" + i);
+		}
+
+		class AuthorizationCount
+		{
+			[Setting("Count")]
+			public int Count;
+		}
+	}
+
+	/// <summary>
+	/// 認証情報 (サイト、ユーザー名、パスワード、認証方法)。
+	/// </summary>
+	class AuthorizationEntry
+	{
+		[Setting("Site")]
+		public string Site = string.Empty;
+		[Setting("UserName")]
+		public string UserName = string.Empty;
+		[Setting("Password")]
+		[Encrypted(true)]
+		public string Password = string.Empty;
+		[Setting("Method")]
+		public string Method = "Basic";
+
+		public AuthorizationEntry Clone()
+		{
+			return (AuthorizationEntry)MemberwiseClone();
+		}
 	}
 }
 

@@ -1,6 +1,6 @@
 using System;
 // 独自使用
-using Settings3;
+using Binding;
 using Core;
 
 namespace Filtering2
@@ -84,7 +84,7 @@ namespace Filtering2
         /// </summary>
         public void ResolveUserAgent()
         {
-            _binder.ApplyDefaults(this, "Connection");
+            _binder.LoadObject(this, "Connection");
             // 未設定ならば IE8 のユーザーエージェント文字列から選ぶ
             if (UserAgent.Length == 0)
             {

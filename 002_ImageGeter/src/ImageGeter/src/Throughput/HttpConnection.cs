@@ -274,6 +274,9 @@ namespace Throughput
         public void Abort()
         {
             _aborted = true;
+            DownloadTask task = _task;
+            if (task != null)
+                task.Stop();
             if (_running)
                 OnCancelled(EventArgs.Empty);
         }
@@ -283,11 +286,12 @@ namespace Throughput
         /// </summary>
         void Run()
         {
+            _running = true;
             try
             {
                 // 通信用クラスを初期化
                 _connection = new TcpConnection();
-                if (!_connection.Connect(_url.Host, _url.Port, _options.IsReady))
+                if (!_connection.Connect(_options.Host, _options.Port, _options.IsReady))
                 {
                     OnFinished(EventArgs.Empty);
                     _options.Complete();
@@ -345,6 +349,7 @@ namespace Throughput
             finally
             {
                 // 後処理
+                _running = false;
                 _options.Cleanup();
             }
         }

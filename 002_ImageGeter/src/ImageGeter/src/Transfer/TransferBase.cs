@@ -16,6 +16,16 @@ namespace Transfer
         protected int priority;
 
         /// <summary>
+        /// 接続先のホスト。
+        /// </summary>
+        public string Host { get { return label; } }
+
+        /// <summary>
+        /// 接続先のポート。
+        /// </summary>
+        public int Port { get { return priority; } }
+
+        /// <summary>
         /// 接続の準備ができている場合は true。
         /// </summary>
         public abstract bool IsReady { get; }

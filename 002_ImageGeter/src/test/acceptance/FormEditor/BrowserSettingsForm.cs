@@ -8,7 +8,7 @@ namespace App.Browser {
     /// ブラウザに関する設定を行うフォームを表します。
     /// </summary>
     internal class BrowserSettingsForm : App.Settings.SettingsForm {
-        private global::Binding.SettingsBinder2 _Binder;
+        private global::Settings3.SettingsBinder2 _Binder;
         private System.ComponentModel.IContainer components = null;
         private Button _BrowseBrowserButton;
         private TextBox _BrowserPathText;

@@ -562,6 +562,163 @@ namespace App.Settings {
             this.ResumeLayout(false);
         }
 
+        private System.Collections.Generic.Dictionary<Control, string> _Hints = new System.Collections.Generic.Dictionary<Control, string>();
+
+        /// <summary>
+        /// 設定の適用前に発生するイベント (Cancel で適用を中止)
+        /// </summary>
+        public event CancelEventHandler Applying {
+            add { _Applying += value; }
+            remove { _Applying -= value; }
+        }
+
+        /// <summary>
+        /// 設定が取り消された場合に発生するイベント
+        /// </summary>
+        public event EventHandler Canceled {
+            add { _Canceled += value; }
+            remove { _Canceled -= value; }
+        }
+
+        /// <summary>
+        /// コントロールのヒントを取得します。
+        /// </summary>
+        [DefaultValue( "" )]
+        public string GetHint( Control control ) {
+            string hint;
+            return _Hints.TryGetValue( control, out hint ) ? hint : string.Empty;
+        }
+
+        /// <summary>
+        /// コントロールのヒントを設定します。フォーカスやマウスが入るとヒント パネルに表示されます。
+        /// </summary>
+        public void SetHint( Control control, string hint ) {
+            if( !_Hints.ContainsKey( control ) ) {
+                control.Enter += PreventNewlineKeyDown;
+                control.MouseEnter += PreventNewlineKeyPress;
+            }
+            _Hints[control] = hint;
+        }
+
+        /// <summary>
+        /// 選択不可能なコントロールを表します (ヒントの対象外)。
+        /// </summary>
+        internal interface UnselectableControl {
+        }
+
+        /// <summary>
+        /// このフォームのフィールドが持つ設定ページのうち、他のページの子でないものを返します。
+        /// </summary>
+        private SettingPage[] CreateChildNode( TreeNodeCollection nodes ) {
+            nodes.Clear();
+            System.Collections.Generic.List<SettingPage> pages = new System.Collections.Generic.List<SettingPage>();
+            for( Type type = GetType(); type != typeof( SettingsForm ); type = type.BaseType ) {
+                foreach( System.Reflection.FieldInfo field in type.GetFields( System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly ) ) {
+                    SettingPage page = field.FieldType == typeof( SettingPage ) ? (SettingPage)field.GetValue( this ) : null;
+                    if( page != null && !pages.Contains( page ) )
+                        pages.Add( page );
+                }
+            }
+            foreach( SettingPage page in pages.ToArray() ) {
+                foreach( SettingPage child in page.Children )
+                    pages.Remove( child );
+            }
+            return pages.ToArray();
+        }
+
+        private static void CreateChildNode( TreeNodeCollection nodes, SettingPage[] pages, SettingTree owner ) {
+            foreach( SettingPage page in pages ) {
+                if( page.Enabled )
+                    nodes.Add( new SettingTreeNode( page, owner ) );
+            }
+        }
+
+        /// <summary>
+        /// フォームに置かれた設定ページをページ パネルへ移し、ツリーを作成します。
+        /// </summary>
+        private void DeliveryTreeParentPageToChildPage() {
+            foreach( Control control in new System.Collections.ArrayList( Controls ) ) {
+                if( control is PagePanel )
+                    _PagePanel.Controls.Add( control );
+            }
+            RefreshTree();
+        }
+
+        private void SynchronizeToWindow( PagePanel page ) {
+            SettingTreeNode node = FindNode( _SettingTree.Nodes, page );
+            if( node == null )
+                return;
+            ShowPage( node );
+            if( _SettingTree.SelectedNode != node )
+                _SettingTree.SelectedNode = node;
+        }
+
+        private void ShowPage( SettingTreeNode node ) {
+            _CurrentPage = node.Data.Page;
+            _CurrentPage.BringToFront();
+            _PageTitle.Text = node.Text;
+            _SettingHintText.Text = string.Empty;
+        }
+
+        private SettingTreeNode FindNode( TreeNodeCollection nodes, PagePanel page ) {
+            foreach( SettingTreeNode node in nodes ) {
+                if( node.Data.Page != null && ( page == null || node.Data.Page == page ) )
+                    return node;
+                SettingTreeNode found = FindNode( node.Nodes, page );
+                if( found != null )
+                    return found;
+            }
+            return null;
+        }
+
+        private void SynchronizeToWindow( Control control ) {
+            _SettingHintText.Text = GetHint( control );
+        }
+
+        private void SynchronizeToWindow( CancelEventArgs e ) {
+            if( _Applying != null )
+                _Applying( this, e );
+        }
+
+        /// <summary>
+        /// ウィザード: ツリー順で次の設定ページを表示します。
+        /// </summary>
+        private void SynchronizeToWindow( EventArgs e ) {
+            System.Collections.Generic.List<SettingTreeNode> order = new System.Collections.Generic.List<SettingTreeNode>();
+            CollectNodes( _SettingTree.Nodes, order );
+            int index = order.FindIndex( delegate( SettingTreeNode n ) { return n.Data.Page == _CurrentPage; } );
+            for( int i = 1; i <= order.Count; i++ ) {
+                SettingTreeNode next = order[( index + i ) % order.Count];
+                if( next.Data.Page != null ) {
+                    SynchronizeToWindow( next.Data.Page );
+                    return;
+                }
+            }
+        }
+
+        private static void CollectNodes( TreeNodeCollection nodes, System.Collections.Generic.List<SettingTreeNode> order ) {
+            foreach( SettingTreeNode node in nodes ) {
+                order.Add( node );
+                CollectNodes( node.Nodes, order );
+            }
+        }
+
+        private void SelectSettingPage( object sender, TreeViewCancelEventArgs e ) {
+            SettingTreeNode node = (SettingTreeNode)e.Node;
+            if( node.Data.Page != _CurrentPage )
+                ShowPage( node );
+        }
+
+        private void CancelSettingPage( object sender, EventArgs e ) {
+            if( _Canceled != null )
+                _Canceled( this, e );
+            DialogResult = DialogResult.Cancel;
+            IsOpen = false;
+            if( Modal == false ) {
+                Close();
+            }
+        }
+
         /// <summary>
         /// 設定ページのコントロールと見出しを保持する要素
         /// </summary>

@@ -213,6 +213,22 @@ namespace App.Controls {
             public override String ToString() {
                 return Label;
             }
+
+            public Boolean Checked {
+                get {
+                    return isChecked;
+                }
+                set {
+                    if (isChecked == value) return;
+                    isChecked = value;
+                    if (checkedChanged != null) checkedChanged(this, EventArgs.Empty);
+                }
+            }
+
+            public event EventHandler CheckedChanged {
+                add { checkedChanged += value; }
+                remove { checkedChanged -= value; }
+            }
         }
 
         private sealed class CheckItemSync {

@@ -1,0 +1,81 @@
+using Extraction;
+using Urls;
+
+namespace Models
+{
+    /// <summary>
+    /// 見つかったURLの情報を保管します。
+    /// </summary>
+    class UrlEntry
+    {
+        /// <summary>
+        /// URL
+        /// </summary>
+        public readonly UrlInfo Url;
+
+        /// <summary>
+        /// URLを見つけたルール
+        /// </summary>
+        public readonly LinkRule Origin;
+
+        /// <summary>
+        /// URLのホスト
+        /// </summary>
+        public readonly string Host;
+
+        /// <summary>
+        /// URLのパス
+        /// </summary>
+        public readonly string Path;
+
+        public int Position;
+
+        public readonly bool IsExternal;
+
+        public UrlEntry(UrlInfo e, LinkRule x, UrlInfo y)
+        {
+            this.Url = e;
+            this.Origin = x;
+            this.Host = this.Url.Host; // Host
+
+            if (Url.Scheme == System.Uri.UriSchemeHttp)
+            {
+                string 元のパス = e.PathAndQuery; // 元のURL
+                string パス = 元のパス;
+
+                // 「/../」の除去
+                while (パス.IndexOf("/../") != -1)
+                    パス = パス.Replace("/../", "/");
+
+                // 「//」の除去
+                while (パス.IndexOf("//") != -1)
+                    パス = パス.Replace("//", "/");
+
+                if (元のパス.Length != パス.Length)
+                {
+                    this.Path = パス + this.Url.Query;
+                    Url = new UrlInfo(System.Uri.UriSchemeHttp + "://" + Host + "/" + this.Path);
+                }
+                else
+                {
+                    this.Path = this.Url.PathAndQuery;
+                }
+
+                this.IsExternal = CheckExternal(y);
+            }
+        }
+
+        /// <summary>
+        /// URLが指定されたページのディレクトリの外を指しているかを返します。
+        /// </summary>
+        /// <param name="A_1">リンク元のURL</param>
+        /// <returns>外を指しているならtrue</returns>
+        private bool CheckExternal(UrlInfo A_1)
+        {
+            string target = A_1.FullUrl;
+            target = target.Substring(0, target.LastIndexOf('/') + 1);
+            string x = this.Url.FullUrl;
+            return !x.StartsWith(target);
+        }
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Http;
+using Model;
+using Network;
+using Throughput;
+using Transfer;
+using Urls;
+using Xunit;
+
+namespace Tests.Http
+{
+    public class HttpTransferTests : IDisposable
+    {
+        internal static readonly byte[] Page = Encoding.ASCII.GetBytes("<html><body>" + new string('x', 5000) + "</body></html>");
+        readonly DirectoryInfo _Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "http" + Guid.NewGuid().ToString("N")));
+
+        public void Dispose() => _Dir.Delete(true);
+
+        internal static byte[] Respond(string request)
+        {
+            string path = request.Split(' ')[1];
+            if (path.EndsWith("/length")) return TestServer.Response("200 OK", "Content-Type: text/html\r\n", Page);
+            if (path.EndsWith("/chunked"))
+            {
+                string text = Encoding.ASCII.GetString(Page);
+                string body = "bb8\r\n" + text.Substring(0, 3000) + "\r\n" + (text.Length - 3000).ToString("x") + "\r\n" + text.Substring(3000) + "\r\n0\r\n\r\n";
+                return TestServer.Response("200 OK", "Transfer-Encoding: chunked\r\n", null).Concat(Encoding.ASCII.GetBytes(body)).ToArray();
+            }
+            if (path.EndsWith("/gzip"))
+            {
+                var packed = new MemoryStream();
+                using (var gzip = new GZipStream(packed, CompressionMode.Compress)) gzip.Write(Page, 0, Page.Length);
+                return TestServer.Response("200 OK", "Content-Encoding: gzip\r\n", packed.ToArray());
+            }
+            if (path.EndsWith("/moved")) return TestServer.Response("302 Found", "Location: /length\r\n", new byte[0]);
+            if (path.EndsWith("/secret"))
+            {
+                string expected = "Authorization: Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("user:pass"));
+                return request.Contains(expected) ? TestServer.Response("200 OK", "", Page) : TestServer.Response("401 Unauthorized", "WWW-Authenticate: Basic realm=\"x\"\r\n", new byte[0]);
+            }
+            return TestServer.Response("404 Not Found", "", new byte[0]);
+        }
+
+        static HttpRequest Request(string url, TransferBase options, out TcpConnection connection)
+        {
+            connection = new TcpConnection();
+            Assert.True(connection.Connect(options.Host, options.Port, options.IsReady));
+            var request = new HttpRequest(new UrlInfo(url), null, connection);
+            Assert.Equal(ModeKind.Succeeded, request.Execute());
+            return request;
+        }
+
+        static byte[] Get(string url, TransferBase options = null)
+        {
+            var request = Request(url, options ?? new NoProxy().Resolve(new UrlInfo(url)), out TcpConnection connection);
+            var store = new InMemoryStore();
+            Assert.Equal(ModeKind.Succeeded, request.Run(store));
+            connection.Disconnect();
+            Assert.Equal(200, request.Result.Port);
+            return store.Stream.ToArray();
+        }
+
+        [Fact]
+        public void BodiesByLengthChunkedAndGzipAreRead()
+        {
+            using (var server = new TestServer(Respond))
+            {
+                foreach (var path in new[] { "/length", "/chunked", "/gzip" })
+                    Assert.Equal(Page, Get(server.Url(path)));
+                Assert.StartsWith("GET /length HTTP/1.1\r\nHost: 127.0.0.1:" + server.Port, server.Requests[0]);
+                Assert.Contains("Accept-Encoding: gzip", server.Requests[0]);
+            }
+        }
+
+        [Fact]
+        public void HostProxyGetsTheAbsoluteUrl()
+        {
+            using (var server = new TestServer(Respond))
+            {
+                var url = new UrlInfo("http://images.example/length");
+                Assert.Equal(Page, Get(url.AbsoluteUri, new HostProxy("127.0.0.1:" + server.Port).Resolve(url)));
+                Assert.StartsWith("GET http://images.example/length HTTP/1.1\r\nHost: images.example\r\n", server.Requests[0]);
+            }
+        }
+
+        FileInfo Save(TestServer server, string name, ScanMode mode)
+        {
+            string url = server.Url("/length");
+            var request = Request(url, new NoProxy().Resolve(new UrlInfo(url)), out TcpConnection connection);
+            var task = new FileStore(new FileInfo(Path.Combine(_Dir.FullName, name)), mode);
+            Assert.Equal(ModeKind.Succeeded, request.Run(task));
+            connection.Disconnect();
+            return task.IsCompleted ? null : task.OutputFile;
+        }
+
+        [Fact]
+        public void FilesAreSavedByEachSaveMode()
+        {
+            using (var server = new TestServer(Respond))
+            {
+                File.WriteAllText(Path.Combine(_Dir.FullName, "a.jpg"), "old");
+                Assert.Null(Save(server, "a.jpg", ScanMode.NoSave));
+                Assert.Equal("old", File.ReadAllText(Path.Combine(_Dir.FullName, "a.jpg")));
+                Assert.Equal("a(1).jpg", Save(server, "a.jpg", ScanMode.AddSequential).Name);
+                Assert.Equal("a(2).jpg", Save(server, "a.jpg", ScanMode.AddSequential).Name);
+                Assert.Equal("a.jpg", Save(server, "a.jpg", ScanMode.Overwrite).Name);
+                Assert.Equal(Page, File.ReadAllBytes(Path.Combine(_Dir.FullName, "a.jpg")));
+                Assert.Equal(Page, File.ReadAllBytes(Path.Combine(_Dir.FullName, "a(2).jpg")));
+            }
+        }
+
+        [Fact]
+        public void SpeedMeterCountsReceivedBytes()
+        {
+            using (var server = new TestServer(Respond))
+            {
+                long before = SpeedMeter.Instance.TotalBytes;
+                Get(server.Url("/length"));
+                Thread.Sleep(1200);
+                Assert.True(SpeedMeter.Instance.TotalBytes - before >= Page.Length);
+            }
+        }
+    }
+}
