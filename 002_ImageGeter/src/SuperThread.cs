@@ -64,7 +64,6 @@ namespace Models {
 		public FileInfo File { get { return file; } set { file = value; dirty = true; } }
 		public FileInfo SavedFile { get { return file; } set { file = value; dirty = true; } }
 		public int FrameCount;
-		public bool IsDirty { get { return dirty; } }
 
 		public void ClearDirty() {
 			this.dirty = false;

@@ -64,5 +64,19 @@ namespace Serialization {
 				File.Move(filepath,Path.Combine(dirPath,fileName + fileExt));
 
 		}
+		public string GetPath(string raw) {
+			return Path.Combine(Core.AppPaths.SettingFolder.FullName,raw);
+		}
+		public FileInfo[] GetFiles(string raw) {
+			return GetFilesSorted(GetPath(raw));
+		}
+		public void Clean(string dirPath,string raw) {
+			if(dirPath.Length == 0) {
+				foreach(FileInfo i in GetFiles(raw))
+					i.Delete();
+				return;
+			}
+			ArchiveFile(FindLatestFile(dirPath),dirPath);
+		}
 	}
 }
