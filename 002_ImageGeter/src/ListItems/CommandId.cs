@@ -2,16 +2,16 @@ namespace ListItems
 {
     enum CommandId
     {
-        Command1 = 1,
-        Command2,
-        Command3,
-        Command4,
-        Command5,
-        Command6,
-        Command7,
-        Command8,
-        Command9,
-        Command10,
+        Label = 1,
+        Title,
+        ContentLength,
+        Size,
+        Port,
+        Length,
+        Depth,
+        CompletedCount,
+        MediaType,
+        Score,
         Command11,
         Command12,
     }

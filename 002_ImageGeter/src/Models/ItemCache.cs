@@ -149,3 +149,62 @@ namespace Models
         }
     }
 }
+
+namespace Models
+{
+    partial class ItemCache
+    {
+        /// <summary>
+        /// サイトフォルダの履歴を読み込みます。保存日数を過ぎた項目は読み込まれません。
+        /// </summary>
+        public void LoadList()
+        {
+            System.Collections.Generic.Dictionary<string, QueueEntry> read = writer.ReadAll(nodeSettings.Name);
+            lock (items)
+            {
+                foreach (QueueEntry entry in read.Values)
+                    items[entry.Source.Key] = entry;
+            }
+        }
+
+        /// <summary>
+        /// 自動保存。
+        /// </summary>
+        public void SaveList(bool flag)
+        {
+            writer.Save(flag, new System.Collections.Generic.List<QueueEntry>(Snapshot), nodeSettings.Name);
+        }
+
+        /// <summary>
+        /// 直接保存。履歴ファイルをひとつにまとめます。
+        /// </summary>
+        public void SaveData(bool flag)
+        {
+            writer.Load(flag, new System.Collections.Generic.List<QueueEntry>(Snapshot), nodeSettings.Name);
+        }
+
+        public void SaveData(UrlEntry2[] entries)
+        {
+            UpdateItems(entries);
+        }
+
+        /// <summary>
+        /// 取得履歴とその保存ファイルを消します。
+        /// </summary>
+        public void ClearHistory()
+        {
+            lock (items)
+                items.Clear();
+            writer.Invalidate(nodeSettings.Name);
+        }
+
+        /// <summary>
+        /// 接続を止めたとき、履歴をひとつのファイルにまとめて保存します。
+        /// </summary>
+        public void Refresh(bool force)
+        {
+            tickCount = 0;
+            SaveData(force);
+        }
+    }
+}

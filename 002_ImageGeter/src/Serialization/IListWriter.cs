@@ -7,5 +7,7 @@ namespace Serialization
     {
         void Save(bool flag, List<QueueEntry> entries, string path);
         void Load(bool flag, List<QueueEntry> entries, string path);
+        Dictionary<string, QueueEntry> ReadAll(string raw);
+        void Invalidate(string raw);
     }
 }

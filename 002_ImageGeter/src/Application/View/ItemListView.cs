@@ -133,7 +133,7 @@ namespace ListItems {
 				if(Core.AppContext.Settings.HideFinished) {
 					List<UrlListItem> tm = new List<UrlListItem>();
 					foreach(UrlListItem em in reg) {
-						if(em.Entry.ErrorState == 0 && em.Entry.Image != null)
+						if(em.Entry.Status == 0 && em.Entry.LocalFile != null)
 							tm.Add(em);
 						else {
 							addItem.Add(em);
@@ -181,7 +181,7 @@ namespace ListItems {
 				if(updating)
 					m.Result = (IntPtr)64L;
 				else {
-					if(((Native.Header2)m.GetLParam(typeof(Native.Header2))).Code == Native.ErrorCode.CustomDraw)
+					if(((Native.Header2)m.GetLParam(typeof(Native.Header2))).Code == Native.ErrorCode.ErrorMinor)
 						Message_Notify(ref m);
 				}
 				break;
@@ -191,20 +191,43 @@ namespace ListItems {
 		}
 		void Message_Notify(ref Message m) {
 			Native.DrawState ndp = (Native.DrawState)m.GetLParam(typeof(Native.DrawState));
-			switch(ndp.Bounds.Stage) {
+			switch(ndp.Bounds.Palette) {
 			case Native.RecordKind.RecordThree:
-			case Native.RecordKind.PostErase:
+			case Native.RecordKind.RecordFour:
 				m.Result = (IntPtr)0;
 				break;
-			case Native.RecordKind.PrePaint:
+			case Native.RecordKind.RecordOne:
 				m.Result = (IntPtr)32;
 				break;
-			case Native.RecordKind.ItemPrePaint:
-				int num = (int)ndp.Bounds.ItemSpec;
+			case Native.RecordKind.RecordB:
+				int num = (int)ndp.Bounds.Count;
 				if(num < Items.Count)
 					((UrlListItem)Items[num]).BuildSubItems();
 				break;
 			}
+		}
+
+		void ControlBinder.ILayoutItem.ReadSettings(SettingsBinder binder) {
+			int[] commands = binder.readData(Name + "_Columns", new int[0]);
+			int[] order = binder.readData(Name + "_ColumnOrder", new int[0]);
+			if(commands.Length == 0)
+				return;
+			CommandId[] ids = new CommandId[commands.Length];
+			for(int i = 0;i < ids.Length;i++)
+				ids[i] = (CommandId)commands[i];
+			SetColumns(CommandColumn.CreateColumns(ids));
+			for(int i = 0;i < order.Length && i < Columns.Count;i++)
+				Columns[i].DisplayIndex = order[i];
+		}
+		void ControlBinder.ILayoutItem.WriteSettings(SettingsBinder binder) {
+			int[] commands = new int[Columns.Count];
+			int[] order = new int[Columns.Count];
+			for(int i = 0;i < commands.Length;i++) {
+				commands[i] = (int)((CommandColumn)Columns[i]).Command;
+				order[i] = Columns[i].DisplayIndex;
+			}
+			binder.writeData(Name + "_Columns", commands);
+			binder.writeData(Name + "_ColumnOrder", order);
 		}
 	}
 }

@@ -65,5 +65,31 @@ namespace Icons
             }
             return icon;
         }
+
+        /// <summary>
+        /// 指定した番号の大きいアイコンを取得します
+        /// </summary>
+        /// <param name="e">アイコンの番号</param>
+        /// <returns>アイコン。取得できなければnull</returns>
+        public Icon GetLargeIcon(int e)
+        {
+            Icon icon = null;
+            if (iconCount > 0)
+            {
+                IntPtr large = IntPtr.Zero;
+                IntPtr small = IntPtr.Zero;
+                ExtractIconEx(fileName, e, ref large, ref small, 1);
+                if (small != IntPtr.Zero)
+                {
+                    DestroyIcon(small);
+                }
+                if (!large.Equals(IntPtr.Zero))
+                {
+                    icon = (Icon)Icon.FromHandle(large).Clone();
+                    DestroyIcon(large);
+                }
+            }
+            return icon;
+        }
     }
 }

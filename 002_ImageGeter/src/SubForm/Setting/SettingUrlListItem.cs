@@ -138,6 +138,67 @@ namespace ListItems
 
         private readonly Models.UrlEntry2 urlEntry;
 
+        /// <summary>表示する項目</summary>
+        public Models.UrlEntry2 Entry
+        {
+            get { return urlEntry; }
+        }
+
+        /// <summary>列ごとに表示する値</summary>
+        public static CommandId[] ColumnCommands
+        {
+            get { return columns; }
+            set { columns = value; }
+        }
+
+        /// <summary>
+        /// 一覧の更新中は表示の更新を溜める
+        /// </summary>
+        public void UpdateState()
+        {
+            hidden = true;
+            BuildSubItems();
+        }
+
+        private void ApplyUpdate(object sender, EventArgs e)
+        {
+            if (hidden == true || subItemsBuilt == false)
+            {
+                refreshPending = true;
+                return;
+            }
+            RefreshChanged();
+        }
+
+        private void ApplyUpdate(CommandId command, string Msg)
+        {
+            int KeyIndex = Array.IndexOf(columns, command);
+            if (KeyIndex < 0)
+            {
+                return;
+            }
+            if (this.ListView != null && this.ListView.InvokeRequired == true)
+            {
+                ListView.Invoke(new KeyedMessageHandler(SetText), KeyIndex, Msg);
+            }
+            else
+            {
+                SetText(KeyIndex, Msg);
+            }
+        }
+
+        private void SetText(int KeyIndex, string Msg)
+        {
+            if (KeyIndex == 0)
+            {
+                this.Text = Msg;
+            }
+            else
+            {
+                this.SubItems[KeyIndex].Text = Msg;
+            }
+        }
+
 
         public void BuildSubItems()
         {
@@ -333,6 +394,8 @@ namespace ListItems
             switch (urlEntry.Activity)
             {
                 case UrlEntry2.ActivityState.Loading:
+                    if (urlEntry.Headers == null)
+                        break;
                     ApplyUpdate(CommandId.ContentLength, urlEntry.Headers.ContentLength.ToString());
                     ApplyUpdate(CommandId.Port, urlEntry.Headers.Port.ToString());
                     ApplyUpdate(CommandId.MediaType, urlEntry.Headers.MediaType + "/" + urlEntry.Headers.MediaSubType);

@@ -1,0 +1,36 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using Icons;
+using Icons2;
+using Xunit;
+
+namespace Tests.Icons
+{
+    public class IconTests
+    {
+        [Fact]
+        public void CatalogListsHoldTheirImagesAndLoaderGivesIconsThroughTheStandIn()
+        {
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "stubs", "seed_registry.sh")))
+                root = root.Parent;
+            Process.Start(new ProcessStartInfo("sh", "stubs/seed_registry.sh") { WorkingDirectory = root.FullName, UseShellExecute = false }).WaitForExit();
+
+            var catalog = IconCatalog.Instance;
+            Assert.Equal(4, catalog.SettingTreeImages.Images.Count);
+            Assert.Equal(6 + 2, catalog.SiteTreeImages.Images.Count);
+            Assert.Equal(25 + 1, catalog.MenuImages.Images.Count);
+            Assert.Equal(7, catalog.UrlListImages.Images.Count);
+            Assert.Equal(new Size(16, 16), IconCatalog.GetImage(IconCatalog.MenuIcon.Spare).Size);
+            Assert.NotNull(IconCatalog.GetImage(IconCatalog.PreviewIcon.SmallSize));
+            Assert.NotNull(IconCatalog.GetImage(IconCatalog.StatusIcon.Memory));
+
+            Assert.Equal(new Size(16, 16), IconLoader.GetSmallIcon("jpg").Size);
+            Assert.Equal(new Size(32, 32), IconLoader.GetLargeIcon("jpg").Size);
+            Assert.Equal(new Size(32, 32), IconLoader.GetLargeIconAt(IconLoader.IconKind.FolderOpen).Size);
+            Assert.Equal(new Size(16, 16), new IconExtractor("shell32.dll").GetIcon(3).Size);
+        }
+    }
+}
