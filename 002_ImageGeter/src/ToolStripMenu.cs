@@ -5,6 +5,7 @@ using Icons2;
 namespace MenuIcons {
 	class ButtonMenuItem: ToolStripMenuItem {
 		ToolStripButton button;
+		ToolStripMenuItem item;
 
 		public ButtonMenuItem() {
 		}
@@ -17,6 +18,41 @@ namespace MenuIcons {
 				Enabled = value;
 				if(button != null)
 					button.Enabled = value;
+				if(item != null)
+					item.Enabled = value;
+			}
+		}
+		///<summary>他のメニューに載せる同じ働きの項目</summary>
+		public ToolStripMenuItem Item {
+			get {
+				if(item == null) {
+					item = new ToolStripMenuItem(Text, Image, delegate { PerformClick(); });
+					item.Enabled = Enabled;
+					item.Checked = Checked;
+				}
+				return item;
+			}
+		}
+		///<summary>ツールバーに載せる同じ働きのボタン</summary>
+		public ToolStripButton ToolItem {
+			get {
+				if(button == null) {
+					button = new ToolStripButton(Text, Image, delegate { PerformClick(); });
+					button.Enabled = Enabled;
+					button.Checked = Checked;
+				}
+				return button;
+			}
+		}
+		///<summary>チェックされているか</summary>
+		public bool IsChecked {
+			get { return Checked; }
+			set {
+				Checked = value;
+				if(button != null)
+					button.Checked = value;
+				if(item != null)
+					item.Checked = value;
 			}
 		}
 	}

@@ -41,7 +41,7 @@ namespace App.Settings2 {
 				openBrowserMenu.SyncEnabled = false;
 				foreach(UrlListItem r in imageListBox.SelectedItems) {
 					UrlEntry2 ql = r.Entry;
-					if(ql.ErrorState == 0 && ql.Activity != UrlEntry2.ActivityState.Finished) {
+					if(ql.Status == UrlEntry2.ConnectStatus.Ready && ql.Activity != UrlEntry2.ActivityState.Finished) {
 						openBrowserMenu.SyncEnabled = true;
 						break;
 					}
@@ -55,6 +55,42 @@ namespace App.Settings2 {
 		}
 		void MenuOpeningHandler(object sender,EventArgs e) {
 			vMoveAllForward();
+		}
+
+		void InitializeComponent() {
+			openBrowserMenu = new IconMenuItem("ブラウザで開く(&B)", IconCatalog.MenuIcon.UrlConnect);
+			vMoveAllForwardMenu = new IconMenuItem("先に取得(&F)");
+			vMoveAllBackMenu = new IconMenuItem("後で取得(&L)");
+			openBrowserMenu.Click += new EventHandler(OpenBrowserClick);
+			vMoveAllForwardMenu.Click += new EventHandler(MoveAllForwardClick);
+			vMoveAllBackMenu.Click += new EventHandler(MoveAllBackClick);
+			MenuOpening += new EventHandler(MenuOpeningHandler);
+			AddItems(new ToolStripItem[] { openBrowserMenu, new ToolStripSeparator(), vMoveAllForwardMenu, vMoveAllBackMenu });
+		}
+
+		///<summary>表示するURL一覧</summary>
+		public RecordListView ListView {
+			get { return imageListBox; }
+			set { imageListBox = value; }
+		}
+
+		public ToolStripItem[] ToolStripItems {
+			get { return new ToolStripItem[] { openBrowserMenu.ToolItem }; }
+		}
+
+		///<summary>選んだ項目を取得待ちの先頭か末尾に回す</summary>
+		void MoveSelected(bool forward) {
+			float weight = forward ? float.MinValue : float.MaxValue;
+			foreach(UrlEntry2 q in imageListBox.Model.ItemsSnapshot)
+				weight = forward ? Math.Max(weight, q.Weight) : Math.Min(weight, q.Weight);
+			foreach(UrlListItem r in imageListBox.SelectedItems)
+				r.Entry.Weight = forward ? weight + 1 : weight - 1;
+		}
+		void MoveAllForwardClick(object sender,EventArgs e) {
+			MoveSelected(true);
+		}
+		void MoveAllBackClick(object sender,EventArgs e) {
+			MoveSelected(false);
 		}
 	}
 	class IconMenuItem: ButtonMenuItem {

@@ -133,7 +133,7 @@ namespace ListItems {
 				if(Core.AppContext.Settings.HideFinished) {
 					List<UrlListItem> tm = new List<UrlListItem>();
 					foreach(UrlListItem em in reg) {
-						if(em.Entry.Status == 0 && em.Entry.LocalFile != null)
+						if(em.Entry.Status == UrlEntry2.ConnectStatus.Ready && em.Entry.LocalFile != null)
 							tm.Add(em);
 						else {
 							addItem.Add(em);
@@ -216,8 +216,8 @@ namespace ListItems {
 			for(int i = 0;i < ids.Length;i++)
 				ids[i] = (CommandId)commands[i];
 			SetColumns(CommandColumn.CreateColumns(ids));
-			for(int i = 0;i < order.Length && i < Columns.Count;i++)
-				Columns[i].DisplayIndex = order[i];
+			for(int d = 0;d < order.Length && d < Columns.Count;d++)
+				Columns[Array.IndexOf(order, d)].DisplayIndex = d;
 		}
 		void ControlBinder.ILayoutItem.WriteSettings(SettingsBinder binder) {
 			int[] commands = new int[Columns.Count];

@@ -48,7 +48,7 @@ namespace App.Settings2
         /// <summary>
         /// このメニューのトップ階層にある壱メニューを取得します。
         /// </summary>
-        public ToolStripItem[] MenuItems
+        public ToolStripItem[] ToolStripItems
         {
             get 
             {
@@ -81,7 +81,7 @@ namespace App.Settings2
             this._パフォーマー設定 = パフォーマー;
 
             // 全て選択
-            this._全て選択 = new IconMenuItem("全て選択(&A)", IconCatalog.MenuIcon.全て選択);
+            this._全て選択 = new IconMenuItem("全て選択(&A)", IconCatalog.MenuIcon.AllSelect);
             this._全て選択.Click += new EventHandler(全て選択がクリックされた);
 
             this._並び替え = new IconMenuItem("並び替え(&S)");
@@ -106,7 +106,7 @@ namespace App.Settings2
             });
             
             // プレビューウィンドウ
-            this._プレビュー = new IconMenuItem("プレビューウィンドウ(&W)", IconCatalog.MenuIcon.プレビュー);
+            this._プレビュー = new IconMenuItem("プレビューウィンドウ(&W)", IconCatalog.MenuIcon.PreviewWindow);
             this._プレビュー.Click += new EventHandler(プレビューがクリックされた);
 
             this._list.AddRange(new ToolStripItem[] {
