@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests.History
 {
+    [Collection("SettingFolder")]
     public class HistoryFileTests : IDisposable
     {
         readonly string _Site = "hist" + Guid.NewGuid().ToString("N");

@@ -155,11 +155,19 @@ namespace Models
     partial class ItemCache
     {
         /// <summary>
+        /// 履歴を置くサイトフォルダ(設定フォルダからの名前。ルートは設定フォルダそのもの)
+        /// </summary>
+        string Site
+        {
+            get { return nodeSettings.Data.TreeNodeType == Model.PriorityKind.Root ? string.Empty : nodeSettings.Name; }
+        }
+
+        /// <summary>
         /// サイトフォルダの履歴を読み込みます。保存日数を過ぎた項目は読み込まれません。
         /// </summary>
         public void LoadList()
         {
-            System.Collections.Generic.Dictionary<string, QueueEntry> read = writer.ReadAll(nodeSettings.Name);
+            System.Collections.Generic.Dictionary<string, QueueEntry> read = writer.ReadAll(Site);
             lock (items)
             {
                 foreach (QueueEntry entry in read.Values)
@@ -172,7 +180,7 @@ namespace Models
         /// </summary>
         public void SaveList(bool flag)
         {
-            writer.Save(flag, new System.Collections.Generic.List<QueueEntry>(Snapshot), nodeSettings.Name);
+            writer.Save(flag, new System.Collections.Generic.List<QueueEntry>(Snapshot), Site);
         }
 
         /// <summary>
@@ -180,7 +188,7 @@ namespace Models
         /// </summary>
         public void SaveData(bool flag)
         {
-            writer.Load(flag, new System.Collections.Generic.List<QueueEntry>(Snapshot), nodeSettings.Name);
+            writer.Load(flag, new System.Collections.Generic.List<QueueEntry>(Snapshot), Site);
         }
 
         public void SaveData(UrlEntry2[] entries)
@@ -195,7 +203,7 @@ namespace Models
         {
             lock (items)
                 items.Clear();
-            writer.Invalidate(nodeSettings.Name);
+            writer.Invalidate(Site);
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace App.Settings2 {
 			vMoveAllForwardMenu.Click += new EventHandler(MoveAllForwardClick);
 			vMoveAllBackMenu.Click += new EventHandler(MoveAllBackClick);
 			MenuOpening += new EventHandler(MenuOpeningHandler);
-			AddItems(new ToolStripItem[] { openBrowserMenu, new ToolStripSeparator(), vMoveAllForwardMenu, vMoveAllBackMenu });
+			DropDownItems.AddRange(new ToolStripItem[] { openBrowserMenu, new ToolStripSeparator(), vMoveAllForwardMenu, vMoveAllBackMenu });
 		}
 
 		///<summary>表示するURL一覧</summary>

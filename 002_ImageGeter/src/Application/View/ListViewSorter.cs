@@ -6,7 +6,7 @@ namespace Sorting {
 	///<summary>列見出しのクリックで項目を並べ替える</summary>
 	class ListViewSorter<T>: IComparer where T: ListViewItem {
 		readonly ListView view;
-		int column = -1;
+		int column;
 		SortOrder order = SortOrder.Ascending;
 
 		public ListViewSorter(ListView view) {
@@ -21,8 +21,6 @@ namespace Sorting {
 		}
 
 		public int Compare(object x, object y) {
-			if(column < 0)
-				return 0;
 			string a = Text((T)x), b = Text((T)y);
 			double p, q;
 			int r = double.TryParse(a, out p) && double.TryParse(b, out q) ? p.CompareTo(q) : string.Compare(a, b, StringComparison.CurrentCulture);

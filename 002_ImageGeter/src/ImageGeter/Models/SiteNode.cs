@@ -143,4 +143,86 @@ namespace Models
 	}
 }
 
+namespace Models
+{
+	partial class SiteNode
+	{
+		SiteNode(FolderNode folder, ConnectionManager connections, SiteNode parent)
+		{
+			this.folder = folder;
+			this.connections = connections;
+			this.parent = parent;
+			children = new List<SiteNode>();
+			site = new DownloadManager(folder.Settings);
+		}
+
+		/// <summary>
+		/// フォルダの木から子ノードを作り、各サイトの履歴を読み込んで自動開始の予定を登録します。
+		/// </summary>
+		public void Restore(object state)
+		{
+			if (IsRoot)
+				site.Initialize();
+			foreach (FolderNode childFolder in folder.ChildNodes)
+			{
+				AddChild(childFolder);
+				SiteNode child = children[children.Count - 1];
+				child.Schedule();
+				child.Restore(state);
+			}
+		}
+
+		/// <summary>
+		/// 起動時の開始と開始時刻を登録します(「親の設定を使う」なら親の時刻)。
+		/// </summary>
+		void Schedule()
+		{
+			SiteNode node = this;
+			while (!node.IsRoot && node.folder.Settings.Data.UsesParentSetting_AutoStart)
+				node = node.parent;
+			connections.Scheduler.Schedule(site, node.folder.Settings.Data.AutoStartTimeList, folder.Settings.BootAutoStart);
+		}
+
+		public void AddNew(PriorityKind kind)
+		{
+			string name = "新しいサイト";
+			for (int n = 2; FolderNode.Exists(name); n++)
+				name = "新しいサイト" + n;
+			FolderNode childFolder = folder.CreateChild(name);
+			childFolder.Settings.Data.TreeNodeType = kind;
+			childFolder.Settings.Save();
+			AddChild(childFolder);
+		}
+
+		/// <summary>
+		/// 確認のうえ、接続を止めてサイトのフォルダを削除します。
+		/// </summary>
+		public void Remove(IntPtr handle)
+		{
+			if (IsRoot)
+				return;
+			string message = "サイト「" + folder.Directory.Name + "」を削除します\r\nよろしいですか？";
+			if (System.Windows.Forms.MessageBox.Show(System.Windows.Forms.Control.FromHandle(handle), message, "削除確認", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Question) != System.Windows.Forms.DialogResult.OK)
+				return;
+			connections.Disconnect(site);
+			if (!folder.Delete())
+				return;
+			parent.children.Remove(this);
+			parent.OnChildRemoved(new ChildEventArgs(this));
+		}
+
+		/// <summary>
+		/// サイト(withChildren なら配下も)の接続を始めます。resetUrls ならURL一覧を初期化してから始めます。
+		/// </summary>
+		public void Activate(bool withChildren, bool resetUrls)
+		{
+			DownloadManager[] sites = withChildren ? AllSites : new DownloadManager[] { site };
+			if (resetUrls)
+				foreach (DownloadManager s in sites)
+					s.InitializationUrlList();
+			connections.ConnectAll(sites);
+		}
+	}
+}
+
 // ========== ========== ========== ========== ==========

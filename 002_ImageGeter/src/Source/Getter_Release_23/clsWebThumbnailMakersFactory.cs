@@ -20,7 +20,7 @@ namespace Downloader
         /// </summary>
         public bool IsOverloaded
         {
-            get { return Core.AppContext.Settings.ams * 10 < jobs.Count; }
+            get { return Core.AppContext.Settings.AnalyzeQueueLimit * 10 < jobs.Count; }
         }
         private ThreadSafeQueue<ParseJob> jobs = new ThreadSafeQueue<ParseJob>();
 
@@ -73,7 +73,7 @@ namespace Downloader
                 Monitor.PulseAll(jobs);
             }
 
-            int count = jobs.Count / Core.AppContext.Settings.ams + 1;
+            int count = jobs.Count / Core.AppContext.Settings.AnalyzeQueueLimit + 1;
             lock (parsers)
             {
                 for (; parsers.Count > count; parsers.RemoveAt(parsers.Count - 1))

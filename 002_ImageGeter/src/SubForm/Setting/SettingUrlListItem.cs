@@ -147,7 +147,6 @@ namespace ListItems
         /// <summary>列ごとに表示する値</summary>
         public static CommandId[] ColumnCommands
         {
-            get { return columns; }
             set { columns = value; }
         }
 

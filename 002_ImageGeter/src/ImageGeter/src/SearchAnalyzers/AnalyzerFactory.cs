@@ -1,4 +1,5 @@
 using Filtering2;
+using Model;
 
 namespace SearchAnalyzers
 {
@@ -12,7 +13,7 @@ namespace SearchAnalyzers
         /// </summary>
         /// <param name="proc">使用するアナライザを決める設定。</param>
         /// <returns><paramref name="proc"/> に対応した <see cref="IAnalyzer"/> オブジェクト。</returns>
-        public static IAnalyzer GetAnalyzer(NodeSettings proc)
+        public static SearchAnalyzer GetAnalyzer(NodeSettings proc)
         {
             if (proc.GoogleAnalyzerEnabled)
             {

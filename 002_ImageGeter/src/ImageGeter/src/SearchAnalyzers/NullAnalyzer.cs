@@ -1,12 +1,17 @@
+using System;
+using System.Collections.Generic;
 using Extraction;
+using Models;
+using Urls;
 using Filtering2;
+using Model;
 
 namespace SearchAnalyzers
 {
     /// <summary>
     /// 他のアナライザから最初に呼び出される基本のアナライザです。
     /// </summary>
-    class NullAnalyzer : IAnalyzer
+    class NullAnalyzer : SearchAnalyzer
     {
         /// <summary>
         /// シングルトンであることを保証するためのクラス。
@@ -37,9 +42,57 @@ namespace SearchAnalyzers
         /// </summary>
         /// <param name="settings">ノードの設定。</param>
         /// <returns>このインスタンス。</returns>
-        public IAnalyzer SelectAnalyzer(NodeSettings settings)
+        public override IAnalyzer SelectAnalyzer(NodeSettings settings)
         {
             return this;
+        }
+
+        /// <summary>
+        /// 規則に合うタグから接続先を、title 要素から画像名を得ます。
+        /// </summary>
+        public override void Analyze(HtmlTokenizer content, ref List<UrlEntry> rList, ref string imgTitle, UrlInfo analyzeUrl, UrlInfo refUrl, string prefix, NodeSettings procOpt)
+        {
+            content.Tokenize();
+            UrlInfo baseUrl = analyzeUrl;
+            string title = null;
+            bool inTitle = false;
+            foreach (Token token in content.Tokens)
+            {
+                if (token.Kind == Token.TokenKind.Text)
+                {
+                    if (inTitle && title == null) title = System.Net.WebUtility.HtmlDecode(token.GetText()).Trim();
+                    continue;
+                }
+                if (token.Kind != Token.TokenKind.Tag) continue;
+                MarkupTag tag = (MarkupTag)token;
+                inTitle = tag.TagName == "title";
+                if (tag.TagName == "base" && procOpt.BaseTagAnalysis && tag.GetAttribute("href") != null)
+                {
+                    try { baseUrl = new UrlInfo(analyzeUrl, tag.GetAttribute("href").Replace("&amp;", "&")); }
+                    catch (UriFormatException) { }
+                    continue;
+                }
+                foreach (LinkRule rule in Core.AppDefaults.Rules)
+                {
+                    if (rule.TagName != tag.TagName) continue;
+                    foreach (string link in rule.ExtractUrls(tag))
+                    {
+                        // ページアンカーを除去する
+                        int anc = link.IndexOf('#');
+                        try
+                        {
+                            UrlInfo url1 = new UrlInfo(baseUrl, anc == -1 ? link : link.Substring(0, anc));
+                            if (procOpt.IsExcluded(url1) || procOpt.IsVisited(url1, prefix)) continue;
+                            UrlEntry url2 = new UrlEntry(url1, rule, refUrl);
+                            if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
+                        }
+                        catch (UriFormatException)
+                        {
+                        }
+                    }
+                }
+            }
+            if (title != null) imgTitle = title;
         }
     }
 }

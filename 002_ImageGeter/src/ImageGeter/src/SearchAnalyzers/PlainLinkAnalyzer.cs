@@ -4,10 +4,11 @@ using Models;
 using Extraction;
 using Urls;
 using Filtering2;
+using Model;
 
 namespace SearchAnalyzers
 {
-    class PlainLinkAnalyzer : IAnalyzer
+    class PlainLinkAnalyzer : SearchAnalyzer
     {
         /// <summary>
         /// シングルトンであることを保証するためのコンストラクタ。
@@ -38,7 +39,7 @@ namespace SearchAnalyzers
         /// </summary>
         /// <param name="settings">ノードの設定。</param>
         /// <returns>このインスタンス。</returns>
-        public IAnalyzer SelectAnalyzer(NodeSettings settings)
+        public override IAnalyzer SelectAnalyzer(NodeSettings settings)
         {
             return this;
         }
@@ -53,7 +54,7 @@ namespace SearchAnalyzers
         /// <param name="refUrl">参照元の URI。</param>
         /// <param name="prefix">訪問済み URI の接頭詞。</param>
         /// <param name="procOpt">データの処理を設定するオプション。</param>
-        public void Analyze(HtmlTokenizer content, ref List<UrlEntry> rList, ref string imgTitle, UrlInfo analyzeUrl, UrlInfo refUrl, string prefix, NodeSettings procOpt)
+        public override void Analyze(HtmlTokenizer content, ref List<UrlEntry> rList, ref string imgTitle, UrlInfo analyzeUrl, UrlInfo refUrl, string prefix, NodeSettings procOpt)
         {
             NullAnalyzer.Instance.Analyze(content, ref rList, ref imgTitle, analyzeUrl, refUrl, prefix, procOpt);
 
@@ -74,7 +75,7 @@ namespace SearchAnalyzers
                         UrlInfo url1 = new UrlInfo(analyzeUrl, url);
                         if (procOpt.IsExcluded(url1)) continue;
                         if (procOpt.IsVisited(url1, prefix)) continue;
-                        UrlEntry url2 = new UrlEntry(url1, AnalyzerKind.Link, refUrl);
+                        UrlEntry url2 = new UrlEntry(url1, Core.AppDefaults.Rules[0], refUrl);
                         if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
                         break;
                     }

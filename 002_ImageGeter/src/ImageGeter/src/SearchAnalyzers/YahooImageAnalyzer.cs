@@ -4,13 +4,14 @@ using Models;
 using Extraction;
 using Urls;
 using Filtering2;
+using Model;
 
 namespace SearchAnalyzers
 {
     /// <summary>
     /// Yahoo! 画像検索の検索結果ページを解析するための機能を提要します。
     /// </summary>
-    class YahooImageAnalyzer : IAnalyzer
+    class YahooImageAnalyzer : SearchAnalyzer
     {
         /// <summary>
         /// <see cref="YahooImageAnalyzer"/> クラスの新しいインスタンスを初期化します。
@@ -41,7 +42,7 @@ namespace SearchAnalyzers
         /// </summary>
         /// <param name="settings">ノードの設定。</param>
         /// <returns>選択した <see cref="IAnalyzer"/>。</returns>
-        public IAnalyzer SelectAnalyzer(NodeSettings settings)
+        public override IAnalyzer SelectAnalyzer(NodeSettings settings)
         {
             if (settings.SearchForUrlInText) return PlainLinkAnalyzer.Instance;
             return NullAnalyzer.Instance;
@@ -67,7 +68,7 @@ namespace SearchAnalyzers
         /// <param name="refUrl">参照元の URI。</param>
         /// <param name="prefix">訪問済み URI の接頭詞。</param>
         /// <param name="procOpt">データの処理を設定するオプション。</param>
-        public void Analyze(HtmlTokenizer content, ref List<UrlEntry> rList, ref string imgTitle, UrlInfo analyzeUrl, UrlInfo refUrl, string prefix, NodeSettings procOpt)
+        public override void Analyze(HtmlTokenizer content, ref List<UrlEntry> rList, ref string imgTitle, UrlInfo analyzeUrl, UrlInfo refUrl, string prefix, NodeSettings procOpt)
         {
             NullAnalyzer.Instance.Analyze(content, ref rList, ref imgTitle, analyzeUrl, refUrl, prefix, procOpt);
 
@@ -81,7 +82,7 @@ namespace SearchAnalyzers
                 for (int element = 0; element < elements.Count; ++element)
                 {
                     Token spElement = elements[element];
-                    if (spElement.Kind == TokenKind.Tag)	// <要素>かどうか
+                    if (spElement.Kind == Token.TokenKind.Tag)	// <要素>かどうか
                     {
                         MarkupTag tag = (MarkupTag)spElement;
                         if (inResult)
@@ -103,7 +104,7 @@ namespace SearchAnalyzers
                                             UrlInfo url1 = new UrlInfo(address);
                                             if (procOpt.IsExcluded(url1)) continue;
                                             if (procOpt.IsVisited(url1, prefix)) continue;
-                                            UrlEntry url2 = new UrlEntry(url1, AnalyzerKind.Link, refUrl);
+                                            UrlEntry url2 = new UrlEntry(url1, Core.AppDefaults.Rules[0], refUrl);
                                             if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
                                         }
                                     }
