@@ -121,7 +121,8 @@ namespace Tests.Http
             {
                 long before = SpeedMeter.Instance.TotalBytes;
                 Get(server.Url("/length"));
-                Thread.Sleep(1200);
+                for (int i = 0; i < 100 && SpeedMeter.Instance.TotalBytes - before < Page.Length; i++)
+                    Thread.Sleep(100);
                 Assert.True(SpeedMeter.Instance.TotalBytes - before >= Page.Length);
             }
         }

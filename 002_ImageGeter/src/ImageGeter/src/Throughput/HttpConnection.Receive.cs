@@ -113,7 +113,7 @@ namespace Throughput
 
                 DownloadTask task;
                 if (e.SavedFile != null)
-                    task = new FileStore(e.SavedFile, Settings == null ? ScanMode.Overwrite : Settings.FileUpdateType);
+                    task = new FileStore(e.SavedFile, Settings == null ? ScanMode.Overwrite : Settings.Data.FileUpdateType);
                 else
                     task = new InMemoryStore();
                 _task = task;
@@ -176,9 +176,9 @@ namespace Throughput
         /// </summary>
         string FindAuthorization(UrlInfo url)
         {
-            if (Settings == null || Settings.Authorizations == null)
+            if (Settings == null)
                 return null;
-            AuthorizationEntry entry = Settings.Authorizations.Find(url);
+            AuthorizationEntry entry = Settings.Data.FilterSettings.Find(url);
             if (entry == null)
                 return null;
             return "Basic " + Convert.ToBase64String(Encoding.Default.GetBytes(entry.UserName + ":" + entry.Password));
