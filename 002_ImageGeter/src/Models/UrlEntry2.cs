@@ -172,7 +172,7 @@ namespace Models
                 Complete(StateFlags.Stopped);
                 return true;
             }
-            if (queueEntry.AddAttempt() <= manager.FilterSettings.ErrorRetryCount)
+            if (queueEntry.AddAttempt() <= manager.FilterSettings.Data.ErrorRetryCount)
             {
                 status = ConnectStatus.Ready;
                 activity = ActivityState.Idle;
@@ -312,7 +312,7 @@ namespace Models
             }
             string[] parts = url.LocalPath.Split('/');
             string name = CleanName(Uri.UnescapeDataString(parts[parts.Length - 1]), invalid);
-            switch (s.FolderPreservationType)
+            switch (s.Data.FolderPreservationType)
             {
                 case LayoutKind.SaveFolderUrlFolderFile:
                     dir = Path.Combine(dir, CleanName(url.Host, invalid));
@@ -324,14 +324,14 @@ namespace Models
                     name = CleanName(url.Host + Uri.UnescapeDataString(url.LocalPath), invalid);
                     break;
             }
-            if (s.FileNamePreservationType == OrientationKind.UsePageTitle && !string.IsNullOrEmpty(pageTitle))
+            if (s.Data.FileNamePreservationType == OrientationKind.UsePageTitle && !string.IsNullOrEmpty(pageTitle))
                 name = CleanName(pageTitle, invalid) + Path.GetExtension(name);
             if (name.Length == 0)
                 name = "index";
             FileInfo target = new FileInfo(Path.Combine(dir, name));
             if (!target.Exists)
                 return target;
-            switch (s.FileUpdateType)
+            switch (s.Data.FileUpdateType)
             {
                 case ScanMode.Overwrite:
                     return target;
