@@ -63,7 +63,6 @@ namespace Models {
 		public int Age { get { return (int)(DateTime.Now - lastModified).TotalDays; } }
 		public FileInfo File { get { return file; } set { file = value; dirty = true; } }
 		public FileInfo SavedFile { get { return file; } set { file = value; dirty = true; } }
-		public int FrameCount;
 
 		public void ClearDirty() {
 			this.dirty = false;

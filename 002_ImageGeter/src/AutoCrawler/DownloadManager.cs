@@ -458,7 +458,7 @@ namespace Models
 
                     if (entry.Kind == 0)
                     {
-                        if (settings.Accepts(entry.Source) && (settings.Accepts(entry.FrameCount) || entry.FrameCount == 0))
+                        if (settings.Accepts(entry.Source) && (settings.Accepts(entry.Length) || entry.Length == 0))
                         {
                             if (settings.AcceptsSize(entry.Size))
                             {

@@ -207,15 +207,11 @@ namespace Models
             {
                 string text = Decode(((MemoryStream)body).ToArray());
                 analyzer.Analyze(new HtmlTokenizer(text), ref links, ref title, url, item, parent != null ? parent.Url : null, manager.FilterSettings);
-                int frames = 0;
                 for (int i = 0; i < links.Count; i++)
                 {
                     if (links[i].Position == 0)
                         links[i].Position = links.Count - i;
-                    if (links[i].Origin != null && links[i].Origin.IsEmbedded)
-                        frames++;
                 }
-                queueEntry.FrameCount = frames;
                 if (itemsHandler != null)
                     itemsHandler(this, new ItemsArgs(links.ToArray()));
             }
