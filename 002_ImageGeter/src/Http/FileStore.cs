@@ -25,22 +25,29 @@ namespace Http
         public override FileInfo OutputFile { get { return file; } }
         public override long TotalSize { get { file.Refresh(); return file.Exists ? file.Length : 0L; } }
 
+        static readonly object nameLock = new object();
+
         public override void Start()
         {
-            file.Refresh();
-            if (!file.Exists)
-                return;
-            if (mode == ScanMode.NoSave)
+            // 同じ名前を同時に選ばないよう、名前を決めたらすぐにファイルを作って確保する
+            lock (nameLock)
             {
-                skipped = true;
-            }
-            else if (mode == ScanMode.AddSequential)
-            {
-                string name = Path.GetFileNameWithoutExtension(file.Name);
-                int number = 1;
-                while (File.Exists(Path.Combine(file.DirectoryName, name + "(" + number + ")" + file.Extension)))
-                    number++;
-                file = new FileInfo(Path.Combine(file.DirectoryName, name + "(" + number + ")" + file.Extension));
+                file.Refresh();
+                if (file.Exists && mode == ScanMode.NoSave)
+                {
+                    skipped = true;
+                    return;
+                }
+                if (file.Exists && mode == ScanMode.AddSequential)
+                {
+                    string name = Path.GetFileNameWithoutExtension(file.Name);
+                    int number = 1;
+                    while (File.Exists(Path.Combine(file.DirectoryName, name + "(" + number + ")" + file.Extension)))
+                        number++;
+                    file = new FileInfo(Path.Combine(file.DirectoryName, name + "(" + number + ")" + file.Extension));
+                }
+                file.Directory.Create();
+                file.Create().Close();
             }
         }
 
