@@ -24,6 +24,11 @@ namespace MenuIcons {
 				MenuOpening(this, e);
 		}
 
+		///<summary>表示を更新する</summary>
+		protected virtual void OnRefresh(EventArgs e) {
+			OnOpening(e);
+		}
+
 		public OpeningMenuItem() {
 			DropDownOpening += new EventHandler(OnDropDownOpening);
 		}
@@ -46,7 +51,7 @@ namespace MenuIcons {
 
 		///<summary>メニューを更新する</summary>
 		void RoadMenu(ToolStripMenuItem menu) {
-			OnOpening(EventArgs.Empty);
+			OnRefresh(EventArgs.Empty);
 			if(extraMenuOwner == menu)
 				return;
 			menu.DropDownItems.AddRange(extraMenu);
@@ -55,7 +60,7 @@ namespace MenuIcons {
 
 		void RoadMenu(ContextMenuStrip menu) {
 			popupOwnerControl = menu.SourceControl;
-			OnOpening(EventArgs.Empty);
+			OnRefresh(EventArgs.Empty);
 			if(extraMenuOwner == menu)
 				return;
 			menu.Items.AddRange(extraMenu);

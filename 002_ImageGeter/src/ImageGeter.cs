@@ -98,6 +98,10 @@ namespace App.DragDrop {
 
                 this.Accept = false;
             }
+            public bool Rejected {
+                get { return !this.Accept; }
+                set { this.Accept = !value; }
+            }
         }
         /// <summary>
         /// DragDropHandler のコンストラクタです．
@@ -112,6 +116,11 @@ namespace App.DragDrop {
             this.owner = control;
             this._SelfDragDropOnly = false;
             this.owner.Disposed += new EventHandler(this.DisposedProc);
+            this.owner.MouseDown += new MouseEventHandler(this.MouseDownProc);
+            this.owner.MouseMove += new MouseEventHandler(this.MouseMoveProc);
+            this.owner.DragEnter += new DragEventHandler(this.DropEntry);
+            this.owner.DragOver += new DragEventHandler(this.DropOverEntry);
+            this.owner.DragDrop += new DragEventHandler(this.DropProc);
         }
         /// <summary>
         /// ドラッグされたデータを受け入れられるか判定します．

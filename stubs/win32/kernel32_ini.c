@@ -10,10 +10,14 @@
  */
 #include <ctype.h>
 #include <iconv.h>
+#include <pthread.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+
+/* one call at a time, as Windows serializes profile access */
+static pthread_mutex_t ini_lock = PTHREAD_MUTEX_INITIALIZER;
 
 typedef struct { char *key; char *value; } entry;
 typedef struct { char *name; entry *items; int count; } section;
@@ -158,7 +162,7 @@ static void append(char **buf, size_t *len, const char *s, int with_nul)
     if (with_nul) (*buf)[(*len)++] = 0;
 }
 
-int GetPrivateProfileString(const char *app, const char *key, const char *def,
+static int GetPrivateProfileString_locked(const char *app, const char *key, const char *def,
                             char *out, int size, const char *path)
 {
     inifile f;
@@ -191,7 +195,7 @@ int GetPrivateProfileString(const char *app, const char *key, const char *def,
     return result;
 }
 
-int GetPrivateProfileSection(const char *app, char *out, int size, const char *path)
+static int GetPrivateProfileSection_locked(const char *app, char *out, int size, const char *path)
 {
     inifile f;
     load(&f, path);
@@ -224,7 +228,7 @@ int GetPrivateProfileSection(const char *app, char *out, int size, const char *p
     return result;
 }
 
-int WritePrivateProfileString(const char *app, const char *key, const char *value, const char *path)
+static int WritePrivateProfileString_locked(const char *app, const char *key, const char *value, const char *path)
 {
     if (!app) return 0;
     inifile f;
@@ -251,7 +255,7 @@ int WritePrivateProfileString(const char *app, const char *key, const char *valu
     return ok;
 }
 
-int WritePrivateProfileSection(const char *app, const char *lines, const char *path)
+static int WritePrivateProfileSection_locked(const char *app, const char *lines, const char *path)
 {
     if (!app) return 0;
     inifile f;
@@ -273,4 +277,37 @@ int WritePrivateProfileSection(const char *app, const char *lines, const char *p
     int ok = save(&f, path);
     release(&f);
     return ok;
+}
+
+int GetPrivateProfileString(const char *app, const char *key, const char *def,
+                            char *out, int size, const char *path)
+{
+    pthread_mutex_lock(&ini_lock);
+    int r = GetPrivateProfileString_locked(app, key, def, out, size, path);
+    pthread_mutex_unlock(&ini_lock);
+    return r;
+}
+
+int GetPrivateProfileSection(const char *app, char *out, int size, const char *path)
+{
+    pthread_mutex_lock(&ini_lock);
+    int r = GetPrivateProfileSection_locked(app, out, size, path);
+    pthread_mutex_unlock(&ini_lock);
+    return r;
+}
+
+int WritePrivateProfileString(const char *app, const char *key, const char *value, const char *path)
+{
+    pthread_mutex_lock(&ini_lock);
+    int r = WritePrivateProfileString_locked(app, key, value, path);
+    pthread_mutex_unlock(&ini_lock);
+    return r;
+}
+
+int WritePrivateProfileSection(const char *app, const char *lines, const char *path)
+{
+    pthread_mutex_lock(&ini_lock);
+    int r = WritePrivateProfileSection_locked(app, lines, path);
+    pthread_mutex_unlock(&ini_lock);
+    return r;
 }

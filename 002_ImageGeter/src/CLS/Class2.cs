@@ -44,7 +44,7 @@ namespace Core
 			FileInfo exeFile = new FileInfo(Assembly.GetExecutingAssembly().Location);
 			DirectoryInfo exeDir = exeFile.Directory;
 			DirectoryInfo dataBase;
-			if (File.Exists(Path.Combine(exeDir.FullName, UserSettingFile)))
+			if (!File.Exists(Path.Combine(exeDir.FullName, UserSettingFile)))
 			{
 				AppDataFolder = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Application.ProductName));
 				dataBase = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), Application.ProductName));

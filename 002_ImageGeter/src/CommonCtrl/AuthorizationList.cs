@@ -210,7 +210,7 @@ namespace App.Authorization
 		private void _ResetListItems()
 		{
 			_DataList.Items.Clear();
-			foreach( Scheduling.AuthorizationInfo data in _Authorization.Items )
+			foreach( Scheduling.AuthorizationEntry data in _Authorization.Items )
 			{
 				_DataList.Items.Add( new AuthorizationListItem( data ) );
 			}

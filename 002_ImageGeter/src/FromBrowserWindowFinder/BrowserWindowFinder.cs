@@ -75,11 +75,74 @@ namespace BrowserWindows
                 {
                     windowHandle = hWnd;
 
-                    foundText = finder.Extract(caption);
+                    foundText = finder.ExtractKey(caption);
                     foundFinder = finder;
 
                     return false;
                 }
+            }
+            return true;
+        }
+
+        /// <summary>見つかったブラウザのタイトル</summary>
+        public string Title
+        {
+            get { return foundText; }
+        }
+
+        /// <summary>見つかったブラウザのアドレス欄のURL</summary>
+        public Uri[] Urls
+        {
+            get { return urls; }
+        }
+
+        /// <summary>検索するブラウザを追加する</summary>
+        public void AddProfiles(IFilterSource[] profiles)
+        {
+            List<IFilterSource> list = new List<IFilterSource>(finders);
+            list.AddRange(profiles);
+            finders = list.ToArray();
+        }
+
+        /// <summary>ブラウザのウィンドウを探し、アドレス欄のURLを読み出す</summary>
+        /// <returns>ブラウザが見つかればtrue</returns>
+        public bool Find()
+        {
+            foundText = string.Empty;
+            urls = new Uri[0];
+            foundFinder = null;
+            windowHandle = IntPtr.Zero;
+            EnumWindows(EnumWindowProc, IntPtr.Zero);
+            if (foundFinder == null || !IsWindow(windowHandle))
+            {
+                return false;
+            }
+
+            parentHandles = new List<IntPtr>();
+            EnumChildWindows(windowHandle, EnumChildProc, IntPtr.Zero);
+            List<Uri> found = new List<Uri>();
+            foreach (IntPtr handle in parentHandles)
+            {
+                Txt text = new Txt(MaxTextLength);
+                SendMessage(handle, WM_GETTEXT, MaxTextLength, text);
+                Uri uri;
+                if (Uri.TryCreate(text.ToString(), UriKind.Absolute, out uri))
+                {
+                    found.Add(uri);
+                }
+            }
+            urls = found.ToArray();
+            return true;
+        }
+
+        /// <summary>EnumChildWindowsのコールバック関数: アドレス欄のクラスの子ウィンドウを集める</summary>
+        private bool EnumChildProc(IntPtr hWnd, int lParam)
+        {
+            Txt name = new Txt(MaxTextLength);
+            GetClassName(hWnd, name, MaxTextLength);
+            if (foundFinder.IsFileName(name.ToString()))
+            {
+                parentHandles.Add(hWnd);
             }
             return true;
         }

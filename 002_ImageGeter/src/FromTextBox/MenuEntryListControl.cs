@@ -15,6 +15,14 @@ namespace MenuExtensionsUi
             SubItems.Add(entry.Extension);
             Checked = entry.IsSelected;
         }
+        public MenuExtensions.FileEntry Entry
+        {
+            get { return entry; }
+        }
+        public bool IsChecked
+        {
+            get { return Checked; }
+        }
     }
 
     /// <summary>リストビュー表示コントロール</summary>

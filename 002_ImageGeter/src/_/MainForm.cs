@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 
 using App.Downloads;
@@ -9,6 +10,7 @@ using Binding;
 using Core;
 using Model;
 using Tabs2;
+using AppContext = Core.AppContext;
 
 namespace Preview {
     /// <summary>
@@ -46,8 +48,8 @@ namespace Preview {
             // 設定を保存するコンポーネントを登録
             //
             _SkinConfig = new ControlBinder(AppContext.WindowStore, "PreviewWindow");
-            _SkinConfig.RegisterComponent(_View);
-            _SkinConfig.RegisterComponent(this);
+            _SkinConfig.Bind(_View);
+            _SkinConfig.Bind(this);
             _SkinConfig.Apply();
 
             //
@@ -69,7 +71,69 @@ namespace Preview {
             base.Dispose(disposing);
         }
 
+        private void InitializeComponent() {
+            _View = new PreviewPanel();
+            this.SuspendLayout();
+            //
+            // _View
+            //
+            _View.Dock = DockStyle.Fill;
+            _View.Name = "_View";
+            _View.ShowCommandButton = false;
+            _View.ShowStatusBar = true;
+            //
+            // PreviewWindow
+            //
+            this.ClientSize = new Size(480, 420);
+            this.Controls.Add(_View);
+            this.Name = "PreviewWindow";
+            this.Text = "プレビュー";
+            this.ResumeLayout(false);
+        }
+
+        protected override void OnClosed(EventArgs e) {
+            base.OnClosed(e);
+            _View.TabControl.SelectionChanged -= new GalleryPanel.SelectionHandler(_View_SelectionChanged);
+            _View.TabControl = null;
+            _Instance = null;
+        }
+
         #endregion
+        #region -- Public Methods --
+
+        /// <summary>
+        /// プレビューウィンドウが開いているかどうかを取得します。
+        /// </summary>
+        public static bool IsOpen {
+            get { return _Instance != null; }
+        }
+
+        /// <summary>
+        /// プレビューウィンドウを開きます。開いていれば前面に表示します。
+        /// </summary>
+        public static void Open(TabPanel tabPanel) {
+            if (_Instance == null) {
+                _Instance = new PreviewWindow(tabPanel);
+                _Instance.Show();
+            }
+            _Instance.Activate();
+        }
+
+        /// <summary>
+        /// 別窓ボタンの要求に応じてプレビューウィンドウを表示します。
+        /// </summary>
+        public static void UpdateVisibility(TabPanel tabPanel) {
+            if (tabPanel != null) {
+                Open(tabPanel);
+            }
+        }
+
+        #endregion
+
+        private void _View_SelectionChanged(object sender, GalleryPanel.SelectionEventArgs e = null) {
+            ThumbnailPanel _Item = (e != null) ? e.Item : _View.TabControl.GetSelectedItem();
+            this.Text = (_Item == null) ? "プレビュー" : "プレビュー - " + _Item.Item.LocalFile.Name;
+        }
     }
 
     /// <summary>
@@ -104,12 +168,61 @@ namespace Preview {
 
             #endregion
 
+            protected override void Dispose(bool disposing) {
+                AppContext.Settings.Changed -= new EventHandler(Settings_Changed);
+                base.Dispose(disposing);
+            }
+
+            /// <summary>
+            /// 表示中のアイテムを取得または設定します。
+            /// </summary>
+            public ThumbnailPanel Item {
+                get { return _Item; }
+                set {
+                    _Item = value;
+                    if (_ItemChanged != null) _ItemChanged(this, EventArgs.Empty);
+                }
+            }
+
             /// <summary>
             /// 表示中のアイテムのファイルを開きます。
             /// </summary>
             public void OpenCurrent() {
                 _Item.OpenItemFile();
             }
+
+            private void Settings_Changed(object sender, EventArgs e) {
+                if (AppContext.Settings.IsDoubleClickBinded == false) {
+                    this.ContextMenuStrip = null;
+                }
+                else if (this.ContextMenuStrip == null) {
+                    this.ContextMenuStrip = new ContextMenuStrip();
+                    FileContextMenu _MenuBuilder = new FileContextMenu();
+                    _MenuBuilder.Selection = this;
+                    _MenuBuilder.AttachToContextMenu(this.ContextMenuStrip);
+                }
+            }
+
+            #region IItemView, IContextMenuTarget members
+
+            string IItemView.SearchText {
+                get { return (_Item == null) ? String.Empty : _Item.SearchText; }
+            }
+
+            void IItemView.OpenSelected() {
+                OpenCurrent();
+            }
+
+            event EventHandler IContextMenuTarget.SelectionChanged {
+                add { _ItemChanged += value; }
+                remove { _ItemChanged -= value; }
+            }
+
+            ThumbnailPanel[] IContextMenuTarget.GetSelectedItems() {
+                return (_Item == null) ? new ThumbnailPanel[0] : new ThumbnailPanel[] { _Item };
+            }
+
+            #endregion
         }
 
         #endregion
@@ -409,6 +522,36 @@ namespace Preview {
             this.TopLevelControl.ResumeLayout();
         }
 
+        /// <summary>
+        /// 表示中のアイテムの画像をファイルから読み込み直します。
+        /// </summary>
+        private void _ReloadImage() {
+            if (_CurrentItem == null) return;
+
+            Image _OldImage = _PictureBox.Image;
+            FileInfo _File = _CurrentItem.Item.LocalFile;
+            try {
+                lock (SharedLocks.SharedLock) {
+                    _PictureBox.Image = Image.FromStream(new MemoryStream(File.ReadAllBytes(_File.FullName)));
+                }
+                _File.Refresh();
+                _FileStatusFileText.Text = _File.Name;
+                _FileStatusItemText.Text = _PictureBox.Image.Width + " × " + _PictureBox.Image.Height;
+                _FileStatusProgressPanel.Text = _File.Length.ToString("#,##0") + "byte";
+                _FileStatusMarkText.Text = _CurrentItem.Item.Label;
+                _ShowImage();
+            }
+            catch (IOException) {
+                _ShowMessage("File Not Found");
+            }
+            catch (ArgumentException) {
+                _ShowMessage("Not an Image File");
+            }
+            if (_OldImage != null && _OldImage != _PictureBox.Image) {
+                _OldImage.Dispose();
+            }
+        }
+
         private void _ShowMessage(string message) {
             _PictureBox.Visible = false;
             _PictureBox.Image = null;
@@ -427,6 +570,23 @@ namespace Preview {
         /// </summary>
         public void ClearPreview() {
             Preview(null);
+        }
+
+        /// <summary>
+        /// 指定したアイテムの画像をプレビュー表示します。
+        /// </summary>
+        public void Preview(ThumbnailPanel item) {
+            _CurrentItem = item;
+            _PictureBox.Item = item;
+            if (item != null) {
+                _ReloadImage();
+                return;
+            }
+            Image _OldImage = _PictureBox.Image;
+            _ShowMessage(String.Empty);
+            if (_OldImage != null) {
+                _OldImage.Dispose();
+            }
         }
 
         #endregion
@@ -473,6 +633,10 @@ namespace Preview {
                 this.Invoke(_Method, new object[] { sender, e });
                 return;
             }
+            _ReloadImage();
+        }
+
+        private void _PreviewPane_FileLoaded() {
             _ReloadImage();
         }
 

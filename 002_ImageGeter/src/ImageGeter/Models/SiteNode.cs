@@ -65,6 +65,11 @@ namespace Models
 			}
 		}
 
+		public FolderNode Folder
+		{
+			get { return folder; }
+		}
+
 		public ConnectionManager Store
 		{
 			get { return connections; }

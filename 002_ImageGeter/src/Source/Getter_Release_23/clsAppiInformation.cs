@@ -60,7 +60,7 @@ namespace Icons2
         private void OnMainFormResize(object e, EventArgs x)
         {
             if (mainForm.WindowState == FormWindowState.Minimized
-                && Core.AppContext.Settings.anm)
+                && Core.AppContext.Settings.InTaskTryEnable)
             {
                 mainForm.Visible = false;
                 notifyIcon.Visible = true;
@@ -88,7 +88,7 @@ namespace Icons2
         /// </summary>
         private void OnVersionMenuClick(object e, EventArgs x)
         {
-            new BrowserSettingsForm().ShowDialog(mainForm);
+            new AboutBox().ShowDialog(mainForm);
         }
 
         /// <summary>
@@ -96,9 +96,58 @@ namespace Icons2
         /// </summary>
         private void ShowMainForm()
         {
-            mainForm.Visible = true;
             mainForm.WindowState = FormWindowState.Normal;
+            mainForm.Visible = true;
             notifyIcon.Visible = false;
+        }
+    }
+}
+
+namespace Icons2
+{
+    partial class TrayHost
+    {
+        /// <summary>
+        /// 通知アイコンを表示するウインドウ
+        /// </summary>
+        public Form OwnerForm
+        {
+            get { return mainForm; }
+            set
+            {
+                if (mainForm != null) mainForm.Resize -= OnMainFormResize;
+                mainForm = value;
+                if (mainForm != null) mainForm.Resize += OnMainFormResize;
+            }
+        }
+
+        /// <summary>
+        /// 通知アイコンとメニューを作ります
+        /// </summary>
+        private void dew()
+        {
+            components = new Container();
+            notifyIcon = new NotifyIcon(components);
+            contextMenu = new ContextMenuStrip(components);
+            iconMenuItem = new IconMenuItem("ウインドウを表示(&S)", IconCatalog.MenuIcon.App);
+            windowTopMenuItem = new ToolStripMenuItem("常に手前に表示(&T)");
+            versionMenuItem = new ToolStripMenuItem("バージョン情報(&A)");
+            iconMenuItem.Font = new System.Drawing.Font(iconMenuItem.Font, System.Drawing.FontStyle.Bold);
+            iconMenuItem.Click += new EventHandler(OnShowMenuClick);
+            windowTopMenuItem.CheckOnClick = true;
+            windowTopMenuItem.CheckedChanged += delegate { mainForm.TopMost = windowTopMenuItem.Checked; };
+            versionMenuItem.Click += new EventHandler(OnVersionMenuClick);
+            contextMenu.Items.AddRange(new ToolStripItem[] { iconMenuItem, windowTopMenuItem, new ToolStripSeparator(), versionMenuItem });
+            notifyIcon.ContextMenuStrip = contextMenu;
+            notifyIcon.Icon = System.Drawing.Icon.FromHandle(((System.Drawing.Bitmap)IconCatalog.GetImage(IconCatalog.MenuIcon.App)).GetHicon());
+            notifyIcon.Text = Application.ProductName;
+            notifyIcon.DoubleClick += new EventHandler(OnNotifyIconDoubleClick);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null) components.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -19,5 +19,11 @@ namespace Tabs
             panel.Dock = DockStyle.Fill;
             this.Controls.Add(panel);
         }
+
+        private void bia()
+        {
+            this.Text = "統計";
+            this.UseVisualStyleBackColor = true;
+        }
     }
 }

@@ -191,3 +191,119 @@ namespace Layout
         }
     }
 }
+
+namespace Layout
+{
+    partial class SplitPanel
+    {
+        /// <summary>
+        /// 端に寄せて表示するコントロール
+        /// </summary>
+        public Control Sidebar
+        {
+            get { return dockedControl; }
+            set
+            {
+                if (dockedControl == value) return;
+                dockedControl = value;
+                ArrangeControls();
+            }
+        }
+
+        /// <summary>
+        /// Sidebarを寄せる位置
+        /// </summary>
+        [DefaultValue(DockStyle.Top)]
+        public DockStyle SidebarDock
+        {
+            get { return dockStyle; }
+            set
+            {
+                dockStyle = value;
+                ArrangeControls();
+            }
+        }
+
+        /// <summary>
+        /// Sidebarの表示・非表示を切り替えます（両方は隠さない）
+        /// </summary>
+        [DefaultValue(true), Browsable(false)]
+        public bool SidebarVisible
+        {
+            get { return showOnRestore; }
+            set
+            {
+                if (showOnRestore == value) return;
+                showOnRestore = value;
+                if (!value) expanded = true;
+                det();
+                OnLayoutChanged(EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Contentに残す最小サイズ
+        /// </summary>
+        [DefaultValue(25)]
+        public int PanelMinSize
+        {
+            get { return splitter.MinExtra; }
+            set { splitter.MinExtra = value; }
+        }
+
+        private bool IsVertical
+        {
+            get { return dockStyle == DockStyle.Left || dockStyle == DockStyle.Right; }
+        }
+
+        /// <summary>
+        /// 表示状態とサイズをコントロールに反映します
+        /// </summary>
+        private void det()
+        {
+            if (dockedControl == null || content == null || !Controls.Contains(content)) return;
+            SuspendLayout();
+            dockedControl.Dock = expanded ? dockStyle : DockStyle.Fill;
+            if (expanded)
+            {
+                int room = (IsVertical ? ClientSize.Width : ClientSize.Height) - splitterThickness - PanelMinSize;
+                int size = 0 < room && room < splitDistance ? Math.Max(room, SplitterMinSize) : splitDistance;
+                if (IsVertical) dockedControl.Width = size;
+                else dockedControl.Height = size;
+            }
+            dockedControl.Visible = showOnRestore;
+            splitter.Visible = showOnRestore && expanded;
+            content.Visible = expanded;
+            ResumeLayout();
+        }
+
+        /// <summary>
+        /// Splitterを動かしたときSidebarのサイズを覚える
+        /// </summary>
+        private void ben(object sender, SplitterEventArgs e)
+        {
+            splitDistance = IsVertical ? dockedControl.Width : dockedControl.Height;
+            OnLayoutChanged(EventArgs.Empty);
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            det();
+        }
+
+        void Binding.ControlBinder.ILayoutItem.ReadSettings(Binding.SettingsBinder binder)
+        {
+            SplitDistance = binder.readData(Name + "_SplitDistance", splitDistance);
+            Expanded = binder.readData(Name + "_Expanded", expanded);
+            SidebarVisible = binder.readData(Name + "_SidebarVisible", showOnRestore);
+        }
+
+        void Binding.ControlBinder.ILayoutItem.WriteSettings(Binding.SettingsBinder binder)
+        {
+            binder.writeData(Name + "_SplitDistance", splitDistance);
+            binder.writeData(Name + "_Expanded", expanded);
+            binder.writeData(Name + "_SidebarVisible", showOnRestore);
+        }
+    }
+}

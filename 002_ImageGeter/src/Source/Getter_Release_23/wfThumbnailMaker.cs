@@ -70,6 +70,62 @@ namespace App.Downloads
         }
 
         /// <summary>
+        /// サムネイルを作る対象を待ち行列に加えます
+        /// </summary>
+        public void Add(ThumbnailPanel[] items)
+        {
+            lock (syncRoot)
+            {
+                foreach (ThumbnailPanel item in items)
+                    queue.Enqueue(item);
+            }
+            HasWork = true;
+        }
+
+        /// <summary>
+        /// 止めている間はサムネイルを作らない
+        /// </summary>
+        public bool Suspended
+        {
+            set
+            {
+                waiting = value;
+                HasWork = hasWork;
+            }
+        }
+
+        /// <summary>
+        /// サムネイルを作るスレッドを終わらせます
+        /// </summary>
+        public void Clear()
+        {
+            active = false;
+            HasWork = false;
+        }
+
+        /// <summary>
+        /// 待ち行列のサムネイルを順に作るスレッドの処理
+        /// </summary>
+        private void bis()
+        {
+            active = true;
+            while (true)
+            {
+                ThumbnailPanel item;
+                lock (syncRoot)
+                {
+                    while (active && (waiting || !hasWork || queue.Count == 0))
+                        Monitor.Wait(syncRoot);
+                    if (!active)
+                        return;
+                    item = queue.Dequeue();
+                }
+                if (!item.IsDisposed)
+                    item.LoadThumbnail();
+            }
+        }
+
+        /// <summary>
         /// サムネイルを作るスレッドを動かすオブジェクト
         /// </summary>
         private static ThreadRunner runner = new ThreadRunner("ThumbnailMaker", 1);

@@ -576,6 +576,7 @@ namespace Models
             Completed = Finished,
             規可済 = Limited,
             規封 = Throttled,
+            Deleted = Limited,
         }
 
         public enum ActivityState

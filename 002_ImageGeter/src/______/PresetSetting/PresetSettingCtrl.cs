@@ -18,6 +18,47 @@ namespace Views
 			this.Init();
 		}
 
+		/// <summary>
+		/// プリセットが選ばれたときに発生します。
+		/// </summary>
+		public event SelectPresetHandler SelectPreset
+		{
+			add { m_action += value; }
+			remove { m_action -= value; }
+		}
+
+		private void Init()
+		{
+			this.actionButton = new Button();
+			this.descriptionLabel = new Label();
+			this.SuspendLayout();
+			this.actionButton.FlatStyle = FlatStyle.System;
+			this.actionButton.Location = new Point(0, 4);
+			this.actionButton.Name = "actionButton";
+			this.actionButton.Size = new Size(136, 28);
+			this.actionButton.TabIndex = 0;
+			this.descriptionLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+			this.descriptionLabel.Location = new Point(144, 4);
+			this.descriptionLabel.Name = "descriptionLabel";
+			this.descriptionLabel.Size = new Size(376, 28);
+			this.descriptionLabel.TabIndex = 1;
+			this.descriptionLabel.TextAlign = ContentAlignment.MiddleLeft;
+			this.Controls.Add(this.descriptionLabel);
+			this.Controls.Add(this.actionButton);
+			this.Name = "PresetPanel";
+			this.Size = new Size(520, 36);
+			this.ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// プリセットを適用させます。
+		/// </summary>
+		protected void ActionSource(PresetEventArgs e)
+		{
+			if (m_action != null)
+				m_action(this, e);
+		}
+
 		public class PresetEventArgs : EventArgs
 		{
 			public string Title;

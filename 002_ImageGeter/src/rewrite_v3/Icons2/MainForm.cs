@@ -21,6 +21,7 @@ using Tabs2;
 using App.TreeItems;
 using Urls;
 using Settings3;
+using Binding;
 
 namespace Icons2 {
 	partial class MainForm : Form {
@@ -50,6 +51,7 @@ namespace Icons2 {
 			siteTreeView.RootNode = rootNode;
 			imagePanel.TabControl = thumbnailTab;
 			binder = new ControlBinder( Core.AppContext.WindowStore, "MainWindow" );
+			binder.Bind( mainPanel );
 			binder.Bind( urls );
 			binder.Bind( siteViewPanel );
 			binder.Bind( thumbnailPanel );
@@ -64,6 +66,7 @@ namespace Icons2 {
 					new ToolStrip[] { siteConnectToolBar },
 				},
 				this.toolStripContainer.TopToolStripPanel );
+			binder.Apply();
 		}
 		private void ArrangeToolStrips( ToolStrip[][] toolstrips, ToolStripPanel panel ) {
 			foreach( ToolStrip[] column in toolstrips )  {
@@ -137,6 +140,7 @@ namespace Icons2 {
 		}
 		private void Binder_Loaded( object sender, EventArgs e ) {
 			LayoutState m = new LayoutState();
+			m.SiteListVisible = this.mainPanel.SidebarVisible;
 			m.UrlListVisible = this.siteViewPanel.SidebarVisible;
 			m.ThumbnailsVisible = this.siteViewPanel.Expanded;
 			m.PreviewVisible = this.thumbnailPanel.Expanded;
@@ -179,6 +183,53 @@ namespace Icons2 {
 		private void OptionMenu_Selected( object sender, EventArgs e ) {
 			new BrowserSettingsForm().ShowDialog( this.TopLevelControl );
 		}
+		private void RootNode_ChildRemoved( object sender, SiteNode.ChildEventArgs e ) {
+			if( Array.IndexOf( e.Node.AllSites, this.manager ) < 0 ) { return; }
+			this.manager = null;
+			UpdateManagerView();
+		}
+		private void UpdateManagerView() {
+			if( this.siteViewPanel.SidebarVisible ) { this.urls.Model = this.manager; }
+			else { this.urls.Model = null; }
+			if( (this.siteViewPanel.Expanded) || (PreviewWindow.IsOpen) ) { this.thumbnailTab.Manager = this.manager; }
+			else { this.thumbnailTab.Manager = null; }
+			this.siteConnectToolBar.CurrentSite = this.manager;
+			this.siteStatus.SetStatusText( this.manager == null ? string.Empty : this.manager.FilterSettings.Name );
+			this.siteStatus.UpdateCounts( this.manager == null ? new DownloadManager.QueueCounts() : this.manager.Counts );
+		}
+		private void ProgressTimer_Tick( object sender, EventArgs e ) {
+			totalStatus.UpdateCounts( DownloadManager.QueueCounts.Sum( rootNode.AllSites ) );
+			if( this.manager != null ) { siteStatus.UpdateCounts( this.manager.Counts ); }
+		}
+		private void StatusBarTimer_Tick( object sender, EventArgs e ) {
+			foreach( DownloadManager site in rootNode.AllSites ) {
+				if( !site.IsIdle && DateTime.Now < timeoutAt ) { return; }
+			}
+			statusBarTimer.Enabled = false;
+			refreshTimer.Enabled = false;
+			progressTimer.Enabled = false;
+			FileWatcher.Instance.IsWatching = false;
+			binder.Save();
+			Core.AppContext.SaveAll();
+			this.Closing -= new System.ComponentModel.CancelEventHandler( this.MainForm_Closing );
+			this.Close();
+		}
 
+	}
+}
+namespace Models {
+	partial class DownloadManager {
+		public partial class QueueCounts {
+			///<summary>サイトの件数を合計します</summary>
+			public static QueueCounts Sum( DownloadManager[] sites ) {
+				QueueCounts total = new QueueCounts();
+				foreach( DownloadManager site in sites ) {
+					QueueCounts c = site.Counts;
+					total.waiting += c.waiting; total.active += c.active; total.paused += c.paused; total.failed += c.failed;
+					total.stopped += c.stopped; total.removed += c.removed; total.completed += c.completed; total.errors += c.errors;
+				}
+				return total;
+			}
+		}
 	}
 }

@@ -128,7 +128,7 @@ namespace App.DragDrop
 		{
 			public readonly TreeNode TargetNode;
 
-			public NodeDragDropArgs(DragDropHandler.DragDataEventArgs e, TreeNode x) : base(e, e.Effects, e.DataFormat)
+			public NodeDragDropArgs(DragDropHandler.DragDataEventArgs e, TreeNode x) : base(e, e.DroppedObject, e.TypeName)
 			{
 				TargetNode = x;
 			}

@@ -26,6 +26,34 @@ namespace App.Settings2
 		public DownloadManager CurrentSite
 		{
 			get { return currentSite; }
+			set
+			{
+				currentSite = null;
+				_ConnectionCount.Enabled = _ConnectionLimiter.Enabled = value != null;
+				_ConnectionCount.Value = value == null ? 0m : value.FilterSettings.MaxConnectionCount;
+				_ConnectionLimiter.Checked = value != null && value.FilterSettings.ConnectionCountLimiter;
+				currentSite = value;
+			}
+		}
+
+		/// <summary>
+		/// サイトの最大コネクション数を保存する
+		/// </summary>
+		void OnConnectionCountChanged(object sender, EventArgs e)
+		{
+			if (currentSite == null) return;
+			currentSite.FilterSettings.Data.MaxConnectionCount = (int)_ConnectionCount.Value;
+			currentSite.FilterSettings.Save();
+		}
+
+		/// <summary>
+		/// サイトの接続数制限の有無を保存する
+		/// </summary>
+		void OnConnectionLimiterCheckedChanged(object sender, EventArgs e)
+		{
+			if (currentSite == null) return;
+			currentSite.FilterSettings.Data.ConnectionCountLimiter = _ConnectionLimiter.Checked;
+			currentSite.FilterSettings.Save();
 		}
 
 		protected override void OnItemsClearing(EventArgs e)

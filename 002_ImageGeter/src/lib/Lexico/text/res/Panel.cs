@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 
 using App.Settings2;
@@ -97,10 +98,21 @@ namespace App.Downloads {
 
         public bool IsVisible {
             get { return _IsVisible; }
+            set {
+                _IsVisible = value;
+                Suspended = !value;
+            }
         }
 
         public ThumbnailPanel FocusedItem {
-            get;
+            get {
+                foreach (ThumbnailPanel _Item in this.Controls) {
+                    if (_Item.Hovered) {
+                        return _Item;
+                    }
+                }
+                return null;
+            }
         }
 
         #endregion
@@ -197,8 +209,104 @@ namespace App.Downloads {
             this.ResumeLayout();
         }
 
+        /// <summary>
+        /// 選択されているアイテムを返します。
+        /// </summary>
+        public ThumbnailPanel[] GetSelectedItems() {
+            List<ThumbnailPanel> _Items = new List<ThumbnailPanel>();
+            foreach (ThumbnailPanel _Item in this.Controls) {
+                if (_Item.Selected) {
+                    _Items.Add(_Item);
+                }
+            }
+            return _Items.ToArray();
+        }
+
+        event EventHandler IContextMenuTarget.SelectionChanged {
+            add { StateChanged += value; }
+            remove { StateChanged -= value; }
+        }
+
+        /// <summary>
+        /// すべてのアイテムを選択します。
+        /// </summary>
+        public void SelectAll() {
+            foreach (ThumbnailPanel _Item in this.Controls) {
+                _Item.Selected = true;
+            }
+            OnStateChanged(EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// 指定位置のアイテムだけを選択してフォーカスを移します。
+        /// </summary>
+        public bool SelectItem(Int32 index) {
+            if (index < 0 || this.Controls.Count <= index) {
+                return false;
+            }
+            ThumbnailPanel _NewCell = (ThumbnailPanel)this.Controls[index];
+            foreach (ThumbnailPanel _Item in this.Controls) {
+                _Item.Hovered = false;
+                _Item.Selected = false;
+            }
+            _NewCell.Hovered = true;
+            _NewCell.Selected = true;
+            _OldCell = _NewCell;
+            this.ScrollControlIntoView(_NewCell);
+            OnSelectionChanged(new SelectionEventArgs(_NewCell));
+            OnStateChanged(EventArgs.Empty);
+            return true;
+        }
+
+        #endregion
+        #region -- Private Methods --
+
+        /// <summary>
+        /// パネルの幅に合わせてアイテムを並べます。
+        /// </summary>
+        private void _UpdateLayout() {
+            Int32 _Columns = Math.Max(1, this.ClientSize.Width / ThumbnailPanel.ItemWidth);
+            Point _Origin = this.AutoScrollPosition;
+            for (Int32 _Index = 0; _Index < this.Controls.Count; _Index++) {
+                this.Controls[_Index].Location = new Point(_Origin.X + _Index % _Columns * ThumbnailPanel.ItemWidth, _Origin.Y + _Index / _Columns * ThumbnailPanel.ItemHeight);
+            }
+        }
+
         #endregion
         #region -- Protected Members --
+
+        protected override bool IsInputKey(Keys keyData) {
+            switch (keyData & Keys.KeyCode) {
+                case Keys.Left:
+                case Keys.Right:
+                case Keys.Up:
+                case Keys.Down:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e) {
+            base.OnKeyDown(e);
+            if (_Menu != null) {
+                _Menu.HandleKeyDown(e);
+            }
+            Int32 _Columns = Math.Max(1, this.ClientSize.Width / ThumbnailPanel.ItemWidth);
+            Int32 _Index = this.Controls.IndexOf(this.FocusedItem);
+            switch (e.KeyCode) {
+                case Keys.Left: SelectItem(_Index - 1); break;
+                case Keys.Right: SelectItem(_Index + 1); break;
+                case Keys.Up: SelectItem(_Index - _Columns); break;
+                case Keys.Down: SelectItem(_Index + _Columns); break;
+                case Keys.Home: SelectItem(0); break;
+                case Keys.End: SelectItem(this.Controls.Count - 1); break;
+                case Keys.Enter:
+                    if (this.FocusedItem != null) {
+                        this.FocusedItem.OpenItemFile();
+                    }
+                    break;
+            }
+        }
 
         protected override void OnSizeChanged(EventArgs e) {
             base.OnSizeChanged(e);
@@ -311,6 +419,26 @@ namespace App.Downloads {
                     break;
             }
             OnStateChanged(EventArgs.Empty);
+        }
+
+        private void ViewItem_MouseMove(object sender, MouseEventArgs e) {
+            if (e.Button != MouseButtons.Left || Control.ModifierKeys != Keys.None) {
+                return;
+            }
+            if (Math.Abs(e.X - _MouseX) < _CHANGE && Math.Abs(e.Y - _MouseY) < _CHANGE) {
+                return;
+            }
+            System.Collections.Specialized.StringCollection _Files = new System.Collections.Specialized.StringCollection();
+            foreach (ThumbnailPanel _Item in GetSelectedItems()) {
+                if (_Item.Item.LocalFile != null && _Item.Item.LocalFile.Exists) {
+                    _Files.Add(_Item.Item.LocalFile.FullName);
+                }
+            }
+            if (_Files.Count != 0) {
+                DataObject _Data = new DataObject();
+                _Data.SetFileDropList(_Files);
+                this.DoDragDrop(_Data, DragDropEffects.Copy);
+            }
         }
 
         private void ViewItem_MouseUp(object sender, MouseEventArgs e) {

@@ -375,6 +375,55 @@ namespace Tabs
 
 		}
 
+		/// <summary>
+		/// 今回(URL一覧)・履歴(それ以前の取得)・全体の件数と容量を表示します。
+		/// </summary>
+		public void UpdateData()
+		{
+			UrlEntry2[] items = SC.ItemsSnapshot;
+			System.Collections.Generic.HashSet<string> current = new System.Collections.Generic.HashSet<string>();
+			int saved = 0, notSaved = 0, errors = 0, savedH = 0, notSavedH = 0;
+			long size = 0, sizeH = 0;
+			foreach (UrlEntry2 item in items)
+			{
+				current.Add(item.Entry.Source.Key);
+				if ((item.State & (UrlEntry2.StateFlags.Failed | UrlEntry2.StateFlags.Error)) != 0)
+					errors++;
+				if (item.LocalFile != null)
+				{
+					saved++;
+					size += item.Entry.Length;
+				}
+				else if (item.IsFinished)
+					notSaved++;
+			}
+			foreach (QueueEntry entry in SC.Store.Snapshot)
+			{
+				if (current.Contains(entry.Source.Key))
+					continue;
+				if (entry.SavedFile != null)
+				{
+					savedH++;
+					sizeH += entry.Length;
+				}
+				else if (entry.Kind == QueueEntry.EntryKind.Completed)
+					notSavedH++;
+			}
+			_UrlCount.Text = items.Length.ToString();
+			_SaveFileCount.Text = saved.ToString();
+			_NoFileSaveCount.Text = notSaved.ToString();
+			_ErrorCount.Text = errors.ToString();
+			_SaveFileSize.Text = (size / 1024).ToString("#,0") + "KB";
+			_SaveFileCountH.Text = savedH.ToString();
+			_NoFileSaveCountH.Text = notSavedH.ToString();
+			_SaveFileSizeH.Text = (sizeH / 1024).ToString("#,0") + "KB";
+			_SaveFileCountT.Text = (saved + savedH).ToString();
+			_NoFileSaveCountT.Text = (notSaved + notSavedH).ToString();
+			_SaveFileSizeT.Text = ((size + sizeH) / 1024).ToString("#,0") + "KB";
+			_DataFileRate.Text = items.Length == 0 ? "0%" : (saved * 100 / items.Length).ToString() + "%";
+			MakeDate.Text = SC.FilterSettings.Data.MakeDate.ToString();
+		}
+
 	}
 }
 

@@ -5,6 +5,7 @@ using App.Authorization;
 using App.Controls;
 using App.Settings;
 using Filtering2;
+using Model;
 using Settings3;
 using Views;
 using Views2;
@@ -151,6 +152,26 @@ namespace App.Browser
             public SaveFolderBinding(String name, CheckDataList.CheckDataItem item) : base(name)
             {
                 this.item = item;
+            }
+
+            public override void SetValue(Object value)
+            {
+                item.Checked = (Boolean)value;
+            }
+
+            public override Object GetValue()
+            {
+                return item.Checked;
+            }
+
+            public override Boolean SupportsType(Type type)
+            {
+                return type == typeof(Boolean);
+            }
+
+            public override Boolean OwnsControl(Object control)
+            {
+                return Object.ReferenceEquals(item, control);
             }
         }
 

@@ -304,6 +304,18 @@ namespace App.Downloads {
         private delegate void TooltipUpdater(Control control, String caption);
         #endregion
 
+        #region IItemView
+        public String SearchText
+        {
+            get { return item.Label; }
+        }
+
+        public void OpenSelected()
+        {
+            this.OpenItemFile();
+        }
+        #endregion
+
         #region GDI+から中断のコールバック実装
         public Boolean CanCancelThumbnail()
         {
@@ -362,7 +374,7 @@ namespace App.Downloads {
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (item.Kind == UrlEntry2.EntryKind.Normal)
+            if (item.Kind == UrlEntry2.RootKind.Child)
             {
                 frameRenderer.Draw(e.Graphics, (thumbnail == null) ? false : true, selected, hovered, normalBrush);
             }

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using App.Settings;
 using Filtering2;
+using Model;
 using Settings3;
 using Tabs;
 
@@ -64,7 +65,7 @@ namespace App.Browser {
 
             //ProxySetting_r1a
             this.ProxySetting_r1a = new SettingsBinder2(typeof(ProxySettings));
-            this.ProxySetting_r1a.Add(new SettingsBinder2.RadioGroupBinding<ImageFormat>("ProxySelect", new RadioButton[] { this.ProxyRader_ShortCut, ProxyRader_Custom, this.ProxyRader_IEPref }, new ImageFormat[] { ImageFormat.ShortCut, ImageFormat.Custom, ImageFormat.IESetting }));
+            this.ProxySetting_r1a.Add(new SettingsBinder2.RadioGroupBinding<ImageFormat>("ProxySelect", new RadioButton[] { this.ProxyRader_ShortCut, ProxyRader_Custom, this.ProxyRader_IEPref }, new ImageFormat[] { ImageFormat.None, ImageFormat.Open, ImageFormat.List }));
             this.ProxySetting_r1a.Add(new SettingsBinder2.TextBoxBinding("ProxyHost", this.ProxyURlTB));
             this.ProxySetting_r1a.Add(new SettingsBinder2.TrackBarBinding("ProxyConnectFrequency", ConnectFrequency));
         }

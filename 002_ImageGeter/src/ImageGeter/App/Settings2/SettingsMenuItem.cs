@@ -5,7 +5,7 @@ namespace App.Settings2
         IconMenuItem settingsItem;
 
         [System.ComponentModel.Browsable(false)]
-        public System.Windows.Forms.ToolStripItem[] ChildItems
+        public System.Windows.Forms.ToolStripItem[] ToolStripItems
         {
             get
             {

@@ -1,0 +1,52 @@
+using System;
+using System.Windows.Forms;
+using Icons2;
+using MenuIcons;
+
+namespace App.Settings2
+{
+	/// <summary>
+	/// ヘルプとバージョン情報のメニュー
+	/// </summary>
+	class HelpMenuItem : ToolStripMenuItem, IMenuBuilder
+	{
+		IconMenuItem helpItem;
+		IconMenuItem aboutItem;
+
+		public HelpMenuItem()
+		{
+			helpItem = new IconMenuItem("ヘルプ(&H)", IconCatalog.MenuIcon.Help);
+			aboutItem = new IconMenuItem("バージョン情報(&A)", IconCatalog.MenuIcon.App);
+			helpItem.Click += HelpClick;
+			aboutItem.Click += AboutClick;
+			DropDownItems.AddRange(new ToolStripItem[] { helpItem, new ToolStripSeparator(), aboutItem });
+		}
+
+		public ToolStripItem[] ToolStripItems
+		{
+			get { return new ToolStripItem[] { helpItem.ToolItem }; }
+		}
+
+		void HelpClick(object sender, EventArgs e)
+		{
+			Core.ProcessLauncher.OpenUrl(Core.AppPaths.HelpFile.FullName);
+		}
+
+		void AboutClick(object sender, EventArgs e)
+		{
+			using (Form dialog = new Form())
+			{
+				AboutBox about = new AboutBox();
+				dialog.Text = "バージョン情報";
+				dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
+				dialog.MaximizeBox = false;
+				dialog.MinimizeBox = false;
+				dialog.ShowInTaskbar = false;
+				dialog.StartPosition = FormStartPosition.CenterParent;
+				dialog.ClientSize = about.Size;
+				dialog.Controls.Add(about);
+				dialog.ShowDialog(Form.ActiveForm);
+			}
+		}
+	}
+}

@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using App.Settings;
+using Core;
+using Model;
+using Views;
+
+namespace App.Browser {
+    partial class SiteSettingsPanel : SettingsForm {
+        /// <summary>
+        /// サイトの設定を読み込んで開きます。OKでサイトの設定に書き戻し、DownLoadSetting.iniに保存します。
+        /// </summary>
+        public SiteSettingsPanel(FolderNode node) {
+            InitializeComponent();
+            InitializeBindings();
+            _folderNode = node;
+            _downloadSettings = node.Settings.Data;
+            projNameTxb.Text = _downloadSettings.Name;
+            optionTxb.Text = _downloadSettings.DefaultReferer;
+            stateFlag1 = _downloadSettings.GoogleAnalyzer;
+            stateFlag2 = _downloadSettings.YahooAnalyzer;
+            dataGridSettings_SiteUrl_r1a.Bind(_downloadSettings);
+            ProxySetting_r1a.Bind(_downloadSettings.ProxySettings);
+            authorizationList.Authorizations = _downloadSettings.FilterSettings;
+            FindConditions conditions = new FindConditions();
+            conditions.CopyFrom(_downloadSettings.AuthSettings);
+            findConditionEditor.Conditions = conditions;
+            foreach (CheckBox box in parentBoxes) {
+                box.Visible = !node.IsRoot;
+                ApplyParentSetting(box);
+            }
+            _siteUrls = _downloadSettings.SiteUrl;
+        }
+
+        protected override void OnApplied(EventArgs e) {
+            dataGridSettings_SiteUrl_r1a.Load(_downloadSettings);
+            ProxySetting_r1a.Load(_downloadSettings.ProxySettings);
+            foreach (Scheduling.AuthorizationEntry entry in _downloadSettings.FilterSettings.Items) {
+                _downloadSettings.FilterSettings.RemoveRequest(entry);
+            }
+            _downloadSettings.FilterSettings.Add(authorizationList.Authorizations);
+            _downloadSettings.AuthSettings.CopyFrom(findConditionEditor.Conditions);
+            _downloadSettings.DefaultReferer = optionTxb.Text;
+            _downloadSettings.GoogleAnalyzer = stateFlag1;
+            _downloadSettings.YahooAnalyzer = stateFlag2;
+            _siteUrls = _downloadSettings.SiteUrl;
+            String name = AppPaths.SanitizeFileName(projNameTxb.Text);
+            if (!_folderNode.IsRoot && name.Length != 0 && name != _folderNode.Directory.Name && !FolderNode.Exists(name)) {
+                _folderNode.Rename(name);
+                _downloadSettings.Name = name;
+            }
+            _folderNode.Settings.Save();
+            base.OnApplied(e);
+        }
+
+        /// <summary>
+        /// 「親の設定を使う」がチェックされている間、同じグループの項目を使えなくします。
+        /// </summary>
+        private void ApplyParentSetting(CheckBox box) {
+            foreach (Control control in box.Parent.Controls) {
+                if (control != box) control.Enabled = !box.Checked;
+            }
+        }
+
+        /// <summary>
+        /// 保存先のフォルダが絶対パスとして使えるかを調べます。
+        /// </summary>
+        private Boolean CheckSavePath() {
+            String path = _ancestorFolderTxb.Text;
+            try {
+                if (path.Length != 0 && Path.IsPathRooted(path) && Path.GetFullPath(path).Length != 0) return true;
+            } catch (ArgumentException) {
+            } catch (NotSupportedException) {
+            } catch (PathTooLongException) {
+            }
+            MessageBox.Show("保存先のフォルダの記述が不適切です。\r\n「" + path + "」", "入力エラー");
+            return false;
+        }
+
+        /// <summary>
+        /// プリセットの値をコントロールに設定します。
+        /// </summary>
+        private void preset_SelectPreset(Object sender, PresetPanel.PresetEventArgs e) {
+            if (e.Title != null) projNameTxb.Text = e.Title;
+            allwaysPboss.Strings = e.Urls;
+            dataGridSettings_SiteUrl_ListLookState = true;
+            _internalPageMaxLinkNum.Value = e.SearchDepth;
+            outsideAnalisys_MaxLinkNum.Value = e.ConnectionCount;
+            _NoDownLoadURLState.Checked = !e.AllowPageLink;
+            FrameIsInSite.Checked = e.AllowFrameLink;
+            ErrorReTry_Limit.Value = e.ErrorRetryCount;
+            _FileSizeLower.Value = e.MinDataSize / 1024;
+            _FileSizeUpper.Value = e.MaxDataSize / 1024;
+            SelectCancelBanner.Checked = e.BannerCancel;
+            _CancelBannerLowerwRatio.Value = (Decimal)e.BannerRatio;
+            Save_DateFolder.Checked = e.DateOnSaveFolder;
+            limitsFileSpinner_width.Value = e.MinSize.Width;
+            limitsFileSpinner_height.Value = e.MinSize.Height;
+            _NoDownLoadUrl.Strings = e.SiteFilters;
+            FindConditions conditions = new FindConditions();
+            conditions.Entries = new ParserBase[] { ParserBase.Create(String.Join(";", e.ExtensionFilters), FilterKind.Exact) };
+            findConditionEditor.Conditions = conditions;
+            stateFlag1 = sender is GooglePresetPanel;
+            stateFlag2 = sender is YahooPresetPanel;
+            foreach (CheckBox box in new CheckBox[] { limits_is_valuate, is_strboryr, files_is_parented, files_is_image, files_is_folder }) {
+                box.Checked = false;
+            }
+        }
+    }
+}
