@@ -42,12 +42,12 @@ namespace Tests.SiteDialog
         static object[] Values(object o) => o.GetType().GetFields().Where(f => f.IsDefined(typeof(global::Binding.SettingAttribute), false))
             .Select(f => f.GetValue(o) is Array a ? string.Join("|", a.Cast<object>()) : f.GetValue(o)).ToArray();
 
-        static void Answer<T>(Action<T> action) where T : Form
+        static void Answer<T>(Action<T> action, Type owner = null) where T : Form
         {
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (o, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !(f is SiteSettingsPanel));
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (owner == null || f.GetType().DeclaringType == owner));
                 if (form == null) return;
                 timer.Stop();
                 action(form);
@@ -100,14 +100,14 @@ namespace Tests.SiteDialog
             SiteSettingsPanel dialog = new SiteSettingsPanel(Site());
             Find<StringListControl>(dialog, "allwaysPboss").Strings = new[] { "127.0.0.1/no-scheme" };
             string message = null;
-            Answer<Form>(f => { message = f.Controls.Cast<Control>().Select(c => c.Text).FirstOrDefault(t => t.Contains("URL")) ?? f.Text; f.Close(); });
+            Answer<Form>(f => { message = f.Controls.Cast<Control>().Select(c => c.Text).FirstOrDefault(t => t.Contains("URL")) ?? f.Text; f.Close(); }, typeof(MessageBox));
             Ok(dialog);
             Assert.False(dialog.Accepted);
             Assert.True(dialog.Visible);
             Assert.NotNull(message);
             Find<StringListControl>(dialog, "allwaysPboss").Strings = new[] { "http://127.0.0.1/" };
             Find<TextBox>(dialog, "_ancestorFolderTxb").Text = "relative";
-            Answer<Form>(f => f.Close());
+            Answer<Form>(f => f.Close(), typeof(MessageBox));
             Find<Button>(dialog, "_OK").PerformClick();
             Application.DoEvents();
             Assert.False(dialog.Accepted);

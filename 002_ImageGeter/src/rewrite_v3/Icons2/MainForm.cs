@@ -209,6 +209,7 @@ namespace Icons2 {
 			refreshTimer.Enabled = false;
 			progressTimer.Enabled = false;
 			FileWatcher.Instance.IsWatching = false;
+			FileWatcher.Instance.Changed -= new FileWatcher.FileChangedHandler( this.FileWatcher_Changed );
 			binder.Save();
 			Core.AppContext.SaveAll();
 			this.Closing -= new System.ComponentModel.CancelEventHandler( this.MainForm_Closing );
