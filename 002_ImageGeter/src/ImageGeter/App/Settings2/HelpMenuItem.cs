@@ -18,6 +18,7 @@ namespace App.Settings2
 			helpItem = new IconMenuItem("ヘルプ(&H)", IconCatalog.MenuIcon.Help);
 			aboutItem = new IconMenuItem("バージョン情報(&A)", IconCatalog.MenuIcon.App);
 			helpItem.Click += HelpClick;
+			helpItem.SyncEnabled = Core.AppPaths.HelpFile.Exists;
 			aboutItem.Click += AboutClick;
 			DropDownItems.AddRange(new ToolStripItem[] { helpItem, new ToolStripSeparator(), aboutItem });
 		}
