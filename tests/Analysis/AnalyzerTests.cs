@@ -79,8 +79,7 @@ namespace Tests.Analysis
         {
             DirectoryInfo files = _Dir.CreateSubdirectory("files");
             foreach (string name in new[] { "cat1.jpg", "cat2.png", "dog.jpg" }) File.WriteAllText(Path.Combine(files.FullName, name), name);
-            string root = Path.GetDirectoryName(typeof(AnalyzerTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(root, "stubs", "search", "search_server.py"))) root = Path.GetDirectoryName(root);
+            string root = Repository.Root;
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;

@@ -13,10 +13,7 @@ namespace Tests.Icons
         [Fact]
         public void CatalogListsHoldTheirImagesAndLoaderGivesIconsThroughTheStandIn()
         {
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "stubs", "seed_registry.sh")))
-                root = root.Parent;
-            Process.Start(new ProcessStartInfo("sh", "stubs/seed_registry.sh") { WorkingDirectory = root.FullName, UseShellExecute = false }).WaitForExit();
+            Repository.SeedRegistry();
 
             var catalog = IconCatalog.Instance;
             Assert.Equal(4, catalog.SettingTreeImages.Images.Count);

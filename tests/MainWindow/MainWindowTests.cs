@@ -23,10 +23,7 @@ namespace Tests.MainWindow
     {
         public MainWindowTests()
         {
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "stubs", "seed_registry.sh")))
-                root = root.Parent;
-            Process.Start(new ProcessStartInfo("sh", "stubs/seed_registry.sh") { WorkingDirectory = root.FullName, UseShellExecute = false }).WaitForExit();
+            Repository.SeedRegistry();
         }
 
         static T Field<T>(object target, string name)

@@ -27,10 +27,7 @@ namespace Tests.Preview
 
         static PreviewTests()
         {
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "stubs", "seed_registry.sh")))
-                root = root.Parent;
-            Process.Start(new ProcessStartInfo("sh", "stubs/seed_registry.sh") { WorkingDirectory = root.FullName, UseShellExecute = false }).WaitForExit();
+            Repository.SeedRegistry();
         }
 
         FileInfo Image(string name, int width, int height)

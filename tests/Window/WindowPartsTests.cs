@@ -26,10 +26,7 @@ namespace Tests.Window
     {
         public WindowPartsTests()
         {
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "stubs", "seed_registry.sh")))
-                root = root.Parent;
-            Process.Start(new ProcessStartInfo("sh", "stubs/seed_registry.sh") { WorkingDirectory = root.FullName, UseShellExecute = false }).WaitForExit();
+            Repository.SeedRegistry();
         }
 
         static void Raise(Control control, string method, EventArgs e)
