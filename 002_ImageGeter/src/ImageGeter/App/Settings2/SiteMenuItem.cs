@@ -126,6 +126,7 @@ namespace App.Settings2
 			SiteNode node = Selected;
 			using (SiteSettingsPanel dialog = new SiteSettingsPanel(node.Folder))
 			{
+				dialog.AddChildControl(new Tabs.StatisticsPanel(node.Site, !node.Store.IsConnected(node.Site)));
 				dialog.ShowDialog(treeView.FindForm());
 				if (dialog.Accepted)
 					node.Site.AddUrls(dialog.Urls);
