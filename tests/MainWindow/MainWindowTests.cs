@@ -76,7 +76,15 @@ namespace Tests.MainWindow
             {
                 var menu = Field<MenuStrip>(form, "mainMenu");
                 Assert.Equal(new[] { "サイト(&S)", "URL(&U)", "サムネイル(&T)", "ウィンドウ(&W)", "オプション(&O)", "ヘルプ(&H)" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
-                Assert.Equal(6, Field<ToolStripContainer>(form, "toolStripContainer").TopToolStripPanel.Controls.Count);
+                var panel = Field<ToolStripContainer>(form, "toolStripContainer").TopToolStripPanel;
+                Assert.Equal(6, panel.Controls.Count);
+                Assert.Equal(0, menu.Top);
+                foreach (Control strip in panel.Controls)
+                {
+                    Assert.True(strip.Bottom <= panel.Height, strip.Name + " is cut off");
+                    Assert.DoesNotContain(panel.Controls.Cast<Control>(), other => other != strip && other.Bounds.IntersectsWith(strip.Bounds));
+                }
+                Assert.True(Field<App.Settings2.ConnectionToolStrip>(form, "siteConnectToolBar").Items.OfType<MenuIcons.ConnectionCountHost>().Single().Control.Width >= 50);
                 Assert.Equal(FolderNode.Load(AppPaths.SettingFolder).ChildNodes.Count, Field<NodeTreeView>(form, "siteTreeView").Nodes[0].Nodes.Count);
                 Assert.True(Field<RecordListView>(form, "urls").Visible && Field<Tabs2.TabPanel>(form, "thumbnailTab").Visible);
                 Assert.True(Field<ConnectionStatusBar>(form, "totalStatus").Panels.Count > 6 && Field<ConnectionStatusBar>(form, "siteStatus").Panels.Count > 6);

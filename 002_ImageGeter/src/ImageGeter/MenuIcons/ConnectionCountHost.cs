@@ -46,6 +46,14 @@ namespace MenuIcons
 			set { NumericControl.Minimum = value; }
 		}
 
+		/// <summary>
+		/// ツールバーにはデザイナで決めた大きさで置く
+		/// </summary>
+		public override System.Drawing.Size GetPreferredSize(System.Drawing.Size constrainingSize)
+		{
+			return Size;
+		}
+
 		protected override void OnSubscribeControlEvents(Control control)
 		{
 			base.OnSubscribeControlEvents(control);

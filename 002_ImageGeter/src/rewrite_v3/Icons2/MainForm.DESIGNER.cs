@@ -127,6 +127,7 @@ namespace Icons2 {
 			// 
 			// _MainMenu
 			// 
+			this.mainMenu.AutoSize = false;
 			this.mainMenu.Dock = System.Windows.Forms.DockStyle.None;
 			this.mainMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.siteMenu,

@@ -74,9 +74,11 @@ namespace Icons2 {
 					panel.Controls.Remove( toolstrip );
 				}
 			}
+			int order = 0;
 			for( int i=0; i <= toolstrips.GetUpperBound(0); ++i ) {
 				ToolStrip[] column = toolstrips[ i ];
 				foreach( ToolStrip toolstrip in column ) {
+					toolstrip.TabIndex = order++;	// 行を無視してTabIndex順に並べる環境(Mono)でも同じ順になるように
 					panel.Join( toolstrip, i );
 				}
 			}
