@@ -47,22 +47,14 @@ namespace Models {
 			return ++this.attempts;
 		}
 
-		public int Order { get { return attempts; } }
 		public int Number { get { return attempts; } }
+		public DateTime AcquiredTime { get { return lastModified; } set { lastModified = value; dirty = true; } }
+		public FileInfo SavedFile { get { return file; } set { file = value; dirty = true; } }
 		public long Length { get { return length; } set { length = value; dirty = true; } }
-		public long FileSize { get { return length; } }
-		public long clx { get { return length; } }
-		public Size Size { get { return size; } }
 		public Size ImageSize { get { return size; } set { size = value; dirty = true; } }
 		public EntryKind Kind { get { return kind; } set { kind = value; dirty = true; } }
-		public DateTime Updated { get { return lastModified; } }
-		public DateTime AcquiredTime { get { return lastModified; } }
-		public DateTime Timestamp { get { return lastModified; } }
-		public DateTime LastAccessed { get { return lastModified; } set { lastModified = value; dirty = true; } }
 		///<summary>取得からの日数</summary>
 		public int Age { get { return (int)(DateTime.Now - lastModified).TotalDays; } }
-		public FileInfo File { get { return file; } set { file = value; dirty = true; } }
-		public FileInfo SavedFile { get { return file; } set { file = value; dirty = true; } }
 
 		public void ClearDirty() {
 			this.dirty = false;
@@ -73,6 +65,6 @@ namespace Models {
 			return other.Source.SortKey.CompareTo(this.Source.SortKey);
 		}
 
-		public enum EntryKind {Primary,Secondary,Tertiary,Existing = Tertiary,Completed = Secondary}
+		public enum EntryKind {Primary,Secondary,Tertiary}
 	}
 }

@@ -25,7 +25,7 @@ namespace Tests.History
         public void Dispose() => Directory.Delete(Dir, true);
 
         static QueueEntry Entry(string url, DateTime time, string file) =>
-            new QueueEntry(new UrlInfo(url), time, 1234, new Size(640, 480), QueueEntry.EntryKind.Completed, 0, file == null ? null : new FileInfo(file));
+            new QueueEntry(new UrlInfo(url), time, 1234, new Size(640, 480), QueueEntry.EntryKind.Secondary, 0, file == null ? null : new FileInfo(file));
 
         [Theory]
         [InlineData(ExportKind.Text)]
@@ -44,12 +44,12 @@ namespace Tests.History
             Dictionary<string, QueueEntry> read = FileTypeRegistry.CreateWriter(kind).ReadAll(_Site);
             Assert.Equal(new[] { "http://127.0.0.1/a/1.jpg", "http://127.0.0.1/a/page.html" }, new SortedSet<string>(read.Keys));
             QueueEntry e = read["http://127.0.0.1/a/1.jpg"];
-            Assert.Equal(1234, e.FileSize);
+            Assert.Equal(1234, e.Length);
             Assert.Equal(new Size(640, 480), e.ImageSize);
-            Assert.Equal(QueueEntry.EntryKind.Completed, e.Kind);
-            Assert.Equal(now, e.Updated);
-            Assert.Equal(saved, e.File.FullName);
-            Assert.Null(read["http://127.0.0.1/a/page.html"].File);
+            Assert.Equal(QueueEntry.EntryKind.Secondary, e.Kind);
+            Assert.Equal(now, e.AcquiredTime);
+            Assert.Equal(saved, e.SavedFile.FullName);
+            Assert.Null(read["http://127.0.0.1/a/page.html"].SavedFile);
             Assert.Single(Directory.GetFiles(Dir));
 
             writer.Invalidate(_Site);

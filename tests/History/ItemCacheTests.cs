@@ -35,15 +35,15 @@ namespace Tests.History
             Assert.False(cache.GetOrAdd(url, out QueueEntry e));
             e.Length = 99;
             e.ImageSize = new Size(3, 4);
-            e.Kind = QueueEntry.EntryKind.Completed;
+            e.Kind = QueueEntry.EntryKind.Secondary;
             e.SavedFile = new FileInfo(Path.Combine(Dir, "1.png"));
             cache.Refresh(false);
 
             Assert.True(new ItemCache(_Settings).GetOrAdd(url, out QueueEntry r));
-            Assert.Equal(99, r.FileSize);
+            Assert.Equal(99, r.Length);
             Assert.Equal(new Size(3, 4), r.ImageSize);
-            Assert.Equal(QueueEntry.EntryKind.Completed, r.Kind);
-            Assert.Equal(e.Updated.ToString("s"), r.Updated.ToString("s"));
+            Assert.Equal(QueueEntry.EntryKind.Secondary, r.Kind);
+            Assert.Equal(e.AcquiredTime.ToString("s"), r.AcquiredTime.ToString("s"));
             Assert.Equal(e.SavedFile.FullName, r.SavedFile.FullName);
 
             cache.ClearHistory();

@@ -130,7 +130,7 @@ namespace Tests.Preview
             {
                 QueueEntry entry;
                 site.Store.GetOrAdd(new UrlInfo(url), out entry);
-                entry.File = Image(Path.GetFileName(url), 200, 100);
+                entry.SavedFile = Image(Path.GetFileName(url), 200, 100);
             }
             site.AddUrls(urls);
             foreach (UrlEntry2 item in site.ItemsSnapshot)

@@ -37,7 +37,7 @@ namespace Tests.Thumbnails
                         bmp.Save(path);
                     urls[i] = "http://127.0.0.1:9/img" + i + ".png";
                     site.Store.GetOrAdd(new UrlInfo(urls[i]), out QueueEntry entry);
-                    entry.File = new FileInfo(path);
+                    entry.SavedFile = new FileInfo(path);
                 }
                 site.AddUrls(urls);
                 foreach (UrlEntry2 item in site.ItemsSnapshot)

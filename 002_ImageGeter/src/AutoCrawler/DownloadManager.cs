@@ -454,13 +454,13 @@ namespace Models
 
                 if (store.GetOrAdd(link.Url, out entry))
                 {
-                    entry.LastAccessed = DateTime.Now;
+                    entry.AcquiredTime = DateTime.Now;
 
                     if (entry.Kind == 0)
                     {
                         if (settings.Accepts(entry.Source) && (settings.Accepts(entry.Length) || entry.Length == 0))
                         {
-                            if (settings.AcceptsSize(entry.Size))
+                            if (settings.AcceptsSize(entry.ImageSize))
                             {
                                 cached = new UrlEntry2(entry, parent, url, length, depth, this);
                                 lock (itemsLock)
@@ -476,7 +476,7 @@ namespace Models
                                 Attach(cached);
                                 cached.Weight = (float)link.Position / (float)(cached.Length + 1);
 
-                                entry.Kind = QueueEntry.EntryKind.Existing;
+                                entry.Kind = QueueEntry.EntryKind.Tertiary;
 
                                 return cached;
                             }

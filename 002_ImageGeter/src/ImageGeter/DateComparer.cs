@@ -7,11 +7,11 @@ namespace App.Sorting
 		public override int Compare(Models.UrlEntry2 e, Models.UrlEntry2 x)
 		{
 			int num1 = 0;
-			if (e.Info.Timestamp.Ticks < x.Info.Timestamp.Ticks)
+			if (e.Info.AcquiredTime.Ticks < x.Info.AcquiredTime.Ticks)
 			{
 				num1 = -1;
 			}
-			if (x.Info.Timestamp.Ticks < e.Info.Timestamp.Ticks)
+			if (x.Info.AcquiredTime.Ticks < e.Info.AcquiredTime.Ticks)
 			{
 				num1 = 1;
 			}

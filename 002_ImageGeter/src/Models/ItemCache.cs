@@ -98,7 +98,7 @@ namespace Models
                 list = new System.Collections.Generic.List<QueueEntry>(items.Values);
                 foreach (QueueEntry entry in list)
                 {
-                    if (entry.Kind == QueueEntry.EntryKind.Completed)
+                    if (entry.Kind == QueueEntry.EntryKind.Secondary)
                         items.Remove(entry.Source.Key);
                 }
             }

@@ -192,8 +192,8 @@ namespace Models
             finished = true;
             completedCount++;
             activity = ActivityState.Finished;
-            queueEntry.Kind = QueueEntry.EntryKind.Completed;
-            queueEntry.LastAccessed = DateTime.Now;
+            queueEntry.Kind = QueueEntry.EntryKind.Secondary;
+            queueEntry.AcquiredTime = DateTime.Now;
             this.State = newState;
             OnChanged(EventArgs.Empty);
             OnFinished(EventArgs.Empty);
@@ -277,7 +277,7 @@ namespace Models
             File.WriteAllBytes(target.FullName, data.ToArray());
             target.Refresh();
             file = target;
-            queueEntry.File = target;
+            queueEntry.SavedFile = target;
             Complete(StateFlags.Removed);
         }
 

@@ -15,15 +15,15 @@ namespace Serialization
         public void WriteEntry(QueueEntry e, System.IO.BinaryWriter x)
         {
             x.Write(e.Number);
-            x.Write(e.FileSize);
+            x.Write(e.Length);
             x.Write(e.ImageSize.Width);
             x.Write(e.ImageSize.Height);
             x.Write((int)e.Kind);
             x.Write(e.AcquiredTime.Ticks);
             x.Write(e.Source.FullUrl); // URL
             x.Write(
-                e.File == null ? string.Empty : 
-                    e.File.FullName
+                e.SavedFile == null ? string.Empty : 
+                    e.SavedFile.FullName
                 ); // 保存先ファイル
         }
 

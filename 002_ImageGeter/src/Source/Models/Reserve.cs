@@ -328,7 +328,7 @@ namespace Models
             this.weight = 1f;
             this.syncRoot = new object(); 
 
-            file = entry.File;
+            file = entry.SavedFile;
 
             status = ConnectStatus.Ready;
             activity = ActivityState.Idle;
@@ -364,7 +364,7 @@ namespace Models
             this.weight = 1f;
             this.syncRoot = new object(); 
 
-            file = entry.File;
+            file = entry.SavedFile;
 
             status = ConnectStatus.Ready;
             activity = ActivityState.Loading;

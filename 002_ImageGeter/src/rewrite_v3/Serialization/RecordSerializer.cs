@@ -9,14 +9,14 @@ using Watchers;
 namespace Serialization {
 	class RecordSerializer : ILinkConverter {
 		public string ToText( QueueEntry e ) {
-			string r = e.Order + "\t" +
+			string r = e.Number + "\t" +
 				e.Length + "\t" +
 				e.ImageSize.Width + "\t" +
 				e.ImageSize.Height + "\t" +
 				((int) e.Kind) + "\t" +
-				e.Updated.ToString( "yyyy/MM/dd HH:mm:ss" ) + "\t" +
+				e.AcquiredTime.ToString( "yyyy/MM/dd HH:mm:ss" ) + "\t" +
 				e.Source.Address + "\t" +
-				(e.File == null ? string.Empty : e.File.FullName);
+				(e.SavedFile == null ? string.Empty : e.SavedFile.FullName);
 			return r;
 		}
 		public QueueEntry FromText( string z ) {

@@ -31,7 +31,7 @@ namespace App.Settings2
 
         void InitializeItems()
         {
-            settingsItem = new IconMenuItem("設定(&S)", Icons2.IconCatalog.MenuIcon.Settings);
+            settingsItem = new IconMenuItem("設定(&S)", Icons2.IconCatalog.MenuIcon.Config);
             settingsItem.Click += OnSettingsClick;
             System.Windows.Forms.ToolStripItemCollection items = this.DropDownItems;
             items.AddRange(new System.Windows.Forms.ToolStripItem[] {settingsItem});

@@ -137,12 +137,12 @@ namespace Icons2
             else
                 width = 65;
 
-            _waitingPanel = new LabeledStatusPanel("実行待:", withPrefix, width, IconCatalog.StatusIcon.Waiting);
-            _connectingPanel = new LabeledStatusPanel("接続　:", withPrefix, width, IconCatalog.StatusIcon.Connection);
-            _downloadedPanel = new LabeledStatusPanel("取得済:", withPrefix, width, IconCatalog.StatusIcon.Downloaded);
-            _savedPanel = new LabeledStatusPanel("保存　:", withPrefix, width, IconCatalog.StatusIcon.Saved);
+            _waitingPanel = new LabeledStatusPanel("実行待:", withPrefix, width, IconCatalog.StatusIcon.Queue);
+            _connectingPanel = new LabeledStatusPanel("接続　:", withPrefix, width, IconCatalog.StatusIcon.SiteConnect);
+            _downloadedPanel = new LabeledStatusPanel("取得済:", withPrefix, width, IconCatalog.StatusIcon.Data);
+            _savedPanel = new LabeledStatusPanel("保存　:", withPrefix, width, IconCatalog.StatusIcon.Target);
             _errorPanel = new LabeledStatusPanel("エラー:", withPrefix, width, IconCatalog.StatusIcon.Error);
-            _analyzingPanel = new LabeledStatusPanel("解析待:", withPrefix, width, IconCatalog.StatusIcon.Analyzing);
+            _analyzingPanel = new LabeledStatusPanel("解析待:", withPrefix, width, IconCatalog.StatusIcon.Check);
 
             Panels.AddRange(new StatusBarPanel[] { _waitingPanel, _connectingPanel, _analyzingPanel, _downloadedPanel, _savedPanel, _errorPanel });
 

@@ -373,14 +373,6 @@ namespace Icons2
             /// </summary>
             Filter,
             Spare,
-            Settings = Config,
-            Check = AllSelect,
-            全て選択 = AllSelect,
-            プレビュー = PreviewWindow,
-            ファイルを表示 = Spare,
-            ファイルロック = Clip,
-            ファイルロック解除 = NoClip,
-            削除 = Remove,
         }
 
         /// <summary>
@@ -424,14 +416,6 @@ namespace Icons2
             /// 小さい表示
             /// </summary>
             SmallSize,
-            全画面 = FullScreen,
-            別窓 = NewWindow,
-            最初へ = MoveFirst,
-            最後へ = MoveLast,
-            前へ = MovePrevious,
-            次へ = MoveNext,
-            広化 = BigSize,
-            狭小 = SmallSize,
         }
 
         /// <summary>
@@ -471,11 +455,6 @@ namespace Icons2
             /// 省メモリーモード
             /// </summary>
             Memory,
-            Waiting = Queue,
-            Connection = SiteConnect,
-            Analyzing = Check,
-            Downloaded = Data,
-            Saved = Target,
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace App.Settings2
         /// </summary>
         public void BuildMenu()
         {
-            this.m_openItem = new IconMenuItem("ファイルを表示(&V)", IconCatalog.MenuIcon.ファイルを表示);
+            this.m_openItem = new IconMenuItem("ファイルを表示(&V)", IconCatalog.MenuIcon.Spare);
             this.m_openItem.Click += new EventHandler(this.開くがクリックされた);
 
             this.m_copyItemsMeny = new FileInfoPanel();
@@ -118,13 +118,13 @@ namespace App.Settings2
             this.m_pictCopyItem = new IconMenuItem("画像のコピー(&I)");
             this.m_pictCopyItem.Click += new EventHandler(this.画像のコピーがクリックされた);
 
-            this.m_lockMeny = new IconMenuItem("ファイルロック(&L)", IconCatalog.MenuIcon.ファイルロック);
+            this.m_lockMeny = new IconMenuItem("ファイルロック(&L)", IconCatalog.MenuIcon.Clip);
             this.m_lockMeny.Click += new EventHandler(this.ファイルロックがクリックされた);
 
-            this.m_lockRemoveMeny = new IconMenuItem("ファイルロックを解除(&U)", IconCatalog.MenuIcon.ファイルロック解除);
+            this.m_lockRemoveMeny = new IconMenuItem("ファイルロックを解除(&U)", IconCatalog.MenuIcon.NoClip);
             this.m_lockRemoveMeny.Click += new EventHandler(this.ファイルロックを解除がクリックされた);
 
-            this.m_removeMeny = new IconMenuItem("削除(&D)", IconCatalog.MenuIcon.削除);
+            this.m_removeMeny = new IconMenuItem("削除(&D)", IconCatalog.MenuIcon.Remove);
             this.m_removeMeny.Click += new EventHandler(this.削除がクリックされた);
 
             this.AddItems(new ToolStripItem[] {

@@ -157,7 +157,7 @@ namespace Preview
 
             m_全画面表示 = new ToolStripButton();
             m_全画面表示.Text = "全画面";
-            m_全画面表示.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.全画面);
+            m_全画面表示.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.FullScreen);
             m_全画面表示.ToolTipText = "このウィンドウを全画面表示にします";
             m_全画面表示.Click += new System.EventHandler(this.全画面がクリックされた);
             m_全画面表示.CheckOnClick = true;
@@ -172,14 +172,14 @@ namespace Preview
             
             m_広化 = new ToolStripButton();
             m_広化.Text = "拡大表示";
-            m_広化.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.広化);
+            m_広化.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.BigSize);
             m_広化.ToolTipText = "画像をウィンドウサイズへ自動的に拡大します";
             m_広化.Click += new System.EventHandler(this.広化がクリックされた);
             m_広化.CheckOnClick = true;
             
             m_狭小 = new ToolStripButton();
             m_狭小.Text = "縮小表示";
-            m_狭小.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.狭小);
+            m_狭小.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.SmallSize);
             m_狭小.ToolTipText = "画像をウィンドウサイズへ自動的に縮小します";
             m_狭小.Click += new System.EventHandler(this.狭小がクリックされた);
             m_狭小.CheckOnClick = true;
@@ -187,32 +187,32 @@ namespace Preview
             m_最初へ = new ToolStripButton();
             m_最初へ.Text = "最初へ";
             m_最初へ.Enabled = false;
-            m_最初へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.最初へ);
+            m_最初へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.MoveFirst);
             m_最初へ.ToolTipText = "先頭の収集データを表示します";
             m_最初へ.Click += new System.EventHandler(this.最初へがクリックされた);
 
             m_最後へ = new ToolStripButton();
             m_最後へ.Text = "最後へ";
             m_最後へ.Enabled = false;
-            m_最後へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.最後へ);
+            m_最後へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.MoveLast);
             m_最後へ.ToolTipText = "最後の収集データを表示します";
             m_最後へ.Click += new System.EventHandler(this.最後へがクリックされた);
 
             m_別窓 = new ToolStripButton();
             m_別窓.Text = "別窓";
-            m_別窓.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.別窓);
+            m_別窓.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.NewWindow);
             m_別窓.ToolTipText = "プレビュー用のウィンドウを表示します";
             m_別窓.Click += new System.EventHandler(this.別窓がクリックされた);
 
             m_次へ = new ToolStripButton();
             m_次へ.Text = "次へ";
-            m_次へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.次へ);
+            m_次へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.MoveNext);
             m_次へ.Click += new System.EventHandler(this.次へがクリックされた);
 
 
             m_前へ = new ToolStripButton();
             m_前へ.Text = "前へ";
-            m_前へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.前へ);
+            m_前へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.MovePrevious);
             m_前へ.Click += new System.EventHandler(this.前へがクリックされた);
 
             Items.AddRange(

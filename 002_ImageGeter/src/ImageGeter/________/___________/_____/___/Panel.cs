@@ -406,7 +406,7 @@ namespace Tabs
 					savedH++;
 					sizeH += entry.Length;
 				}
-				else if (entry.Kind == QueueEntry.EntryKind.Completed)
+				else if (entry.Kind == QueueEntry.EntryKind.Secondary)
 					notSavedH++;
 			}
 			_UrlCount.Text = items.Length.ToString();

@@ -364,7 +364,7 @@ namespace App.Downloads {
         #region 選択マークを描く
         private void DrawSelectedMark(Graphics g)
         {
-           Image icon = IconCatalog.GetImage(IconCatalog.MenuIcon.Check);
+           Image icon = IconCatalog.GetImage(IconCatalog.MenuIcon.AllSelect);
 
             g.DrawImage(icon, 0, 0);
         }
