@@ -56,6 +56,7 @@ namespace Tests.Http
             using (var server = new TestServer(HttpTransferTests.Respond))
             {
                 var settings = new NodeSettings();
+                settings.Data.UsesPranetSetting_Authorizations = false;
                 settings.Data.FilterSettings.Add(new AuthorizationEntry { Site = server.Url("/"), UserName = "user", Password = "pass" });
                 Result result = Fetch(server.Url("/secret"), settings);
                 Assert.False(result.Error);

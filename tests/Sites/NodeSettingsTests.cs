@@ -103,6 +103,12 @@ namespace Tests.Sites
             _Site.Settings.Data.NextConnectionTime = 7;
             Assert.Equal("base", _Child.Settings.SavePathBase);
             Assert.Equal(7, _Child.Settings.NextConnectionTime);
+            _Site.Settings.Data.UsesParentSetting_SaveName = false;
+            _Site.Settings.Data.FileUpdateType = ScanMode.Overwrite;
+            _Site.Settings.Data.UsesPranetSetting_Authorizations = false;
+            _Site.Settings.Data.FilterSettings.Add(new Scheduling.AuthorizationEntry { Site = "http://a/" });
+            Assert.Equal(ScanMode.Overwrite, _Child.Settings.FileUpdateType);
+            Assert.NotNull(_Child.Settings.Authorizations.Find(U("http://a/x.jpg")));
             _Child.Settings.Data.UsesParentSetting_SaveFolder = false;
             Assert.NotEqual("base", _Child.Settings.SavePathBase);
         }

@@ -276,6 +276,12 @@ namespace Model
 		}
 		[Setting("InvalidPathCharsExchange")]
 		public string InvalidPathCharsExchange { get { return SaveName.InvalidPathCharsExchange; } }
+		public LayoutKind FolderPreservationType { get { return SaveFolder.FolderPreservationType; } }
+		public OrientationKind FileNamePreservationType { get { return SaveName.FileNamePreservationType; } }
+		public ScanMode FileUpdateType { get { return SaveName.FileUpdateType; } }
+		public ProxySettings ProxySettings { get { return Effective(s => s.UsesPranetSetting_Proxy).ProxySettings; } }
+		public Scheduling.RequestQueue Authorizations { get { return Effective(s => s.UsesPranetSetting_Authorizations).FilterSettings; } }
+		public bool AutoStartUrlReset { get { return AutoStart.AutoStartUrlReset; } }
 		[Setting("MaxConnectionCount")]
 		public int MaxConnectionCount { get { return Limiter.MaxConnectionCount; } }
 		[Setting("ConnectionCountLimiter")]

@@ -118,7 +118,7 @@ namespace Models
             }
             foreach (ScheduleEntry entry in due)
             {
-                if (entry.Connection.FilterSettings.Data.AutoStartUrlReset)
+                if (entry.Connection.FilterSettings.AutoStartUrlReset)
                     entry.Connection.InitializationUrlList();
                 manager.Connect(entry.Connection);
             }

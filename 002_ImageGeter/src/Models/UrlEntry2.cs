@@ -90,7 +90,7 @@ namespace Models
                 rejected = false;
                 this.State = StateFlags.Paused;
                 System.Threading.Interlocked.Increment(ref UrlEntry2.instanceCount);
-                connection = new HttpConnection(url, parent != null ? parent.url : null, depth, manager.FilterSettings.Data.ProxySettings.Proxy.Resolve(url));
+                connection = new HttpConnection(url, parent != null ? parent.url : null, depth, manager.FilterSettings.ProxySettings.Proxy.Resolve(url));
                 connection.Settings = manager.FilterSettings;
                 connection.ErrorOccurred += new EventHandler(this.Connection_Error);
                 connection.ResponseReceived += new HttpConnection.ResponseHandler(OnUpdated);
@@ -308,7 +308,7 @@ namespace Models
             }
             string[] parts = url.LocalPath.Split('/');
             string name = CleanName(Uri.UnescapeDataString(parts[parts.Length - 1]), invalid);
-            switch (s.Data.FolderPreservationType)
+            switch (s.FolderPreservationType)
             {
                 case LayoutKind.SaveFolderUrlFolderFile:
                     dir = Path.Combine(dir, CleanName(url.Host, invalid));
@@ -320,14 +320,14 @@ namespace Models
                     name = CleanName(url.Host + Uri.UnescapeDataString(url.LocalPath), invalid);
                     break;
             }
-            if (s.Data.FileNamePreservationType == OrientationKind.UsePageTitle && !string.IsNullOrEmpty(pageTitle))
+            if (s.FileNamePreservationType == OrientationKind.UsePageTitle && !string.IsNullOrEmpty(pageTitle))
                 name = CleanName(pageTitle, invalid) + Path.GetExtension(name);
             if (name.Length == 0)
                 name = "index";
             FileInfo target = new FileInfo(Path.Combine(dir, name));
             if (!target.Exists)
                 return target;
-            switch (s.Data.FileUpdateType)
+            switch (s.FileUpdateType)
             {
                 case ScanMode.Overwrite:
                     return target;

@@ -113,7 +113,7 @@ namespace Throughput
 
                 DownloadTask task;
                 if (e.SavedFile != null)
-                    task = new FileStore(e.SavedFile, Settings == null ? ScanMode.Overwrite : Settings.Data.FileUpdateType);
+                    task = new FileStore(e.SavedFile, Settings == null ? ScanMode.Overwrite : Settings.FileUpdateType);
                 else
                     task = new InMemoryStore();
                 _task = task;
@@ -178,7 +178,7 @@ namespace Throughput
         {
             if (Settings == null)
                 return null;
-            AuthorizationEntry entry = Settings.Data.FilterSettings.Find(url);
+            AuthorizationEntry entry = Settings.Authorizations.Find(url);
             if (entry == null)
                 return null;
             return "Basic " + Convert.ToBase64String(Encoding.Default.GetBytes(entry.UserName + ":" + entry.Password));
