@@ -282,6 +282,7 @@ namespace Model
 		public ProxySettings ProxySettings { get { return Effective(s => s.UsesPranetSetting_Proxy).ProxySettings; } }
 		public Scheduling.RequestQueue Authorizations { get { return Effective(s => s.UsesPranetSetting_Authorizations).FilterSettings; } }
 		public bool AutoStartUrlReset { get { return AutoStart.AutoStartUrlReset; } }
+		public TimeSpan[] AutoStartTimeList { get { return AutoStart.AutoStartTimeList; } }
 		[Setting("MaxConnectionCount")]
 		public int MaxConnectionCount { get { return Limiter.MaxConnectionCount; } }
 		[Setting("ConnectionCountLimiter")]

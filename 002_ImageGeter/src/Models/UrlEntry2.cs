@@ -267,13 +267,14 @@ namespace Models
                 return;
             }
             activity = ActivityState.Saving;
-            FileInfo target = GetSavePath();
-            if (target == null)
+            Http.FileStore store = new Http.FileStore(GetSavePath(), manager.FilterSettings.FileUpdateType);
+            store.Start();
+            if (store.IsCompleted)
             {
                 Complete(StateFlags.Stopped);
                 return;
             }
-            Directory.CreateDirectory(target.DirectoryName);
+            FileInfo target = store.OutputFile;
             File.WriteAllBytes(target.FullName, data.ToArray());
             target.Refresh();
             file = target;
@@ -281,7 +282,7 @@ namespace Models
             Complete(StateFlags.Removed);
         }
 
-        /// <summary>保存先のファイル。既存ファイルを残す設定で既にある場合は null</summary>
+        /// <summary>保存先のファイル(同じ名前のファイルがあるときの扱いは FileStore)</summary>
         private FileInfo GetSavePath()
         {
             NodeSettings s = manager.FilterSettings;
@@ -324,24 +325,7 @@ namespace Models
                 name = CleanName(pageTitle, invalid) + Path.GetExtension(name);
             if (name.Length == 0)
                 name = "index";
-            FileInfo target = new FileInfo(Path.Combine(dir, name));
-            if (!target.Exists)
-                return target;
-            switch (s.FileUpdateType)
-            {
-                case ScanMode.Overwrite:
-                    return target;
-                case ScanMode.AddSequential:
-                    string stem = Path.Combine(dir, Path.GetFileNameWithoutExtension(name));
-                    for (int n = 1; ; n++)
-                    {
-                        target = new FileInfo(stem + "(" + n + ")" + Path.GetExtension(name));
-                        if (!target.Exists)
-                            return target;
-                    }
-                default:
-                    return null;
-            }
+            return new FileInfo(Path.Combine(dir, name));
         }
 
         /// <summary>パスに使えない文字を置き換える</summary>

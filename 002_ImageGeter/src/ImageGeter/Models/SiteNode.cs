@@ -182,10 +182,7 @@ namespace Models
 		/// </summary>
 		void Schedule()
 		{
-			SiteNode node = this;
-			while (!node.IsRoot && node.folder.Settings.Data.UsesParentSetting_AutoStart)
-				node = node.parent;
-			connections.Scheduler.Schedule(site, node.folder.Settings.Data.AutoStartTimeList, folder.Settings.BootAutoStart);
+			connections.Scheduler.Schedule(site, folder.Settings.AutoStartTimeList, folder.Settings.BootAutoStart);
 		}
 
 		public void AddNew(PriorityKind kind)
