@@ -12,7 +12,7 @@ class InstallUtil
     static int Main(string[] args)
     {
         bool uninstall = Array.Exists(args, a => a == "/u" || a == "-u");
-        string path = Array.Find(args, a => !a.StartsWith("/") && !a.StartsWith("-"));
+        string path = Array.Find(args, System.IO.File.Exists);
         foreach (Type type in Assembly.LoadFrom(path).GetTypes())
         {
             var run = (RunInstallerAttribute)Attribute.GetCustomAttribute(type, typeof(RunInstallerAttribute));
