@@ -85,6 +85,7 @@ namespace Tests.SiteDialog
             Find<CheckBox>(dialog, "files_is_parented").Checked = false;
             Assert.True(Find<NumericUpDown>(dialog, "_FileSizeUpper").Enabled);
             Find<NumericUpDown>(dialog, "_FileSizeUpper").Value = 500;
+            Find<Views2.FindConditionEditor>(dialog, "findConditionEditor").Conditions = new FindConditions { Entries = new[] { ParserBase.Create("png", FilterKind.Exact) } };
             Ok(dialog);
             DownloadSettings again = FolderNode.Load(_Dir).ChildNodes.Single().Settings.Data;
             Assert.Equal(7, again.LinkCount);
@@ -92,6 +93,7 @@ namespace Tests.SiteDialog
             Assert.False(again.UsesParentSetting_SaveFile);
             Assert.Equal("127.0.0.1:8080", again.ProxySettings.Host);
             Assert.Equal("p", again.FilterSettings.Items.Single().Password);
+            Assert.Equal("png", Assert.Single(again.AuthSettings.Entries).Pattern);
         }
 
         [Fact]

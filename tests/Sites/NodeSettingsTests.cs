@@ -50,8 +50,8 @@ namespace Tests.Sites
             _Site.Settings.Data.AuthSettings.Entries = new[] { ParserBase.Create("png", FilterKind.Exact) };
             Assert.True(s.Accepts(U("http://h/a/b.png")));
             _Site.Settings.Data.NoDownLoadStrings = new[] { "", "ads" };
-            Assert.True(s.Accepts(U("http://h/b.jpg?x=1")));
-            Assert.False(s.Accepts(U("http://ads.h/b.jpg")));
+            Assert.True(s.Accepts(U("http://h/b.png?x=1")));
+            Assert.False(s.Accepts(U("http://ads.h/b.png")));
         }
 
         [Fact]

@@ -129,8 +129,9 @@ namespace Model
 			this.Name = name;
 			this.ParentFolderName = string.Empty;
 
-			this.DownLoadFileExists = new string[2] { "jpg", "jpeg" };
+			this.DownLoadFileExists = new string[0];
 			this.AuthSettings = new FindConditions();
+			this.AuthSettings.LoadFromStore(null, new string[2] { "jpg", "jpeg" });
 			this.NoDownLoadStrings = new string[1] { "?" };
 			this.DataSizeMinValue = 10L * 1024L;
 			this.DataSizeMaxValue = 10L * 1024L * 1024L;
