@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using App.Browser;
+using App.Controls;
 using App.Settings2;
 using App.TreeItems;
 using Core;
@@ -14,6 +16,7 @@ using Icons2;
 using ListItems;
 using Model;
 using Models;
+using Tests.SiteDialog;
 using Xunit;
 
 namespace Tests.MainWindow
@@ -132,14 +135,26 @@ namespace Tests.MainWindow
                         var tree = Field<NodeTreeView>(form, "siteTreeView");
                         var menu = Field<SiteMenuItem>(form, "siteMenu");
                         ((TreeView)tree).SelectedNode = tree.Nodes[0];
+                        typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, tree.Height - 5, 0) });
+                        Assert.False(menu.ToolStripItems.Last().Enabled);
+                        string name = "add" + Guid.NewGuid().ToString("N"), folder = null;
+                        SiteDialogTests.Answer<SiteSettingsPanel>(d =>
+                        {
+                            SiteDialogTests.Find<TextBox>(d, "projNameTxb").Text = name;
+                            TextBox box = SiteDialogTests.Find<TextBox>(d, "_ancestorFolderTxb");
+                            typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+                            folder = box.Text;
+                            SiteDialogTests.Answer<StringInputDialog>(f => { f.Controls.Find("_NewString", true)[0].Text = server.Url("/"); SiteDialogTests.Find<Button>(f, "_OK").PerformClick(); });
+                            SiteDialogTests.Find<Button>(d, "_AddString").PerformClick();
+                            SiteDialogTests.Find<Button>(d, "_OK").PerformClick();
+                        });
                         Click(menu, "サイト追加(&N)");
                         site = tree.RootNode.Children.Last();
+                        Assert.Equal(name, Path.GetFileName(folder));
                         DownloadSettings data = site.Folder.Settings.Data;
                         data.UsesParentSetting_SaveFile = data.UsesParentSetting_SaveFolder = data.UsesParentSetting_SaveImage = false;
                         data.DataSizeMinValue = 0;
                         data.SavePathBase = save;
-                        data.SiteUrl = new[] { server.Url("/") };
-                        site.Site.AddUrls(data.SiteUrl);
                         ((TreeView)tree).SelectedNode = tree.Nodes[0].Nodes.Cast<ItemNode>().Single(n => n.Entry == site);
                         Click(menu, "サイト接続(&C)");
                         Assert.True(site.Store.IsConnected(site.Site));
@@ -149,6 +164,9 @@ namespace Tests.MainWindow
                         Assert.Contains("2", Field<ConnectionStatusBar>(form, "siteStatus").Panels.Cast<StatusBarPanel>().Select(p => p.Text.Trim()));
                         Click(menu, "全て停止(&Q)");
                         Assert.False(site.Store.IsConnected(site.Site));
+                        SiteDialogTests.Answer<SiteSettingsPanel>(d => SiteDialogTests.Find<Button>(d, "_OK").PerformClick());
+                        Click(menu, "サイトの設定(&P)...");
+                        Assert.False(site.Site.HasActiveItems);
                     });
                 }
                 finally

@@ -37,12 +37,12 @@ namespace Tests.SiteDialog
             return site;
         }
 
-        static T Find<T>(Control owner, string name) where T : Control => (T)owner.Controls.Find(name, true).First();
+        internal static T Find<T>(Control owner, string name) where T : Control => (T)owner.Controls.Find(name, true).First();
 
         static object[] Values(object o) => o.GetType().GetFields().Where(f => f.IsDefined(typeof(global::Binding.SettingAttribute), false))
             .Select(f => f.GetValue(o) is Array a ? string.Join("|", a.Cast<object>()) : f.GetValue(o)).ToArray();
 
-        static void Answer<T>(Action<T> action, Type owner = null) where T : Form
+        internal static void Answer<T>(Action<T> action, Type owner = null) where T : Form
         {
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (o, e) =>

@@ -185,7 +185,7 @@ namespace Models
 			connections.Scheduler.Schedule(site, folder.Settings.AutoStartTimeList, folder.Settings.BootAutoStart);
 		}
 
-		public void AddNew(PriorityKind kind)
+		public SiteNode AddNew(PriorityKind kind)
 		{
 			string name = "新しいサイト";
 			for (int n = 2; FolderNode.Exists(name); n++)
@@ -194,6 +194,7 @@ namespace Models
 			childFolder.Settings.Data.TreeNodeType = kind;
 			childFolder.Settings.Save();
 			AddChild(childFolder);
+			return children[children.Count - 1];
 		}
 
 		/// <summary>

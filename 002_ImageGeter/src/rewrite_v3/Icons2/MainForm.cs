@@ -102,9 +102,7 @@ namespace Icons2 {
 			base.Dispose( disposing );
 		}
 		private void AddSiteButton_Click( object sender,EventArgs e ) {
-			SiteNode h = siteTreeView.SelectedNode;
-			if( h == null ) { h=rootNode; }
-			h.AddNew( PriorityKind.Normal );
+			siteMenu.AddClick( sender, e );
 		}
 		private void RemoveSiteButton_Click( object sender, EventArgs e ) {
 			if( siteTreeView.SelectedNode == null ) { return; }

@@ -51,10 +51,10 @@ namespace App.Settings2
 			set
 			{
 				if (treeView != null)
-					treeView.AfterSelect -= TreeView_AfterSelect;
+					treeView.NodeSelected -= TreeView_NodeSelected;
 				treeView = value;
 				if (treeView != null)
-					treeView.AfterSelect += TreeView_AfterSelect;
+					treeView.NodeSelected += TreeView_NodeSelected;
 				UpdateItems();
 			}
 		}
@@ -80,7 +80,7 @@ namespace App.Settings2
 			settingsItem.SyncEnabled = node != null;
 		}
 
-		void TreeView_AfterSelect(object sender, TreeViewEventArgs e)
+		void TreeView_NodeSelected(object sender, NodeTreeView.NodeEventArgs e)
 		{
 			UpdateItems();
 		}
@@ -111,9 +111,9 @@ namespace App.Settings2
 			UpdateItems();
 		}
 
-		void AddClick(object sender, EventArgs e)
+		internal void AddClick(object sender, EventArgs e)
 		{
-			(Selected ?? treeView.RootNode).AddNew(PriorityKind.Normal);
+			OpenSettings((Selected ?? treeView.RootNode).AddNew(PriorityKind.Normal), true);
 		}
 
 		void RemoveClick(object sender, EventArgs e)
@@ -123,12 +123,18 @@ namespace App.Settings2
 
 		void SettingsClick(object sender, EventArgs e)
 		{
-			SiteNode node = Selected;
+			OpenSettings(Selected, false);
+		}
+
+		///<summary>サイトの設定を開き、OKでURL一覧が編集されていればURLを加える(added: 追加したばかりのサイト)</summary>
+		void OpenSettings(SiteNode node, bool added)
+		{
 			using (SiteSettingsPanel dialog = new SiteSettingsPanel(node.Folder))
 			{
+				dialog.AutoPathPending = added;
 				dialog.AddChildControl(new Tabs.StatisticsPanel(node.Site, !node.Store.IsConnected(node.Site)));
 				dialog.ShowDialog(treeView.FindForm());
-				if (dialog.Accepted)
+				if (dialog.Accepted && dialog.ListEdited)
 					node.Site.AddUrls(dialog.Urls);
 			}
 		}
