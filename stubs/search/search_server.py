@@ -4,7 +4,7 @@
 containing every word of the query and serves those files:
   /search?q=WORDS  Google result page: links /url?q=<file url>&amp;sa=U
   /search?p=WORDS  Yahoo image result page: <img rel="...**<file url>">
-  /files/<path>    a file of the folder
+  /files/<path>    a file of the folder, linked from FILES_HOST (same port): not a search host, as on real pages
 Usage: python3 search_server.py FOLDER [PORT]   (listens on 127.0.0.1, port 80 by default)
 """
 import html, mimetypes, os, sys
@@ -12,6 +12,7 @@ from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, quote, unquote, urlsplit
 
 ROOT = os.path.abspath(sys.argv[1] if len(sys.argv) > 1 else ".")
+FILES_HOST = "search-files.test"
 
 
 def find(query):
@@ -28,7 +29,8 @@ class Handler(BaseHTTPRequestHandler):
     def do_GET(self):
         url = urlsplit(self.path)
         args = parse_qs(url.query)
-        base = "http://" + self.headers.get("Host", "127.0.0.1") + "/files/"
+        port = self.headers.get("Host", "").partition(":")[2]
+        base = "http://" + FILES_HOST + (":" + port if port else "") + "/files/"
         if url.path == "/search" and ("q" in args or "p" in args):
             google = "q" in args
             query = (args["q"] if google else args["p"])[0]

@@ -93,15 +93,15 @@ namespace Tests.Analysis
                     catch (WebException) when (i < 50) { Thread.Sleep(100); }
                 }
             }
-            string[] found = { "http://127.0.0.1:" + port + "/files/cat1.jpg", "http://127.0.0.1:" + port + "/files/cat2.png" };
+            string[] found = { "http://search-files.test:" + port + "/files/cat1.jpg", "http://search-files.test:" + port + "/files/cat2.png" };
             string title = null, google = Fetch("q=cat"), yahoo = Fetch("p=cat");
             Assert.Equal(found, Run(GoogleSearchAnalyzer.Instance, google, "http://www.google.co.jp/search?q=cat", _Site.Settings, null, ref title));
             Assert.Empty(Run(GoogleSearchAnalyzer.Instance, google, "http://www.example.com/search?q=cat", _Site.Settings, null, ref title));
             Assert.Equal("cat", title);
             string[] images = Run(YahooImageAnalyzer.Instance, yahoo, "http://image.search.yahoo.co.jp/search?p=cat", _Site.Settings, null, ref title);
-            Assert.Equal(found, images.Where(u => u.StartsWith("http://127.")).Distinct());
-            Assert.Equal(4, images.Count(u => u.StartsWith("http://127.")));
-            Assert.Equal(2, Run(NullAnalyzer.Instance, yahoo, "http://image.search.yahoo.co.jp/search?p=cat", _Site.Settings, null, ref title).Count(u => u.StartsWith("http://127.")));
+            Assert.Equal(found, images.Where(u => u.StartsWith("http://search-files.")).Distinct());
+            Assert.Equal(4, images.Count(u => u.StartsWith("http://search-files.")));
+            Assert.Equal(2, Run(NullAnalyzer.Instance, yahoo, "http://image.search.yahoo.co.jp/search?p=cat", _Site.Settings, null, ref title).Count(u => u.StartsWith("http://search-files.")));
         }
 
         [Fact]
