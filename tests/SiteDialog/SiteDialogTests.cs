@@ -37,12 +37,12 @@ namespace Tests.SiteDialog
             return site;
         }
 
-        static T Find<T>(Control owner, string name) where T : Control => (T)owner.Controls.Find(name, true).First();
+        internal static T Find<T>(Control owner, string name) where T : Control => (T)owner.Controls.Find(name, true).First();
 
         static object[] Values(object o) => o.GetType().GetFields().Where(f => f.IsDefined(typeof(global::Binding.SettingAttribute), false))
             .Select(f => f.GetValue(o) is Array a ? string.Join("|", a.Cast<object>()) : f.GetValue(o)).ToArray();
 
-        static void Answer<T>(Action<T> action, Type owner = null) where T : Form
+        internal static void Answer<T>(Action<T> action, Type owner = null) where T : Form
         {
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (o, e) =>
@@ -85,6 +85,7 @@ namespace Tests.SiteDialog
             Find<CheckBox>(dialog, "files_is_parented").Checked = false;
             Assert.True(Find<NumericUpDown>(dialog, "_FileSizeUpper").Enabled);
             Find<NumericUpDown>(dialog, "_FileSizeUpper").Value = 500;
+            Find<Views2.FindConditionEditor>(dialog, "findConditionEditor").Conditions = new FindConditions { Entries = new[] { ParserBase.Create("png", FilterKind.Exact) } };
             Ok(dialog);
             DownloadSettings again = FolderNode.Load(_Dir).ChildNodes.Single().Settings.Data;
             Assert.Equal(7, again.LinkCount);
@@ -92,6 +93,7 @@ namespace Tests.SiteDialog
             Assert.False(again.UsesParentSetting_SaveFile);
             Assert.Equal("127.0.0.1:8080", again.ProxySettings.Host);
             Assert.Equal("p", again.FilterSettings.Items.Single().Password);
+            Assert.Equal("png", Assert.Single(again.AuthSettings.Entries).Pattern);
         }
 
         [Fact]
