@@ -54,6 +54,8 @@ namespace MenuIcons {
 			OnRefresh(EventArgs.Empty);
 			if(extraMenuOwner == menu)
 				return;
+			foreach(ToolStripItem item in extraMenu)	// Mono は他のメニューに足した項目を前のメニューから外さず、どちらにも表示しない
+				item.Owner?.Items.Remove(item);
 			menu.DropDownItems.AddRange(extraMenu);
 			extraMenuOwner = menu;
 		}
@@ -63,6 +65,8 @@ namespace MenuIcons {
 			OnRefresh(EventArgs.Empty);
 			if(extraMenuOwner == menu)
 				return;
+			foreach(ToolStripItem item in extraMenu)
+				item.Owner?.Items.Remove(item);
 			menu.Items.AddRange(extraMenu);
 			extraMenuOwner = menu;
 		}

@@ -65,13 +65,17 @@ namespace App.Settings2 {
 			vMoveAllForwardMenu.Click += new EventHandler(MoveAllForwardClick);
 			vMoveAllBackMenu.Click += new EventHandler(MoveAllBackClick);
 			MenuOpening += new EventHandler(MenuOpeningHandler);
-			DropDownItems.AddRange(new ToolStripItem[] { openBrowserMenu, new ToolStripSeparator(), vMoveAllForwardMenu, vMoveAllBackMenu });
+			AddItems(new ToolStripItem[] { openBrowserMenu, new ToolStripSeparator(), vMoveAllForwardMenu, vMoveAllBackMenu });
 		}
 
 		///<summary>表示するURL一覧</summary>
 		public RecordListView ListView {
 			get { return imageListBox; }
-			set { imageListBox = value; }
+			set {
+				imageListBox = value;
+				imageListBox.ContextMenuStrip = new ContextMenuStrip();
+				AttachToContextMenu(imageListBox.ContextMenuStrip);
+			}
 		}
 
 		public ToolStripItem[] ToolStripItems {

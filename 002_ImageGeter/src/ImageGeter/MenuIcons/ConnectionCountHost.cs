@@ -15,6 +15,7 @@ namespace MenuIcons
 		public ConnectionCountHost()
 			: base(new NumericUpDown())
 		{
+			NumericControl.Controls[1].BringToFront();	// 数値の欄を上下ボタンより先に並べる(Mono は欄を上下ボタンの下まで広げ、右寄せの数字が隠れる)
 		}
 
 		public NumericUpDown NumericControl

@@ -42,7 +42,10 @@ namespace App.Settings2
 		void OnConnectionCountChanged(object sender, EventArgs e)
 		{
 			if (currentSite == null) return;
+			// 表示中の値(親の設定を使っていれば親の値)をこのサイト自身の設定にする
 			currentSite.FilterSettings.Data.MaxConnectionCount = (int)_ConnectionCount.Value;
+			currentSite.FilterSettings.Data.ConnectionCountLimiter = _ConnectionLimiter.Checked;
+			currentSite.FilterSettings.Data.UsesParentSetting_ConnectionLimiter = false;
 			currentSite.FilterSettings.Save();
 		}
 
@@ -51,9 +54,7 @@ namespace App.Settings2
 		/// </summary>
 		void OnConnectionLimiterCheckedChanged(object sender, EventArgs e)
 		{
-			if (currentSite == null) return;
-			currentSite.FilterSettings.Data.ConnectionCountLimiter = _ConnectionLimiter.Checked;
-			currentSite.FilterSettings.Save();
+			OnConnectionCountChanged(sender, e);
 		}
 
 		protected override void OnItemsClearing(EventArgs e)
