@@ -97,6 +97,28 @@ namespace Tests.Thumbnails
         }
 
         [Fact]
+        public void FileMenuShowsAndRunsItsItemsInTheMainMenuAndEachRightClickMenuInAnyOrder()
+        {
+            WithGallery(2, 10, (tabs, menu, dir) =>
+            {
+                ThumbnailPanel[] cells = Cells(Page(tabs, 0));
+                foreach (ToolStrip strip in new ToolStrip[] { menu.DropDown, cells[0].ContextMenuStrip, menu.DropDown, cells[1].ContextMenuStrip, cells[0].ContextMenuStrip })
+                {
+                    Click(cells[0], Keys.None);
+                    if (strip is ContextMenuStrip context)
+                        context.Show(cells[0], Point.Empty);
+                    else
+                        menu.ShowDropDown();
+                    ToolStripItem all = strip.Items.Cast<ToolStripItem>().Single(i => i.Text.StartsWith("全て選択"));
+                    Assert.True(all.Visible);
+                    all.PerformClick();
+                    Assert.All(cells, c => Assert.True(c.Selected));
+                    ((ToolStripDropDown)strip).Close();
+                }
+            });
+        }
+
+        [Fact]
         public void PagesHoldTheCapacityAndFollowTheSortOrder()
         {
             WithGallery(5, 2, (tabs, menu, dir) =>

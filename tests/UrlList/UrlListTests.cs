@@ -119,7 +119,10 @@ namespace Tests.UrlList
                 UrlEntry2 picked = ((UrlListItem)list.Items[1]).Entry;
                 menu.DropDownItems[2].PerformClick();
                 Assert.Equal(picked, site.ItemsSnapshot.OrderByDescending(e => e.Weight).First());
-                menu.DropDownItems[3].PerformClick();
+                // 一覧の右クリックのメニューにも同じ項目が出て、選んだ項目に働く
+                list.ContextMenuStrip.Show(list, Point.Empty);
+                Assert.True(list.ContextMenuStrip.Items[0].Visible && list.ContextMenuStrip.Items[3].Enabled);
+                list.ContextMenuStrip.Items[3].PerformClick();
                 Assert.Equal(picked, site.ItemsSnapshot.OrderBy(e => e.Weight).First());
                 form.Close();
             });

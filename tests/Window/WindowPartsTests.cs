@@ -151,6 +151,9 @@ namespace Tests.Window
         {
             int connections = Core.AppContext.Settings.MaxConnections, bandwidth = Core.AppContext.Settings.BandwidthLimit;
             var total = new ConnectionSettingsPanel { Groups = new ToolStripGroup[0] };
+            // 数値の欄は上下ボタンと重ならない(Mono で右寄せの数字が隠れない)
+            NumericUpDown box = Host(total, "_LoadLimiter").NumericControl;
+            Assert.True(box.Controls.Cast<Control>().Sum(c => c.Width) <= box.ClientSize.Width);
             Host(total, "_ConnectionCount").Value = 7;
             Host(total, "_LoadLimiter").Value = 3;
             Assert.Equal(7, Core.AppContext.Settings.MaxConnections);
@@ -171,6 +174,8 @@ namespace Tests.Window
                 DownloadSettings saved = FolderNode.Load(AppPaths.SettingFolder).ChildNodes.Single(n => n.Directory.Name == name).Settings.Data;
                 Assert.Equal(5, saved.MaxConnectionCount);
                 Assert.True(saved.ConnectionCountLimiter);
+                // 親の設定を使うサイトでも、変えた値がそのサイトの取得に効く
+                Assert.True(strip.CurrentSite.FilterSettings.ConnectionCountLimiter && strip.CurrentSite.FilterSettings.MaxConnectionCount == 5);
             }
             finally
             {
