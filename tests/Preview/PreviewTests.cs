@@ -34,7 +34,7 @@ namespace Tests.Preview
         {
             string path = Path.Combine(_Dir, name);
             using (var bmp = new Bitmap(width, height))
-                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+                bmp.Save(path, name.EndsWith(".jpg") ? System.Drawing.Imaging.ImageFormat.Jpeg : System.Drawing.Imaging.ImageFormat.Png);
             return new FileInfo(path);
         }
 
@@ -86,6 +86,26 @@ namespace Tests.Preview
                 Assert.False(box.Visible);
                 panel.ClearPreview();
                 Assert.Null(box.Image);
+            }
+        }
+
+        [Fact]
+        public void ATallJpegShowsOnTheScreenAtItsOwnSize()
+        {
+            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Unregister();
+            using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = Point.Empty })
+            using (var shot = new Bitmap(1, 1))
+            {
+                PreviewPanel panel = ShowPanel(form);
+                form.ClientSize = new Size(400, 500);
+                panel.Preview(Item("tall.jpg", 200, 400));
+                Assert.Equal(new Size(200, 400), Box(panel).Size);
+                for (int i = 0; i < 10; i++, System.Threading.Thread.Sleep(20))
+                    Application.DoEvents();
+                // Mono の PictureBox はダブルバッファ越しに 24 ビットの画像を等倍で描くと何も出さない
+                using (Graphics g = Graphics.FromImage(shot))
+                    g.CopyFromScreen(Box(panel).PointToScreen(new Point(100, 200)), Point.Empty, shot.Size);
+                Assert.Equal(Color.Black.ToArgb(), shot.GetPixel(0, 0).ToArgb());
             }
         }
 

@@ -150,6 +150,28 @@ namespace Tests.Thumbnails
         }
 
         [Fact]
+        public void ViewOpensTheSelectedFilesBeforeAnyRightClick()
+        {
+            WithGallery(3, 10, (tabs, menu, dir) =>
+            {
+                string viewer = Path.Combine(dir, "viewer.sh"), log = Path.Combine(dir, "viewer.log");
+                File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" >> " + log + "\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + viewer).WaitForExit();
+                bool useDefault = Core.AppContext.Settings.UseDefaultAltBrowser;
+                Core.AppContext.Settings.UseDefaultAltBrowser = false;
+                Core.AppContext.Settings.AltBrowserPath = viewer;
+                ThumbnailPanel[] cells = Cells(Page(tabs, 0));
+                Click(cells[0], Keys.None);
+                Click(cells[2], Keys.Control);
+                MenuItem(menu, "ファイルを表示").PerformClick();
+                Core.AppContext.Settings.UseDefaultAltBrowser = useDefault;
+                for (int i = 0; i < 50 && !(File.Exists(log) && File.ReadAllLines(log).Length == 2); i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal(new[] { cells[0], cells[2] }.Select(c => c.Item.LocalFile.FullName), File.ReadAllLines(log).OrderBy(l => l));
+            });
+        }
+
+        [Fact]
         public void CopyPutsFilesOnTheClipboardAndDeleteKeepsLockedItems()
         {
             WithGallery(4, 10, (tabs, menu, dir) =>

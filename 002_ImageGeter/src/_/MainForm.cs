@@ -154,6 +154,8 @@ namespace Preview {
             #region == Life Cycle ==
 
             public PreviewBox() {
+                // Mono はダブルバッファ越しに 24 ビットの画像 (JPEG) を等倍で描くと何も出さない
+                this.SetStyle(ControlStyles.OptimizedDoubleBuffer, false);
                 if (AppContext.Settings.IsDoubleClickBinded) {
                     this.ContextMenuStrip = new ContextMenuStrip();
                     FileContextMenu _MenuBuilder = new FileContextMenu();

@@ -207,7 +207,8 @@ namespace App.Settings2
         /// </summary>
         private void 開くがクリックされた(object e, EventArgs x)
         {
-            ((IItemView)this.SourceControl).OpenSelected();            
+            foreach (ThumbnailPanel i in this.m_imges.GetSelectedItems())
+                i.OpenItemFile();
         }
 
 
