@@ -71,13 +71,13 @@ namespace Tests.Options
         public void MenuEntryListRegistersCheckedScriptAndRemovesUnchecked()
         {
             string script = Path.Combine(AppPaths.ScriptFolder.FullName, "igtestoption.htm");
-            File.WriteAllText(script, "<!--\r\n[status]\r\ntitle=igtestoption\r\ncontexts=34\r\nflags=1\r\nComment=save all\r\n-->\r\n");
+            File.WriteAllText(script, "<!--\r\n[status]\r\ntitle=IgTestOption\r\ncontexts=34\r\nflags=1\r\nComment=save all\r\n-->\r\n");
             try
             {
                 ListViewItem Load(MenuExtensionsUi.MenuEntryListControl c)
                 {
                     c.LoadEntries();
-                    return Field<ListView>(c, "list").Items.Cast<ListViewItem>().Single(i => i.Text == "igtestoption");
+                    return Field<ListView>(c, "list").Items.Cast<ListViewItem>().Single(i => i.Text == "IgTestOption");
                 }
                 var control = new MenuExtensionsUi.MenuEntryListControl();
                 ListViewItem item = Load(control);
@@ -90,7 +90,7 @@ namespace Tests.Options
                     Assert.Equal(new object[] { script, 34, 1, "ImageGeter" }, new[] { k.GetValue(""), k.GetValue("contexts"), k.GetValue("Flags"), k.GetValue("ApplicationName") });
                 }
                 control = new MenuExtensionsUi.MenuEntryListControl();
-                item = Load(control);
+                item = Load(control); // Mono gives the key back as "igtestoption": still checked after a restart
                 Assert.True(item.Checked);
                 item.Checked = false;
                 control.RemoveCheckedEntries();

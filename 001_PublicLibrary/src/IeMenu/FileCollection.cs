@@ -45,7 +45,7 @@ namespace ImageGeter.IeMenu
                 {
                     foreach (FileData fd in _Datas)
                     {
-                        if (f == fd.Title)
+                        if (string.Equals(f, fd.Title, System.StringComparison.OrdinalIgnoreCase))
                         {
                             fd.InRegistry = true;
                         }

@@ -61,7 +61,7 @@ namespace MenuExtensions
                     {
                         foreach (FileEntry entry in entries)
                         {
-                            if (item == entry.Title)
+                            if (string.Equals(item, entry.Title, System.StringComparison.OrdinalIgnoreCase))
                             {
                                 entry.IsSelected = true;
                             }

@@ -35,19 +35,7 @@ namespace App.Settings2
 
 		void AboutClick(object sender, EventArgs e)
 		{
-			using (Form dialog = new Form())
-			{
-				AboutBox about = new AboutBox();
-				dialog.Text = "バージョン情報";
-				dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
-				dialog.MaximizeBox = false;
-				dialog.MinimizeBox = false;
-				dialog.ShowInTaskbar = false;
-				dialog.StartPosition = FormStartPosition.CenterParent;
-				dialog.ClientSize = about.Size;
-				dialog.Controls.Add(about);
-				dialog.ShowDialog(Form.ActiveForm);
-			}
+			new AboutBox().ShowDialog(Form.ActiveForm);
 		}
 	}
 }
