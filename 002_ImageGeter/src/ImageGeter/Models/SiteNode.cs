@@ -168,13 +168,16 @@ namespace Models
 		{
 			if (IsRoot)
 				site.Initialize();
-			foreach (FolderNode childFolder in folder.ChildNodes)
-			{
-				AddChild(childFolder);
-				SiteNode child = children[children.Count - 1];
-				child.Schedule();
-				child.Restore(state);
-			}
+			lock (this)
+				foreach (FolderNode childFolder in folder.ChildNodes)
+				{
+					if (children.Exists(c => c.folder == childFolder))
+						continue;	// 起動時に igc から作ったサイト
+					AddChild(childFolder);
+					SiteNode child = children[children.Count - 1];
+					child.Schedule();
+					child.Restore(state);
+				}
 		}
 
 		/// <summary>

@@ -37,7 +37,6 @@ namespace Icons2 {
 		private ControlBinder binder;
 		private DownloadManager manager;
 		private SiteNode rootNode;
-		private object syncRoot = new object();
 		public MainForm() {
 			isClosing=false;
 			InitializeComponent();
@@ -136,9 +135,12 @@ namespace Icons2 {
 			ResetTimers();
 			refreshTimer.Enabled = true;
 			progressTimer.Enabled = true;
-			ThreadPool.UnsafeQueueUserWorkItem( rootNode.Restore, null );
-			FileWatcher.Instance.Changed += new FileWatcher.FileChangedHandler( this.FileWatcher_Changed );
-			FileWatcher.Instance.IsWatching = true;
+			IntPtr treeHandle = siteTreeView.Handle;	// 隠れたサイト一覧の木もここ(UIスレッド)でハンドルを作る(Mono はハンドルのないコントロールの InvokeRequired が false)
+			lock( rootNode ) {	// 起動時の igc のサイトを作り終えてから Restore が木を読む
+				ThreadPool.UnsafeQueueUserWorkItem( rootNode.Restore, null );
+				FileWatcher.Instance.Changed += new FileWatcher.FileChangedHandler( this.FileWatcher_Changed );
+				FileWatcher.Instance.IsWatching = true;
+			}
 		}
 		private void Binder_Loaded( object sender, EventArgs e ) {
 			LayoutState m = new LayoutState();
@@ -176,7 +178,7 @@ namespace Icons2 {
 			this.layoutMenu.State = m;
 		}
 		private void FileWatcher_Changed( object sender, FileWatcher.FileEventArgs e ) {
-			lock( syncRoot ) {
+			lock( rootNode ) {
 				SessionHolder b = new SessionHolder( e.FullPath );
 				SiteNode h = rootNode.AddChild( b );
 				if( b.IsActive ) { h.Activate( false, false ); }
