@@ -96,20 +96,36 @@ namespace Tests.MainWindow
         [Fact]
         public void WindowMenuHidesTheUrlListAndTheLayoutIsKeptAfterARestart()
         {
-            WithWindow(form =>
+            FolderNode parent = FolderNode.Load(AppPaths.SettingFolder).CreateChild("hid" + Guid.NewGuid().ToString("N"));
+            parent.CreateChild(parent.Directory.Name + "b");
+            try
             {
-                var layout = Field<LayoutMenuItem>(form, "layoutMenu");
-                Assert.True(layout.State.SiteListVisible && layout.State.UrlListVisible);
-                Click(layout, "URL一覧(&U)");
-                Assert.False(layout.State.UrlListVisible || Field<RecordListView>(form, "urls").Visible);
-            });
-            WithWindow(form =>
+                WithWindow(form =>
+                {
+                    var layout = Field<LayoutMenuItem>(form, "layoutMenu");
+                    Assert.True(layout.State.SiteListVisible && layout.State.UrlListVisible);
+                    Click(layout, "URL一覧(&U)");
+                    Click(layout, "サイト一覧(&S)");
+                    Assert.False(layout.State.UrlListVisible || Field<RecordListView>(form, "urls").Visible);
+                });
+                WithWindow(form =>
+                {
+                    var layout = Field<LayoutMenuItem>(form, "layoutMenu");
+                    Assert.False(layout.State.UrlListVisible || layout.State.SiteListVisible || Field<RecordListView>(form, "urls").Visible);
+                    Click(layout, "URL一覧(&U)");
+                    Click(layout, "サイト一覧(&S)");
+                    Assert.True(layout.State.UrlListVisible && Field<RecordListView>(form, "urls").Visible);
+                    // 隠れて始まった木も子サイトまで窓のスレッドのもの
+                    var tree = Field<NodeTreeView>(form, "siteTreeView");
+                    Assert.True(Pump(() => tree.Nodes[0].Nodes.Cast<ItemNode>().Single(n => n.Entry.Folder.Directory.Name == parent.Directory.Name).Nodes.Count == 1));
+                    Assert.True(tree.Visible && !tree.InvokeRequired);
+                });
+            }
+            finally
             {
-                var layout = Field<LayoutMenuItem>(form, "layoutMenu");
-                Assert.False(layout.State.UrlListVisible || Field<RecordListView>(form, "urls").Visible);
-                Click(layout, "URL一覧(&U)");
-                Assert.True(layout.State.UrlListVisible && Field<RecordListView>(form, "urls").Visible);
-            });
+                Directory.Delete(parent.Directory.FullName + "b", true);
+                parent.Directory.Delete(true);
+            }
         }
 
         [Fact]
@@ -165,11 +181,16 @@ namespace Tests.MainWindow
         public void CommandFileInCmdBecomesASiteInTheTree()
         {
             string name = "igc" + Guid.NewGuid().ToString("N");
+            for (int i = 0; i < 10; i++)
+                FolderNode.Load(AppPaths.SettingFolder).CreateChild(name + i);
+            File.WriteAllText(Path.Combine(AppPaths.CmdFolder.FullName, name + "boot.igc"), "[DownLoad]\r\nBootAutoStart=True\r\n");
             try
             {
                 WithWindow(form =>
                 {
                     var tree = Field<NodeTreeView>(form, "siteTreeView");
+                    SiteNode boot = tree.RootNode.Children.Single(n => n.Site.FilterSettings.Name == name + "boot");	// 起動前からの igc も一度だけ木に入り、ファイルのとおり始まる
+                    Assert.True(boot.Store.IsConnected(boot.Site));
                     File.WriteAllText(Path.Combine(AppPaths.CmdFolder.FullName, name + ".tmp"), "[DownLoad]\r\nBootAutoStart=False\r\n");
                     File.Move(Path.Combine(AppPaths.CmdFolder.FullName, name + ".tmp"), Path.Combine(AppPaths.CmdFolder.FullName, name + ".igc"));
                     Assert.True(Pump(() => tree.Nodes[0].Nodes.Cast<ItemNode>().Any(n => n.Entry.Site.FilterSettings.Name == name)));
@@ -178,8 +199,7 @@ namespace Tests.MainWindow
             }
             finally
             {
-                FolderNode site = FolderNode.RootInstance.ChildNodes.FirstOrDefault(n => n.Directory.Name == name);
-                if (site != null)
+                foreach (FolderNode site in FolderNode.RootInstance.ChildNodes.Where(n => n.Directory.Name.StartsWith(name)).ToArray())
                     site.Delete();
             }
         }
