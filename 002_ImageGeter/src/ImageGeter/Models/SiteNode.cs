@@ -115,12 +115,13 @@ namespace Models
 			return child;
 		}
 
-		void AddChild(FolderNode childFolder)
+		SiteNode AddChild(FolderNode childFolder)
 		{
 			SiteNode child = new SiteNode(childFolder, connections, this);
 			children.Add(child);
 			child.site.Initialize();
 			OnChildAdded(new ChildEventArgs(child));
+			return child;
 		}
 
 		public void Start()
@@ -173,8 +174,7 @@ namespace Models
 				{
 					if (children.Exists(c => c.folder == childFolder))
 						continue;	// 起動時に igc から作ったサイト
-					AddChild(childFolder);
-					SiteNode child = children[children.Count - 1];
+					SiteNode child = AddChild(childFolder);
 					child.Schedule();
 					child.Restore(state);
 				}
@@ -196,8 +196,7 @@ namespace Models
 			FolderNode childFolder = folder.CreateChild(name);
 			childFolder.Settings.Data.TreeNodeType = kind;
 			childFolder.Settings.Save();
-			AddChild(childFolder);
-			return children[children.Count - 1];
+			return AddChild(childFolder);
 		}
 
 		/// <summary>
