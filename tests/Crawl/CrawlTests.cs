@@ -52,6 +52,7 @@ namespace Tests.Crawl
             _Connections.Stop();
             _Server.Dispose();
             try { Directory.Delete(_Dir, true); } catch (IOException) { }
+            try { Directory.Delete(Path.Combine(Core.AppPaths.SettingFolder.FullName, Path.GetFileName(_Dir)), true); } catch (IOException) { }
         }
 
         void Page(string path, string html) => _Files[path] = Encoding.UTF8.GetBytes("<html><body>" + html + "</body></html>");
@@ -107,6 +108,9 @@ namespace Tests.Crawl
             data.ExtensionOnSaveFolder = true;
             data.SavePathPatternType = 21;
             data.CompleteSound = false;
+            // 履歴はサイトの名前のフォルダへ(ルートの履歴は設定フォルダで他のテストと共有され、同じポートの URL を訪問済みにする)
+            data.TreeNodeType = PriorityKind.NonRoot;
+            Directory.CreateDirectory(Path.Combine(Core.AppPaths.SettingFolder.FullName, settings.Name));
             DownloadManager site = new DownloadManager(settings);
             site.Initialize();
             return site;
