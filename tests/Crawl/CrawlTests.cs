@@ -24,6 +24,7 @@ namespace Tests.Crawl
         readonly ManualResetEvent _SlowGate = new ManualResetEvent(true);
         readonly string _Dir = Path.Combine(Path.GetTempPath(), "crawl" + Guid.NewGuid().ToString("N"));
         readonly string _Base;
+        string History => Path.Combine(Core.AppPaths.SettingFolder.FullName, Path.GetFileName(_Dir));
         readonly ConnectionManager _Connections = new ConnectionManager();
 
         public CrawlTests()
@@ -52,7 +53,7 @@ namespace Tests.Crawl
             _Connections.Stop();
             _Server.Dispose();
             try { Directory.Delete(_Dir, true); } catch (IOException) { }
-            try { Directory.Delete(Path.Combine(Core.AppPaths.SettingFolder.FullName, Path.GetFileName(_Dir)), true); } catch (IOException) { }
+            try { Directory.Delete(History, true); } catch (IOException) { }
         }
 
         void Page(string path, string html) => _Files[path] = Encoding.UTF8.GetBytes("<html><body>" + html + "</body></html>");
@@ -110,7 +111,7 @@ namespace Tests.Crawl
             data.CompleteSound = false;
             // 履歴はサイトの名前のフォルダへ(ルートの履歴は設定フォルダで他のテストと共有され、同じポートの URL を訪問済みにする)
             data.TreeNodeType = PriorityKind.NonRoot;
-            Directory.CreateDirectory(Path.Combine(Core.AppPaths.SettingFolder.FullName, settings.Name));
+            Directory.CreateDirectory(History);
             DownloadManager site = new DownloadManager(settings);
             site.Initialize();
             return site;
