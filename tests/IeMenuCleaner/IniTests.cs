@@ -16,6 +16,24 @@ namespace Tests.IeMenuCleaner
             [SettingKeyName("Count", 5)] public int Count = 5;
         }
 
+        public class Extra
+        {
+            [SettingKeyName("Kind", Mode.Second, true)] public Mode Kind = Mode.Second;
+            [SettingKeyName("Pass", "secret"), StringEncryption(true)] public string Pass = "secret";
+        }
+
+        class Base64 : IStringEncryption
+        {
+            public string StringEncoding(string text) => Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text));
+            public string StringDecoding(string text) => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(text));
+        }
+
+        class SectionReader : Ini
+        {
+            public SectionReader(string file) : base(file) { }
+            public System.Collections.Generic.List<SettingData> All(string section) => GetAllSetting(section);
+        }
+
         readonly string _File = Path.GetTempFileName();
 
         public void Dispose() => File.Delete(_File);
@@ -44,6 +62,36 @@ namespace Tests.IeMenuCleaner
             Assert.Equal(Mode.Third, read.Kind);
             Assert.Equal(new[] { "a", "b" }, read.Names);
             Assert.Equal(5, read.Count);
+        }
+
+        [Fact]
+        public void ZeroEnumMarkedToSaveDefaultsIsKept()
+        {
+            var ini = new Ini(_File);
+            ini.SaveData_ObjectMembers(new Extra { Kind = Mode.First }, "obj");
+            Assert.Equal(Mode.First, ((Extra)ini.GetData_ObjectMembers(new Extra(), "obj")).Kind);
+        }
+
+        [Fact]
+        public void EncryptedMemberNotYetStoredGetsItsDefault()
+        {
+            var ini = new Ini(_File) { StringEncryption = new Base64() };
+            Assert.Equal("secret", ((Extra)ini.GetData_ObjectMembers(new Extra(), "obj")).Pass);
+        }
+
+        [Fact]
+        public void ArrayItemsMissingFromTheFileTakeTheirDefaults()
+        {
+            new Ini(_File) { Section = "s_Arr" }.SaveData("DataCount", 2);
+            Assert.Equal(new[] { "x", "y" }, new Ini(_File) { Section = "s" }.GetData("Arr", new[] { "x", "y" }));
+        }
+
+        [Fact]
+        public void SectionValuesAreReadWithoutTheirTerminator()
+        {
+            var ini = new SectionReader(_File) { Section = "s" };
+            ini.SaveData("a", "1");
+            Assert.Equal("1", Assert.Single(ini.All("s")).Value);
         }
 
         [Fact]

@@ -76,10 +76,13 @@ namespace PublicLibrary.Setting
                 //切った文字列数を元に文字列を取得する
                 if (p != ib)
                 {
-                    string str = Encoding.GetEncoding("sjis").GetString(SettingStr, p, ib - p + 1); //文字列切り取り
-                    textlist.Add(new SettingData(Section,
-                        str.Substring(0, str.IndexOf('=')), //=で分けてキー
-                        str.Substring(str.IndexOf('=') + 1))); //=で分けて値
+                    string str = Encoding.GetEncoding("sjis").GetString(SettingStr, p, ib - p); //文字列切り取り
+                    if (str.IndexOf('=') >= 0)
+                    {
+                        textlist.Add(new SettingData(Section,
+                            str.Substring(0, str.IndexOf('=')), //=で分けてキー
+                            str.Substring(str.IndexOf('=') + 1))); //=で分けて値
+                    }
                 }
                 p = ib;
             }

@@ -47,12 +47,12 @@ namespace PublicLibrary.Setting
 
         private string GetSetting(string Key, string DefaultValue)
         {
-            string r = GetSetting(Key, DefaultValue, _Section);
             if (_SettingEncryption && _StringEncryption != null)
             {
-                return _StringEncryption.StringDecoding(r);
+                //キーが無い時にデフォルト値が戻るよう、デフォルト値も暗号化して渡す
+                return _StringEncryption.StringDecoding(GetSetting(Key, _StringEncryption.StringEncoding(DefaultValue), _Section));
             }
-            return r;
+            return GetSetting(Key, DefaultValue, _Section);
         }
         private List<SettingData> GetAllSetting()
         {
@@ -110,45 +110,51 @@ namespace PublicLibrary.Setting
             MemberDatas md;
             object datos;
             string enumint;
-            foreach (MemberInfo member in Object.GetType().GetMembers())
+            try
             {
-                mb = member;
-                md = new MemberDatas(mb, Object);
-                if (md.Enable)
+                foreach (MemberInfo member in Object.GetType().GetMembers())
                 {
-                    if(md.Encryption)
+                    mb = member;
+                    md = new MemberDatas(mb, Object);
+                    if (md.Enable)
                     {
-                        _SettingEncryption = true;
+                        if(md.Encryption)
+                        {
+                            _SettingEncryption = true;
+                        }
+                        //デフォルト値・・・値なし＝無し
+                        if (md.DefaultValue != null)
+                        {
+                            datos = md.DefaultValue;
+                        }
+                        else
+                        {
+                            datos = md.Value;
+                        }
+                        if (md.DataType.IsEnum)
+                        {
+                            enumint = GetData<int>(md.SettingName, (int)datos).ToString();
+                            md.SetValue(Enum.Parse(md.DataType, enumint));
+                        }
+                        //nullの場合Datasへの問い合わせはしない
+                        else if (datos == null)
+                        {
+                            md.SetValue(GetDataFromType(md.SettingName, md.DataType));
+                        }
+                        else
+                        {
+                            md.SetValue(GetData<object>(md.SettingName, datos));
+                        }
+                        _SettingEncryption = false;
                     }
-                    //デフォルト値・・・値なし＝無し
-                    if (md.DefaultValue != null)
-                    {
-                        datos = md.DefaultValue;
-                    }
-                    else
-                    {
-                        datos = md.Value;
-                    }
-                    if (md.DataType.IsEnum)
-                    {
-                        enumint = GetData<int>(md.SettingName, (int)datos).ToString();
-                        md.SetValue(Enum.Parse(md.DataType, enumint));
-                    }
-                    //nullの場合Datasへの問い合わせはしない
-                    else if (datos == null)
-                    {
-                        md.SetValue(GetDataFromType(md.SettingName, md.DataType));
-                    }
-                    else
-                    {
-                        md.SetValue(GetData<object>(md.SettingName, datos));
-                    }
-                    _SettingEncryption = false;
                 }
             }
-
-            //セクションの戻し
-            _Section = org;
+            finally
+            {
+                //セクションの戻し
+                _Section = org;
+                _SettingEncryption = false;
+            }
             return Object;
         }
 
@@ -164,45 +170,54 @@ namespace PublicLibrary.Setting
             MemberInfo mb;
             MemberDatas md;
             object d;
-            foreach (MemberInfo member in Object.GetType().GetMembers())
+            try
             {
-                mb = member;
-                md = new MemberDatas(mb, Object);
-
-                if (md.Enable)
+                foreach (MemberInfo member in Object.GetType().GetMembers())
                 {
-                    if (md.Encryption)
+                    mb = member;
+                    md = new MemberDatas(mb, Object);
+
+                    if (md.Enable)
                     {
-                        _SettingEncryption = true;
-                    }
-                    d = null;
-                    if (!md.SaveDefaultValue)
-                    {
-                        d = md.DefaultValue;
-                    }
-                    if (md.DataType.IsEnum)
-                    {
-                        if (d == null)
+                        if (md.Encryption)
                         {
-                            d = 0;
+                            _SettingEncryption = true;
                         }
-                        SaveData<int>(md.SettingName, (int)md.Value, (int)d);
+                        d = null;
+                        if (!md.SaveDefaultValue)
+                        {
+                            d = md.DefaultValue;
+                        }
+                        if (md.DataType.IsEnum)
+                        {
+                            if (d == null)
+                            {
+                                SaveData<int>(md.SettingName, (int)md.Value);
+                            }
+                            else
+                            {
+                                SaveData<int>(md.SettingName, (int)md.Value, (int)d);
+                            }
+                        }
+                        //nullの場合Datasへの問い合わせは行わず、消去メソッドを呼び出す
+                        else if (md.Value == null)
+                        {
+                            DeleteSetting(md.SettingName);
+                        }
+                        else
+                        {
+                            SaveData<object>(md.SettingName, md.Value, d);
+                        }
+                        _SettingEncryption = false;
                     }
-                    //nullの場合Datasへの問い合わせは行わず、消去メソッドを呼び出す
-                    else if (md.Value == null)
-                    {
-                        DeleteSetting(md.SettingName);
-                    }
-                    else
-                    {
-                        SaveData<object>(md.SettingName, md.Value, d);
-                    }
-                    _SettingEncryption = false;
                 }
             }
-
-            //セクションの戻し
-            _Section = org;
+            finally
+            {
+                //セクションの戻し
+                _Section = org;
+                _SettingEncryption = false;
+            }
         }
 
         /// <summary>
@@ -596,7 +611,7 @@ namespace PublicLibrary.Setting
                 SaveSetting("DataCount", sa.Length.ToString());
                 for (int i = 0; i < sa.Length; i++)
                 {
-                    if (da != null && i < da.GetUpperBound(0))
+                    if (da != null && i < da.Length)
                     {
                         SaveData<object>("Data_" + i.ToString(), sa.GetValue(i), da.GetValue(i));
                     }
@@ -676,7 +691,7 @@ namespace PublicLibrary.Setting
                 Array r = Array.CreateInstance(dt, len);
                 for (int i = 0; i < len; i++)
                 {
-                    if (i < da.GetUpperBound(0))
+                    if (i < da.Length)
                     {
                         r.SetValue(GetData<object>("Data_" + i.ToString(), da.GetValue(i)), i);
                     }
