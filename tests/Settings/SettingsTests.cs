@@ -31,6 +31,38 @@ namespace Tests.Settings
             [Setting("Password"), Encrypted(true)] public string Password = "";
         }
 
+        class Modes
+        {
+            [Setting("Mode")] public ScanMode Mode = ScanMode.Overwrite;
+            [Setting("Hint", "既定"), Encrypted(true)] public string Hint = "既定";
+        }
+
+        [Fact]
+        public void ZeroEnumWithoutDefaultIsKept()
+        {
+            var ini = new IniFile(_File);
+            ini.SaveObject(new Modes { Mode = ScanMode.NoSave }, "m");
+            Assert.Equal(ScanMode.NoSave, ((Modes)ini.LoadObject(new Modes(), "m")).Mode);
+        }
+
+        [Fact]
+        public void EncryptedMemberNotYetStoredGetsItsDefault()
+        {
+            var ini = new IniFile(_File) { Transform = new Codec() };
+            Assert.Equal("既定", ((Modes)ini.LoadObject(new Modes(), "m")).Hint);
+        }
+
+        [Fact]
+        public void BinderLoadsIntoAMemberHoldingNull()
+        {
+            var binder = new SettingsBinder2(typeof(Sample));
+            binder.Add(new SettingsBinder2.TextBoxBinding("Password", new TextBox { Text = "pw" }), true);
+            var sample = new Sample { Password = null };
+            binder.Load(sample);
+            Assert.True(binder.Changed);
+            Assert.Equal("pw", sample.Password);
+        }
+
         [Fact]
         public void AppSettingsAreSavedAndReadBackWithoutDefaults()
         {

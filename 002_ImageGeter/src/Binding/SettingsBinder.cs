@@ -7,22 +7,26 @@ namespace Binding {
 		public object LoadObject(object target, string section) {
 			string oldPrefix = prefix;
 			prefix = section;
-			foreach(MemberInfo m in target.GetType().GetMembers()) {
-				MemberReader reader = new MemberReader(m, target);
-				if(!reader.Valid)
-					continue;
-				if(reader.Encrypted)
-					encrypt = true;
-				object initial = reader.Default != null ? reader.Default : reader.CurrentValue;
-				if(reader.ValueType.IsEnum)
-					reader.SetValue(Enum.ToObject(reader.ValueType, readData(reader.Key, Convert.ToInt32(initial))));
-				else if(initial == null)
-					reader.SetValue(GetDataFromType(reader.Key, reader.ValueType));
-				else
-					reader.SetValue(readData<object>(reader.Key, initial));
+			try {
+				foreach(MemberInfo m in target.GetType().GetMembers()) {
+					MemberReader reader = new MemberReader(m, target);
+					if(!reader.Valid)
+						continue;
+					if(reader.Encrypted)
+						encrypt = true;
+					object initial = reader.Default != null ? reader.Default : reader.CurrentValue;
+					if(reader.ValueType.IsEnum)
+						reader.SetValue(Enum.ToObject(reader.ValueType, readData(reader.Key, Convert.ToInt32(initial))));
+					else if(initial == null)
+						reader.SetValue(GetDataFromType(reader.Key, reader.ValueType));
+					else
+						reader.SetValue(readData<object>(reader.Key, initial));
+					encrypt = false;
+				}
+			} finally {
+				prefix = oldPrefix;
 				encrypt = false;
 			}
-			prefix = oldPrefix;
 			return target;
 		}
 

@@ -147,11 +147,11 @@ namespace Binding {
 		}
 		///<summary>読み込み時に変換を通すか</summary>
 		private string readEditor(string name, string read) {
-			string s = ReadValue(name, read, prefix);
+			//キーが無い時にデフォルト値が戻るよう、デフォルト値も変換して渡す
 			if(encrypt && codec != null)
-				return codec.Decode(s);
+				return codec.Decode(ReadValue(name, codec.Encode(read), prefix));
 			else
-				return s;
+				return ReadValue(name, read, prefix);
 		}
 		///<summary>全項目を読む</summary>
 		private List<SettingEntry> readAll() {
@@ -191,26 +191,31 @@ namespace Binding {
 		public void SaveObject(object target, string section) {
 			string oldPrefix = prefix;
 			prefix = section;
-			foreach(MemberInfo m in target.GetType().GetMembers()) {
-				MemberReader reader = new MemberReader(m,target);
-				if(!reader.Valid)
-					continue;
-				if(reader.Encrypted)
-					encrypt = true;
-				object saveDefalult = null;
-				if(!reader.NoDefault)
-					saveDefalult = reader.Default;
-				if(reader.ValueType.IsEnum) {
-					if(saveDefalult == null)
-						saveDefalult = 0;
-					writeData(reader.Key,(int)reader.CurrentValue,(int)saveDefalult);
-				} else if(reader.CurrentValue == null)
-					DeleteKey(reader.Key);
-				else
-					writeData(reader.Key,reader.CurrentValue,saveDefalult);
+			try {
+				foreach(MemberInfo m in target.GetType().GetMembers()) {
+					MemberReader reader = new MemberReader(m,target);
+					if(!reader.Valid)
+						continue;
+					if(reader.Encrypted)
+						encrypt = true;
+					object saveDefalult = null;
+					if(!reader.NoDefault)
+						saveDefalult = reader.Default;
+					if(reader.ValueType.IsEnum) {
+						if(saveDefalult == null)
+							writeData(reader.Key,(int)reader.CurrentValue);
+						else
+							writeData(reader.Key,(int)reader.CurrentValue,(int)saveDefalult);
+					} else if(reader.CurrentValue == null)
+						DeleteKey(reader.Key);
+					else
+						writeData(reader.Key,reader.CurrentValue,saveDefalult);
+					encrypt = false;
+				}
+			} finally {
+				prefix = oldPrefix;
 				encrypt = false;
 			}
-			prefix = oldPrefix;
 		}
 		///<summary>属性のデフォルト値をメンバーに入れる</summary>
 		public static object ApplyDefaults(object target) {

@@ -42,7 +42,8 @@ namespace Settings3
                 if (start != end)
                 {
                     var line = Encoding.GetEncoding("sjis").GetString(buffer, start, end - start);
-                    entries.Add(new SettingEntry(section, line.Substring(0, line.IndexOf('=')), line.Substring(line.IndexOf('=') + 1)));
+                    if (line.IndexOf('=') >= 0)
+                        entries.Add(new SettingEntry(section, line.Substring(0, line.IndexOf('=')), line.Substring(line.IndexOf('=') + 1)));
                 }
 
                 start = end + 1;

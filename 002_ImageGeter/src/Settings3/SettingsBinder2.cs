@@ -504,7 +504,7 @@ namespace Settings3
                 if (binding.Enabled)
                 {
                     member = GetMember(binding.Key);
-                    if (entry.TrackChanges && !GetMemberValue(member, target).Equals(binding.GetValue()))
+                    if (entry.TrackChanges && !object.Equals(GetMemberValue(member, target), binding.GetValue()))
                     {
                         changed = true;
                     }
