@@ -41,6 +41,7 @@ namespace ImageGeter.IeMenu
             {
                 RegistryKey r = rs.OpenSubKey(f);
                 object o = r.GetValue("ApplicationName");
+                r.Close();
                 if (o != null && ((string)o) == "ImageGeter")
                 {
                     foreach (FileData fd in _Datas)
@@ -52,6 +53,7 @@ namespace ImageGeter.IeMenu
                     }
                 }
             }
+            rs.Close();
         }
         /// <summary>
         /// Internet Explorerの右クリックメニューにあるImageGeterを消去
@@ -67,11 +69,13 @@ namespace ImageGeter.IeMenu
             {
                 RegistryKey r = rs.OpenSubKey(f);
                 object o = r.GetValue("ApplicationName");
+                r.Close();
                 if (o != null && ((string)o) == "ImageGeter")
                 {
                     rs.DeleteSubKey(f, false);
                 }
             }
+            rs.Close();
         }
         public FileData[] Datas
         {

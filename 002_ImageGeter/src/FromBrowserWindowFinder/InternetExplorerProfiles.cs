@@ -30,6 +30,7 @@ namespace BrowserProfiles
                         {
                             IE5タイトルの取得結果 = (string)IE5ウィンドウタイトルのタイトル文の値;
                         }
+                        KEY.Close();
                 }
 
                 //Finderを返す
@@ -61,6 +62,7 @@ namespace BrowserProfiles
                     {
                         IE5タイトルの取得結果 = (string)IE5ウィンドウタイトルのタイトル文の値;
                     }
+                    KEY.Close();
                 }
 
 

@@ -54,6 +54,7 @@ namespace MenuExtensions
                 IeKey = KeyMenu.OpenSubKey(item);
 
                 Key = IeKey.GetValue("ApplicationName");
+                IeKey.Close();
 
                 if (Key != null)
                 {
@@ -69,7 +70,7 @@ namespace MenuExtensions
                     }
                 }
             }
-
+            KeyMenu.Close();
         }
 
         /// <summary>登録を全部削除する</summary>
@@ -90,6 +91,7 @@ namespace MenuExtensions
                 IeKey = KeyMenu.OpenSubKey(item);
 
                 Key = IeKey.GetValue("ApplicationName");
+                IeKey.Close();
 
                 if (Key != null)
                 {
@@ -99,7 +101,7 @@ namespace MenuExtensions
                     }
                 }
             }
-
+            KeyMenu.Close();
         }
     }
 }
