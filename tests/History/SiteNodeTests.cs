@@ -13,6 +13,16 @@ namespace Tests.History
     public class SiteNodeTests
     {
         [Fact]
+        public void StartStartsTheConnectionsAndStopStopsThem()
+        {
+            var root = new SiteNode(FolderNode.Load(AppPaths.SettingFolder));
+            root.Start();
+            Assert.False(root.Store.IsStopped);
+            root.Stop();
+            Assert.True(root.Store.IsStopped);
+        }
+
+        [Fact]
         public void RestoreBuildsTheTreeStartsBootSitesAndAddsNewSites()
         {
             string a = "tree" + Guid.NewGuid().ToString("N"), b = a + "b";

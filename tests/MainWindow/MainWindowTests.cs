@@ -97,6 +97,18 @@ namespace Tests.MainWindow
         }
 
         [Fact]
+        public void OpeningTheWindowStartsTheConnectionsAndClosingStopsThem()
+        {
+            SiteNode root = null;
+            WithWindow(form =>
+            {
+                root = Field<NodeTreeView>(form, "siteTreeView").RootNode;
+                Assert.False(root.Store.IsStopped);
+            });
+            Assert.True(root.Store.IsStopped);
+        }
+
+        [Fact]
         public void WindowMenuHidesTheUrlListAndTheLayoutIsKeptAfterARestart()
         {
             FolderNode parent = FolderNode.Load(AppPaths.SettingFolder).CreateChild("hid" + Guid.NewGuid().ToString("N"));

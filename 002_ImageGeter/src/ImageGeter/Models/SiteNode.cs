@@ -126,12 +126,12 @@ namespace Models
 
 		public void Start()
 		{
-			connections.Stop();
+			connections.Start();
 		}
 
 		public void Stop()
 		{
-			connections.Start();
+			connections.Stop();
 		}
 
 		public class ChildEventArgs : EventArgs

@@ -44,7 +44,6 @@ namespace Icons2 {
 			SetButtonImages();
 			totalStatus.InitializePanels( false, true, true, false );
 			siteStatus.InitializePanels( true, false, false, false );
-			timeoutAt = DateTime.Now.AddSeconds( AppDefaults.DefaultTimeout );
 			rootNode = new SiteNode( FolderNode.RootInstance );
 			rootNode.ChildRemoved += new SiteNode.ChildRemovedHandler( this.RootNode_ChildRemoved );
 			siteTreeView.RootNode = rootNode;
@@ -121,7 +120,8 @@ namespace Icons2 {
 			this.removeSiteButton.Width = this.siteButtonPanel.Width >> 1;
 		}
 		private void MainForm_Closing( object sender, System.ComponentModel.CancelEventArgs e ) {
-			rootNode.Start();
+			rootNode.Stop();
+			timeoutAt = DateTime.Now.AddSeconds( AppDefaults.DefaultTimeout );
 			statusBarTimer.Enabled = true;
 			isClosing = true;
 			addSiteButton.Enabled = false;
@@ -129,7 +129,7 @@ namespace Icons2 {
 			e.Cancel = true;
 		}
 		private void MainForm_Load( object sender, EventArgs e ) {
-			rootNode.Stop();
+			rootNode.Start();
 			ResetTimers();
 			refreshTimer.Enabled = true;
 			progressTimer.Enabled = true;
@@ -151,8 +151,8 @@ namespace Icons2 {
 		private void LayoutMenu_StateChanged( object sender, LayoutMenuItem.LayoutStateEventArgs e ) {
 			bool wasLeftPanelVisible = this.mainPanel.SidebarVisible != e.State.SiteListVisible;
 			bool wasRightPanelVisible = this.siteViewPanel.SidebarVisible != e.State.UrlListVisible;
-			bool wasSiteViewFilled = this.siteViewPanel.Expanded = e.State.ThumbnailsVisible;
-			bool wasImagePanelVisible = this.thumbnailPanel.Expanded = e.State.PreviewVisible;
+			bool wasSiteViewFilled = this.siteViewPanel.Expanded != e.State.ThumbnailsVisible;
+			bool wasImagePanelVisible = this.thumbnailPanel.Expanded != e.State.PreviewVisible;
 			if( wasLeftPanelVisible ) { this.mainPanel.SidebarVisible = e.State.SiteListVisible; }
 			if( wasRightPanelVisible ) { this.siteViewPanel.SidebarVisible = e.State.UrlListVisible; }
 			if( wasSiteViewFilled ) { this.siteViewPanel.Expanded = e.State.ThumbnailsVisible; }
