@@ -186,6 +186,25 @@ namespace Tests.Crawl
         }
 
         [Fact]
+        public void AFetchThatKeepsFailingIsShownAsFailed()
+        {
+            DownloadManager site = Site(0, 0);
+            _Connections.Connect(site);
+            WaitIdle(site);
+            UrlEntry2 missing = site.ItemsSnapshot.Single(i => i.Entry.Source.LocalPath.EndsWith("missing.jpg"));
+            Assert.Equal(UrlEntry2.ConnectStatus.Failed, missing.Status);
+            Assert.Equal(UrlEntry2.ConnectStatus.Ready, site.ItemsSnapshot.Single(i => i.Entry.Source.LocalPath.EndsWith("big.jpg")).Status);
+        }
+
+        [Fact]
+        public void AMalformedAddressDoesNotKeepTheOthersFromBeingAdded()
+        {
+            DownloadManager site = Site(0, 0);
+            site.AddUrls(new[] { "://bad", _Base + "site/page2.html" });
+            Assert.Equal(2, site.Counts.Waiting);
+        }
+
+        [Fact]
         public void StopsResumesAndDoesNotFetchSavedFilesAgain()
         {
             string log = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");

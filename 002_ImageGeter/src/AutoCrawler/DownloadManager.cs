@@ -261,16 +261,19 @@ namespace Models
         {
             List<UrlEntry2> removed = new List<UrlEntry2>();
 
-            foreach (UrlEntry2 item in items)
+            lock (itemsLock)
             {
-                //削除対象
-                if (item.IsFinished)
+                foreach (UrlEntry2 item in items)
                 {
-                    removed.Add(item);
-                    item.Entry.Selected = false;
+                    //削除対象
+                    if (item.IsFinished)
+                    {
+                        removed.Add(item);
+                        item.Entry.Selected = false;
+                    }
                 }
+                items.RemoveItems(removed.ToArray());
             }
-            items.RemoveItems(removed.ToArray());
 
             OnCleared(EventArgs.Empty);
             refreshing = false;
@@ -289,7 +292,14 @@ namespace Models
 
             foreach (string url in urls)
             {
-                uri = new Uri(url);
+                try
+                {
+                    uri = new Uri(url);
+                }
+                catch (UriFormatException)
+                {
+                    continue;
+                }
 
                 found = false;
                 foreach (UrlEntry2 item in existing)

@@ -497,7 +497,7 @@ namespace Models
                 return;
             this.finished = true;
             this.completedCount++;
-            status = ConnectStatus.Ready;
+            status = ConnectStatus.Failed;
             this.State = StateFlags.Finished;
 
             OnChanged(EventArgs.Empty);
