@@ -51,5 +51,19 @@ namespace Tests.History
             Assert.False(new ItemCache(_Settings).GetOrAdd(url, out r));
             Core.AppContext.Settings.GetFileSaveType = ExportKind.Text;
         }
+
+        [Fact]
+        public void FindsTheEntryOfAFileThatTwoAddressesSavedTo()
+        {
+            var cache = new ItemCache(_Settings);
+            var file = new FileInfo(Path.Combine(Dir, "same.png"));
+            File.WriteAllText(file.FullName, "");
+            foreach (string url in new[] { "http://127.0.0.1/a/same.png", "http://127.0.0.1/b/same.png" })
+            {
+                cache.GetOrAdd(new UrlInfo(url), out QueueEntry e);
+                e.SavedFile = file;
+            }
+            Assert.Single(cache.GetItemsForFiles(new[] { file }));
+        }
     }
 }

@@ -34,7 +34,7 @@ namespace Models
         {
             System.Collections.Generic.List<QueueEntry> result = new System.Collections.Generic.List<QueueEntry>();
             System.Collections.Generic.Dictionary<string, QueueEntry> byPath = new System.Collections.Generic.Dictionary<string, QueueEntry>();
-            foreach (QueueEntry entry in items.Values)
+            foreach (QueueEntry entry in Snapshot)
             {
                 if (entry.SavedFile != null)
                 {
@@ -46,7 +46,7 @@ namespace Models
                     {
                         if (entry.Selected == false)
                         {
-                            byPath.Add(entry.SavedFile.FullName.ToLower(), entry);
+                            byPath[entry.SavedFile.FullName.ToLower()] = entry;
                         }
                     }
                 }

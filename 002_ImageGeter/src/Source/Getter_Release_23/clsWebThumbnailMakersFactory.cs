@@ -45,11 +45,14 @@ namespace Downloader
         /// </summary>
         public void Shutdown()
         {
-            foreach (HtmlParser x in parsers)
+            lock (parsers)
             {
-                x.Stop();
+                foreach (HtmlParser x in parsers)
+                {
+                    x.Stop();
+                }
+                parsers.Clear();
             }
-            parsers.Clear();
         }
 
         /// <summary>
