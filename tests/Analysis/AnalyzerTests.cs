@@ -60,6 +60,18 @@ namespace Tests.Analysis
         }
 
         [Fact]
+        public void EveryUrlOfATextIsFoundAndLinksAreNormalisedOnTheirOwnPort()
+        {
+            string title = null;
+            _Site.Settings.Data.UsesParentSetting_LinkCancelChar = false;
+            _Site.Settings.Data.NoDownLoadStrings = new string[0];
+            Assert.Equal(new[] { "http://h/a.html", "http://h/b.html" },
+                Run(PlainLinkAnalyzer.Instance, "<p>see http://h/a.html and http://h/b.html</p>", "http://h/index.html", _Site.Settings, null, ref title));
+            Assert.Equal(new[] { "http://h:8080/page/a/b.jpg?x=1" },
+                Run(NullAnalyzer.Instance, "<img src=\"a//b.jpg?x=1\">", "http://h:8080/page/index.html", _Site.Settings, null, ref title));
+        }
+
+        [Fact]
         public void FactoryPicksTheAnalyzerAndChildPagesDeriveTheirs()
         {
             DownloadSettings d = _Site.Settings.Data;

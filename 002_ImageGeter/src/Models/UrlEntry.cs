@@ -40,7 +40,7 @@ namespace Models
 
             if (Url.Scheme == System.Uri.UriSchemeHttp)
             {
-                string 元のパス = e.PathAndQuery; // 元のURL
+                string 元のパス = e.ParsedUri.AbsolutePath; // 元のURLのパス(クエリは後で付ける)
                 string パス = 元のパス;
 
                 // 「/../」の除去
@@ -54,7 +54,7 @@ namespace Models
                 if (元のパス.Length != パス.Length)
                 {
                     this.Path = パス + this.Url.Query;
-                    Url = new UrlInfo(System.Uri.UriSchemeHttp + "://" + Host + "/" + this.Path);
+                    Url = new UrlInfo(System.Uri.UriSchemeHttp + "://" + e.ParsedUri.Authority + this.Path);
                 }
                 else
                 {

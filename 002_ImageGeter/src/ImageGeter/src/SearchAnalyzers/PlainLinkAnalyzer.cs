@@ -77,19 +77,18 @@ namespace SearchAnalyzers
                         if (procOpt.IsVisited(url1, prefix)) continue;
                         UrlEntry url2 = new UrlEntry(url1, Core.AppDefaults.Rules[0], refUrl);
                         if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
-                        break;
                     }
                     catch (UriFormatException)
                     {
-                        break;
+                        continue;
                     }
                     catch (IndexOutOfRangeException)
                     {
-                        break;
+                        continue;
                     }
                     catch (NullReferenceException)
                     {
-                        break;
+                        continue;
                     }
                 }
             }
