@@ -21,4 +21,12 @@ public class FilterTests
         Assert.Equal("a;b", f.Pattern);
         Assert.Equal(FilterKind.Word, f.Kind);
     }
+
+    [Fact]
+    public void EmptyTermsOfAPatternMatchNothing()
+    {
+        var url = new UrlInfo("http://www.example.com/Photos/Cat_01.JPG");
+        Assert.False(ParserBase.Create("dog;", FilterKind.Contains).IsMatch(url));
+        Assert.False(ParserBase.Create("dog||other", FilterKind.Word).IsMatch(url));
+    }
 }

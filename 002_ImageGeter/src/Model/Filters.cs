@@ -56,7 +56,7 @@ namespace Model
         {
             foreach (var name in vs)
             {
-                if (url.FileName.IndexOf(name) != -1)
+                if (name.Length != 0 && url.FileName.IndexOf(name) != -1)
                     return true;
             }
             return false;
@@ -86,7 +86,7 @@ namespace Model
         {
             foreach (var region in vt)
             {
-                if (url.NormalizedUrl.IndexOf(region) != -1)
+                if (region.Length != 0 && url.NormalizedUrl.IndexOf(region) != -1)
                     return true;
             }
             return false;
