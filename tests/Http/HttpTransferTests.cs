@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -6,6 +7,7 @@ using System.Text;
 using System.Threading;
 using Http;
 using Model;
+using Models;
 using Network;
 using Throughput;
 using Transfer;
@@ -111,6 +113,48 @@ namespace Tests.Http
                 Assert.Equal("a.jpg", Save(server, "a.jpg", ScanMode.Overwrite).Name);
                 Assert.Equal(Page, File.ReadAllBytes(Path.Combine(_Dir.FullName, "a.jpg")));
                 Assert.Equal(Page, File.ReadAllBytes(Path.Combine(_Dir.FullName, "a(2).jpg")));
+            }
+        }
+
+        [Theory]
+        [InlineData(LayoutKind.SaveFolderUrlFolderFile, 0, "t", "a/..%2F..%2F..%2F..%2Fx.jpg")]
+        [InlineData(LayoutKind.SaveFolderFile, 3, "..", "x.jpg")]
+        public void CrawledImagesAreSavedInsideTheSaveFolder(LayoutKind layout, int pattern, string title, string link)
+        {
+            var image = new MemoryStream();
+            using (var bitmap = new Bitmap(300, 300)) bitmap.Save(image, System.Drawing.Imaging.ImageFormat.Jpeg);
+            string page = "<html><head><title>" + title + "</title></head><body><img src=\"" + link + "\"></body></html>";
+            using (var server = new TestServer(r => r.Split(' ')[1].EndsWith(".jpg") ? TestServer.Response("200 OK", "Content-Type: image/jpeg\r\n", image.ToArray())
+                : TestServer.Response("200 OK", "Content-Type: text/html\r\n", Encoding.ASCII.GetBytes(page))))
+            {
+                var connections = new ConnectionManager();
+                NodeSettings settings = FolderNode.Load(_Dir).Settings;
+                DownloadSettings data = settings.Data;
+                data.SiteUrl = new[] { server.Url("/site/index.html") };
+                data.DataSizeMinValue = 0;
+                data.SavePathBase = Path.Combine(_Dir.FullName, "save");
+                data.PageTitleOnSaveFolder = true;
+                data.SavePathPatternType = pattern;
+                data.FolderPreservationType = layout;
+                data.CompleteSound = false;
+                data.TreeNodeType = PriorityKind.NonRoot;
+                DirectoryInfo history = Directory.CreateDirectory(Path.Combine(Core.AppPaths.SettingFolder.FullName, _Dir.Name));
+                var site = new DownloadManager(settings);
+                site.Initialize();
+                connections.Start();
+                try
+                {
+                    connections.Connect(site);
+                    for (int i = 0; i < 300 && !site.IsIdle; i++)
+                        Thread.Sleep(100);
+                    Assert.Single(Directory.GetFiles(_Dir.FullName, "*.jpg", SearchOption.AllDirectories));
+                    Assert.Single(Directory.GetFiles(data.SavePathBase, "*.jpg", SearchOption.AllDirectories));
+                }
+                finally
+                {
+                    connections.Stop();
+                    history.Delete(true);
+                }
             }
         }
 

@@ -328,12 +328,13 @@ namespace Models
             return new FileInfo(Path.Combine(dir, name));
         }
 
-        /// <summary>パスに使えない文字を置き換える</summary>
+        /// <summary>パスに使えない文字と、親フォルダなどを指す「.」だけの名前を置き換える</summary>
         private static string CleanName(string name, string exchange)
         {
             foreach (char c in "\\/:*?\"<>|\t\r\n")
                 name = name.Replace(c.ToString(), exchange);
-            return name.Trim();
+            name = name.Trim();
+            return name.Trim('.').Length == 0 ? name.Replace(".", exchange) : name;
         }
     }
 }
