@@ -24,7 +24,7 @@ namespace Urls
 				{
 					string path = ParsedUri.LocalPath;
 					int index = path.LastIndexOf('.');
-					if (index != -1)
+					if (index > path.LastIndexOf('/'))
 						extension = path.Substring(index + 1).ToLower();
 				}
 				return extension;
@@ -50,7 +50,7 @@ namespace Urls
 			get
 			{
 				if (normalizedUrl == null)
-					normalizedUrl = ParsedUri.Scheme + "://" + ParsedUri.Host + "/" + ParsedUri.LocalPath;
+					normalizedUrl = ParsedUri.Scheme + "://" + ParsedUri.Authority + ParsedUri.LocalPath;
 				return normalizedUrl;
 			}
 		}
@@ -186,6 +186,7 @@ namespace Network
 			}
 			catch (SocketException)
 			{
+				client.Close();
 				return false;
 			}
 			isSecure = secure;
@@ -210,7 +211,8 @@ namespace Network
 			IPAddress[] addresses = Dns.GetHostAddresses(hostName);
 			if (addresses.Length == 0)
 				return null;
-			return addresses[random.Next(addresses.Length)];
+			lock (random)
+				return addresses[random.Next(addresses.Length)];
 		}
 
 		public void Send(string text)
