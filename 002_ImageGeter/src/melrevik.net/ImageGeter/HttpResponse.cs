@@ -90,8 +90,9 @@ namespace Http {
 				}
 			}
 			t = base["Content-Length"];
-			if(t != null) {
-				contentLength = long.Parse(t);
+			long length;
+			if(t != null && long.TryParse(t, out length)) {
+				contentLength = length;
 			} else {
 				contentLength = null;
 			}

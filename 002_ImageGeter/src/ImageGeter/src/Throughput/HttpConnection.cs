@@ -159,7 +159,8 @@ namespace Throughput
 
         void OnCancelled(EventArgs e)
         {
-            EventHandler handler = _cancelled;
+            // 中止と接続用スレッドの両方から呼ばれるので、通知は一度だけにする
+            EventHandler handler = System.Threading.Interlocked.Exchange(ref _cancelled, null);
             if (handler != null)
                 handler(this, e);
         }
@@ -303,6 +304,7 @@ namespace Throughput
                 // 中断
                 if (_aborted)
                 {
+                    _connection.Disconnect();
                     OnCancelled(EventArgs.Empty);
                     Throttle.Speedup(_url);
                     _options.Complete();
@@ -343,6 +345,7 @@ namespace Throughput
             catch (Exception ex)
             {
                 ErrorLogger.LogError(ex);
+                _connection.Disconnect();
                 OnFinished(EventArgs.Empty);
                 Throttle.Speedup(_url);
             }
