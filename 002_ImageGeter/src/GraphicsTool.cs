@@ -52,7 +52,10 @@ namespace Extraction {
 			int s = p;
 			while (s < end && !Contains(separators, buffer[s]))
 				s++;
-			head = new TextNode(buffer, p, s - p);
+			int e = s;
+			while (e > p && Contains(blanks, buffer[e - 1]))
+				e--;
+			head = new TextNode(buffer, p, e - p);
 			head.parent = this;
 			if (s == end)
 				return;

@@ -38,7 +38,14 @@ namespace Core
             }
             else
             {
-                ie.Start(url);
+                try
+                {
+                    ie.Start(url);
+                }
+                catch (Exception er)
+                {
+                    ErrorLogger.LogError(er);
+                }
             }
         }
 

@@ -92,6 +92,7 @@ namespace Encoding
             get { return text; }
             set
             {
+                text = value;
                 encodedBytes = System.Text.Encoding.Unicode.GetBytes(value);
                 charsetName = "utf-16";
             }
@@ -160,7 +161,7 @@ namespace Encoding
             {
                 trailCount = 2;
                 // BOM
-                if (lead == 239 && bytes[pos + 1] == 187 && bytes[pos + 2] == 191)
+                if (lead == 239 && pos + 2 <= end && bytes[pos + 1] == 187 && bytes[pos + 2] == 191)
                 {
                     marks[3] |= 2;
                     counts[3] += 3;
@@ -318,7 +319,7 @@ namespace Encoding
                         {
                             counts[2] += 1;
                             previous = -2;
-                            if (bytes[pos + 1] == 253 || bytes[pos + 1] == 254 || bytes[pos + 2] == 253 || bytes[pos + 2] == 254)
+                            if (bytes[pos + 1] == 253 || bytes[pos + 1] == 254 || (pos + 2 <= end && (bytes[pos + 2] == 253 || bytes[pos + 2] == 254)))
                             {
                                 pos += 2;
                                 guess = 2;
@@ -343,7 +344,7 @@ namespace Encoding
                     counts[2]++;
                     previous = -2;
                     pos += 1;
-                    if (bytes[pos] == 253 || bytes[pos] == 254)
+                    if (pos <= end && (bytes[pos] == 253 || bytes[pos] == 254))
                     {
                         guess = 2;
                     }
