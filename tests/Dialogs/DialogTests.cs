@@ -109,6 +109,11 @@ namespace Tests.Dialogs
             ButtonOf(list, "_RemoveString").PerformClick();
             Assert.Equal(new[] { "two", "three" }, list.Values.Cast<string>().ToArray());
             Assert.Equal(2, changes);
+
+            Tests.SiteDialog.SiteDialogTests.Answer<StringInputDialog>(dlg => { dlg.Controls.Find("_NewString", true)[0].Text = "2"; ButtonOf(dlg, "_OK").PerformClick(); });
+            ButtonOf(list, "_EditString").PerformClick();
+            Assert.Equal(new[] { "2", "three" }, list.Strings);
+            Assert.Equal(3, changes);
         }
 
         class TwoPageForm : SettingsForm

@@ -175,7 +175,13 @@ namespace App.Controls
 			{
 				return;
 			}
+			int index = ItemList.SelectedIndex;
+			object item = ItemList.SelectedItem;
 			EditSelectedItem();
+			if( !Equals( item, ItemList.Items[index] ) )
+			{
+				OnValuesChanged( EventArgs.Empty );
+			}
 		}
 
 		protected virtual void EditSelectedItem()
@@ -186,9 +192,11 @@ namespace App.Controls
 			DialogResult	ok = newString.ShowDialog();
 			if( DialogResult.OK != ok )
 			{
+				newString.Dispose();
 				return;
 			}
 			ItemList.Items[ItemList.SelectedIndex] = newString.EnteredText;
+			newString.Dispose();
 		}
 
 		// 文字列追加
@@ -210,9 +218,11 @@ namespace App.Controls
 			newString.Validator = _IsValid;
 			if( DialogResult.OK != newString.ShowDialog() )
 			{
+				newString.Dispose();
 				return;
 			}
 			ItemList.Items.Add( newString.EnteredText );
+			newString.Dispose();
 		}
 
 		protected virtual void OnValuesChanged( EventArgs e )

@@ -74,9 +74,11 @@ namespace App.Browser
 			DialogResult result = dlg.ShowDialog();
 			if( result != DialogResult.OK )
 			{
+				dlg.Dispose();
 				return;
 			}
 			ItemList.Items.Add( new TimeSpanItem( TimeSpan.Parse( dlg.EnteredText ) ) );
+			dlg.Dispose();
 		}
 
 		override protected void EditSelectedItem()
@@ -91,10 +93,12 @@ namespace App.Browser
 			DialogResult result = dlg.ShowDialog();
 			if( result != DialogResult.OK )
 			{
+				dlg.Dispose();
 				return;
 			}
-			((TimeSpanItem)ItemList.Items[ ItemList.SelectedIndex ]).Span
-				= TimeSpan.Parse( dlg.EnteredText );
+			ItemList.Items[ ItemList.SelectedIndex ]
+				= new TimeSpanItem( TimeSpan.Parse( dlg.EnteredText ) );
+			dlg.Dispose();
 		}
 
 		private bool IsValidString( string time )
