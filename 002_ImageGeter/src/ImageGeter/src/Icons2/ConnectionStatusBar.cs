@@ -201,6 +201,7 @@ namespace Icons2
             }
 
             // 書き換え
+            _history[_history.Length - 1] = LoadLevel.Normal;
             if (analyzing < 5) { _history[_history.Length - 1] = LoadLevel.Busy; ++busyCount; };
             if (Core.AppContext.Settings.AnalyzeQueueLimit / 2 < analyzing) { _history[_history.Length - 1] = LoadLevel.Overloaded; ++overloadedCount; };
 
