@@ -88,6 +88,7 @@ namespace App.Browser {
             if( dialog.ShowDialog( this ) == DialogResult.OK ) {
                 textBox2.Text = dialog.FileName;
             }
+            dialog.Dispose();
         }
 
         private static T Put<T>( T control, Control parent, int x, int y, int width, string text ) where T : Control {
@@ -240,9 +241,11 @@ namespace App.Browser {
             dialog.Title = "画像の表示を行うブラウザを指定してください";
             DialogResult result = dialog.ShowDialog( this );
             if( result != DialogResult.OK ) {
+                dialog.Dispose();
                 return;
             }
             _BrowserPathText.Text = dialog.FileName;
+            dialog.Dispose();
         }
 
         /// <summary>

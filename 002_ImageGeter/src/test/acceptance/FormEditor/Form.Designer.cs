@@ -842,6 +842,13 @@ namespace App.Settings {
                 }
             }
 
+            protected override void Dispose( bool disposing ) {
+                base.Dispose( disposing );
+                if( disposing && _BoldFont != null ) {
+                    _BoldFont.Dispose();
+                }
+            }
+
             private int _NodeClosedIndex = 0;
             public int CollapsedImageIndex {
                 get {

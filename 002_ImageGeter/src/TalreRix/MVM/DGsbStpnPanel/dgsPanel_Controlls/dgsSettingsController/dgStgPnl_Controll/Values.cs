@@ -85,6 +85,7 @@ namespace App.Browser {
         private Boolean IsValidUrl(String s) {
             try {
                 Uri tmpUri = new Uri(s);
+                if (tmpUri.Scheme != Uri.UriSchemeHttp && tmpUri.Scheme != Uri.UriSchemeHttps) throw new UriFormatException();
             } catch (UriFormatException) {
                 MessageBox.Show("URLの記述が不適切です。\r\n「" + s + "」\r\n先頭には 'http://' が必要です。", "入力エラー");
                 return false;
