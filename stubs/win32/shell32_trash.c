@@ -1,10 +1,11 @@
 /*
- * Stand-in for Windows' shell32.dll SHFileOperation (ANSI), delete only
- * (FO_DELETE). With FOF_ALLOWUNDO each file goes to the desktop's trash
+ * Stand-in for Windows' shell32.dll SHFileOperationW (UTF-16 file lists ending
+ * in a double NUL), delete only (FO_DELETE). With FOF_ALLOWUNDO each file goes to the desktop's trash
  * (freedesktop.org Trash: $XDG_DATA_HOME/Trash or ~/.local/share/Trash,
  * files/ and info/NAME.trashinfo), as Windows puts it in the recycle bin;
  * without it the file is removed. Returns 0 when every file was handled.
  */
+#include <iconv.h>
 #include <limits.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -20,12 +21,12 @@
 typedef struct {
     void *hwnd;
     uint32_t func;
-    const char *from;
-    const char *to;
+    const uint16_t *from;
+    const uint16_t *to;
     uint16_t flags;
     int32_t aborted;
     void *mappings;
-    const char *title;
+    const uint16_t *title;
 } ShFileOpStruct;
 
 static void make_dirs(char *path)
@@ -80,16 +81,27 @@ static int trash(const char *path)
     return rename(full, target);
 }
 
-int SHFileOperation(ShFileOpStruct *op)
+int SHFileOperationW(ShFileOpStruct *op)
 {
-    const char *p;
+    const uint16_t *p;
+    char path[PATH_MAX], *in, *out;
+    size_t n, left, room;
+    iconv_t utf8;
     int result = 0;
 
     if (op->func != FO_DELETE)
         return 1;
-    for (p = op->from; *p != '\0'; p += strlen(p) + 1) {
-        if ((op->flags & FOF_ALLOWUNDO) ? trash(p) != 0 : unlink(p) != 0)
+    utf8 = iconv_open("UTF-8", "UTF-16LE");
+    for (p = op->from; *p != 0; p += n + 1) {
+        for (n = 0; p[n] != 0; n++)
+            ;
+        in = (char *)p, left = n * 2, out = path, room = sizeof path - 1;
+        if (iconv(utf8, &in, &left, &out, &room) == (size_t)-1)
+            out = path;
+        *out = '\0';
+        if (out == path || ((op->flags & FOF_ALLOWUNDO) ? trash(path) != 0 : unlink(path) != 0))
             result = 2;
     }
+    iconv_close(utf8);
     return result;
 }

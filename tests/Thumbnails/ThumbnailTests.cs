@@ -17,7 +17,7 @@ namespace Tests.Thumbnails
     public class ThumbnailTests
     {
         // 保存済みの画像 count 枚を持つサイトを、ページ数 capacity のサムネイルタブに表示する
-        static void WithGallery(int count, int capacity, Action<TabPanel, FileContextMenu, string> test)
+        static void WithGallery(int count, int capacity, Action<TabPanel, FileContextMenu, string> test, string name = "img")
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -32,7 +32,7 @@ namespace Tests.Thumbnails
                 string[] urls = new string[count];
                 for (int i = 0; i < count; i++)
                 {
-                    string path = Path.Combine(dir, "img" + i + ".png");
+                    string path = Path.Combine(dir, name + i + ".png");
                     using (var bmp = new Bitmap(10 + i, 10 + i))
                         bmp.Save(path);
                     urls[i] = "http://127.0.0.1:9/img" + i + ".png";
@@ -230,6 +230,50 @@ namespace Tests.Thumbnails
                 Assert.False(File.Exists(Path.Combine(trash, "Trash", "files", "img3.png")));
                 Core.AppContext.Settings.DeleteToGarbageBox = true;
             });
+        }
+
+        [Fact]
+        public void DeleteMovesFilesNamedOutsideTheSystemCodePageToTheTrash()
+        {
+            WithGallery(40, 50, (tabs, menu, dir) =>
+            {
+                string trash = Path.Combine(dir, "trash"), saved = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", trash);
+                Core.AppContext.Settings.DeleteToGarbageBox = true;
+                MenuItem(menu, "全て選択").PerformClick();
+                menu.HandleKeyDown(new KeyEventArgs(Keys.Delete));
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", saved);
+                Assert.Equal(40, Directory.GetFiles(Path.Combine(trash, "Trash", "files"), "Größe😀*.png").Length);
+            }, "Größe😀");
+        }
+
+        [Fact]
+        public void AFileWithoutExtensionThatIsNoImageGetsAnIcon()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            File.WriteAllText(path, "no image");
+            try
+            {
+                var entry = new QueueEntry(new UrlInfo("http://127.0.0.1:9/noext"), DateTime.Now, 8, Size.Empty, QueueEntry.EntryKind.Primary, 0, new FileInfo(path));
+                var cell = new ThumbnailPanel(new UrlEntry2(entry, null) { State = UrlEntry2.StateFlags.Removed }, new FileContextMenu(), new ToolTip());
+                cell.LoadThumbnail();
+                Assert.NotNull(typeof(ThumbnailPanel).GetField("thumbnail", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cell));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ADisposedGalleryReleasesItsTooltipAndResizeTimer()
+        {
+            var view = new GalleryPanel(0, 10, new FileContextMenu()) { Size = new Size(100, 100) };
+            int disposed = 0;
+            foreach (string name in new[] { "_ViewTooltip", "_ResizingTimer" })
+                ((System.ComponentModel.Component)typeof(GalleryPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view)).Disposed += (s, e) => disposed++;
+            view.Dispose();
+            Assert.Equal(2, disposed);
         }
     }
 }

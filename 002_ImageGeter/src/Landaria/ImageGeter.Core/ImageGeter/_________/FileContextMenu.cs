@@ -331,7 +331,7 @@ namespace App.Settings2
             this.UpdateItemStates();
         }
 
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         private struct SHFILEOPSTRUCT
         {
             public IntPtr hwnd;
@@ -344,7 +344,7 @@ namespace App.Settings2
             public string lpszProgressTitle;
         }
 
-        [DllImport("shell32.dll", CharSet = CharSet.Ansi)]
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
         private static extern int SHFileOperation(ref SHFILEOPSTRUCT op);
 
         /// <summary>

@@ -151,6 +151,10 @@ namespace App.Downloads {
             if (disposing) {
                 _Service.Clear();
                 _Service.ProcessPending();
+                components.Dispose();                   // ツールチップ破棄
+                if (_ResizingTimer != null) {
+                    _ResizingTimer.Dispose();
+                }
             }
             base.Dispose(disposing);                    // パネル破棄
         }

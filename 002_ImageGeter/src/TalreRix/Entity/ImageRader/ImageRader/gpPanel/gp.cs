@@ -274,7 +274,7 @@ namespace App.Downloads {
 
         private void LoadIconFallback()
         {
-            thumbnail = iconMap[item.LocalFile.Extension.Substring(1)].ToBitmap();
+            thumbnail = iconMap[item.LocalFile.Extension.TrimStart('.')].ToBitmap();
             sizeText = (item.LocalFile.Length / 1024L).ToString() + "KB";
             message = item.ErrorText;
             //ToolTip
@@ -404,7 +404,7 @@ namespace App.Downloads {
 
         private void OnItemCancelled(Object sender, EventArgs e)
         {
-            thumbnail = null;
+            this.ReleaseThumbnail();
             toolTip.SetToolTip(this, "URL : " + item.Label + "\r\n");
             message = "File Deleted !";
             this.Invalidate();
