@@ -191,5 +191,20 @@ namespace Tests.Preview
                 Assert.False(Button(panel, "ｽﾗｲﾄﾞｼｮｰ").Enabled);
             }
         }
+
+        [Fact]
+        public void NextAndPreviousWaitForPagesAndDisposingStopsTheSlideShow()
+        {
+            var strip = new PreviewToolStrip();
+            ToolStripButton Of(string text) => strip.Items.OfType<ToolStripButton>().Single(i => i.Text == text);
+            Assert.False(Of("次へ").Enabled || Of("前へ").Enabled);	// 表示するページがないうちは押せない
+
+            strip.Navigator = new TabPanel { ContextMenuItem = new FileContextMenu() };
+            Of("ｽﾗｲﾄﾞｼｮｰ").PerformClick();
+            var timer = (Timer)typeof(PreviewToolStrip).GetField("m_スライドタイマー", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(strip);
+            Assert.True(timer.Enabled);
+            strip.Dispose();
+            Assert.False(timer.Enabled);
+        }
     }
 }

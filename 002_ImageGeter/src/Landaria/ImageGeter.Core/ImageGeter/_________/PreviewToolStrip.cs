@@ -138,7 +138,7 @@ namespace Preview
             set
             {
                 this.m_ナビゲータ = value;
-                this.m_スライドショー.Enabled = this.m_最初へ.Enabled = this.m_最後へ.Enabled = (value != null);
+                this.m_スライドショー.Enabled = this.m_最初へ.Enabled = this.m_前へ.Enabled = this.m_次へ.Enabled = this.m_最後へ.Enabled = (value != null);
                 if (value == null)
                 {
                     this.m_スライドショー.Checked = false;
@@ -206,12 +206,14 @@ namespace Preview
 
             m_次へ = new ToolStripButton();
             m_次へ.Text = "次へ";
+            m_次へ.Enabled = false;
             m_次へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.MoveNext);
             m_次へ.Click += new System.EventHandler(this.次へがクリックされた);
 
 
             m_前へ = new ToolStripButton();
             m_前へ.Text = "前へ";
+            m_前へ.Enabled = false;
             m_前へ.Image = IconCatalog.GetImage(IconCatalog.PreviewIcon.MovePrevious);
             m_前へ.Click += new System.EventHandler(this.前へがクリックされた);
 
@@ -229,6 +231,16 @@ namespace Preview
 				m_広化,
 				m_狭小
 				});
+        }
+
+        /// <summary>
+        /// スライドショーのタイマーも破棄します
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                components.Dispose();
+            base.Dispose(disposing);
         }
 
         #region イベントハンドラ
