@@ -127,5 +127,23 @@ namespace Tests.UrlList
                 form.Close();
             });
         }
+
+        [Fact]
+        public void FinishedPagesStayListedWhenTheSiteIsShownAgain()
+        {
+            WithSite(new[] { "http://127.0.0.1:9/a.html", "http://127.0.0.1:9/b.html" }, site =>
+            {
+                using (var form = new Form())
+                {
+                    var list = new RecordListView();
+                    form.Controls.Add(list);
+                    form.Show();
+                    site.ItemsSnapshot[0].State = UrlEntry2.StateFlags.Stopped;	// 解析を終えたページ
+                    list.Model = site;
+                    list.RebuildItems();
+                    Assert.Equal(2, list.Items.Count);
+                }
+            });
+        }
     }
 }

@@ -58,8 +58,8 @@ namespace ListItems {
 				model.ItemsAdded += new DownloadManager.ItemsEventHandler(OnItemsAdded);
 				model.ItemsChanged += new DownloadManager.ItemsEventHandler(OnItemsChanged);
 				model.StateChanged += new EventHandler(OnStateChanged);
-				ItemList p;
-				UrlListItem[] r = new UrlListItem[(p = model.FailedItems).Count];
+				UrlEntry2[] p;
+				UrlListItem[] r = new UrlListItem[(p = model.ItemsSnapshot).Length];
 				for(int i = 0;i < r.Length;i++)
 					r[i] = new UrlListItem(p[i]);
 				pending.Enqueue(r);
