@@ -141,6 +141,17 @@ namespace Tests.Window
             File.Delete(file);
         }
 
+        [Fact]
+        public void SplitPanelContentCanBeTakenAway()
+        {
+            using (var form = new Form())
+            {
+                SplitPanel panel = NewSplitPanel(form);
+                panel.Content = null;
+                Assert.Null(panel.Content);
+            }
+        }
+
         static ConnectionCountHost Host(ToolStrip strip, string name)
         {
             return (ConnectionCountHost)strip.Items[name];

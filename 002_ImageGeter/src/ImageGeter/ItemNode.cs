@@ -67,9 +67,21 @@ namespace App.TreeItems
 				if (node1.Entry == x.Node)
 				{
 					Nodes.Remove(node1);
+					node1.Detach();
 					break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// 外した木の項目とその子をサイトのイベントから外します。
+		/// </summary>
+		private void Detach()
+		{
+			entry.ChildAdded -= new Models.SiteNode.ChildAddedHandler(this.OnChildAdded);
+			entry.ChildRemoved -= new Models.SiteNode.ChildRemovedHandler(this.OnChildRemoved);
+			foreach (ItemNode child in Nodes)
+				child.Detach();
 		}
     }
 }

@@ -42,7 +42,10 @@ namespace Layout
                     content.DockChanged -= OnContentDockChanged;
                 }
                 content = value;
-                content.DockChanged += OnContentDockChanged;
+                if (content != null)
+                {
+                    content.DockChanged += OnContentDockChanged;
+                }
                 ArrangeControls();
             }
         }

@@ -31,6 +31,7 @@ namespace App.DragDrop
 
 		public override void OnDragStarted(DragDropEffects e, string x)
 		{
+			Dispose();	// 前回のドラッグの登録とタイマーを外す
 			owner.DragLeave += new EventHandler(this.OnOwnerDragLeave);
 			expandTimer = new Timer();
 			expandTimer.Interval = 1000;
