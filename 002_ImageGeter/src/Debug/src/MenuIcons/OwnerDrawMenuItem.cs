@@ -227,6 +227,7 @@ namespace MenuIcons
             }
             if (IsChecked(state))
             {
+                Image plain = image;
                 if (imageList == null || imgCheckedIndex < 0 || imageList.Images.Count <= imgCheckedIndex)
                 {
                     image = GetRadioCheckImage(image);
@@ -235,10 +236,13 @@ namespace MenuIcons
                 {
                     image = imageList.Images[imgCheckedIndex];
                 }
+                plain.Dispose();
             }
             if (IsDisabled(state))
             {
+                Image enabled = image;
                 image = GetReversedImage(image);
+                if (enabled != null) enabled.Dispose();
             }
             return image;
         }
@@ -339,20 +343,28 @@ namespace MenuIcons
                 glyph = MenuGlyph.Checkmark;
             }
 
-            ControlPaint.DrawMenuGlyph(Graphics.FromImage(captureImage), rc, glyph);
+            using (Graphics capture = Graphics.FromImage(captureImage))
+            {
+                ControlPaint.DrawMenuGlyph(capture, rc, glyph);
+            }
 
             using (Graphics g = Graphics.FromImage(iconImage))
             {
                 if (IsDisabled(state))
                 {
-                    g.DrawImage(captureImage, new Rectangle(1, 1,
-                        captureImage.Width, captureImage.Height), 0, 0,
-                        captureImage.Width, captureImage.Height, GraphicsUnit.Pixel,
-                        CreateImageAttributesColor(SystemColors.ControlLightLight));
+                    using (ImageAttributes light = CreateImageAttributesColor(SystemColors.ControlLightLight))
+                    {
+                        g.DrawImage(captureImage, new Rectangle(1, 1,
+                            captureImage.Width, captureImage.Height), 0, 0,
+                            captureImage.Width, captureImage.Height, GraphicsUnit.Pixel, light);
+                    }
                 }
-                g.DrawImage(captureImage, new Rectangle(Point.Empty,
-                    captureImage.Size), 0, 0, captureImage.Width, captureImage.Height,
-                    GraphicsUnit.Pixel, CreateImageAttributesColor(TextColor));
+                using (ImageAttributes text = CreateImageAttributesColor(TextColor))
+                {
+                    g.DrawImage(captureImage, new Rectangle(Point.Empty,
+                        captureImage.Size), 0, 0, captureImage.Width, captureImage.Height,
+                        GraphicsUnit.Pixel, text);
+                }
             }
             captureImage.Dispose();
             return iconImage;
