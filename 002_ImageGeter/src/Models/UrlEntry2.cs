@@ -1,340 +1,635 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Text.RegularExpressions;
-using Downloader;
-using Extraction;
-using Model;
 using Throughput;
 using Urls;
+using SearchAnalyzers;
 
 namespace Models
 {
     /// <summary>
-    /// 接続と取得データの処理
+    /// 予約情報用格納クラス
     /// </summary>
     partial class UrlEntry2
     {
-        public event StateChangedHandler StateChanged { add { stateChangedHandler += value; } remove { stateChangedHandler -= value; } }
-        public event CancelHandler Checking { add { cancelHandler += value; } remove { cancelHandler -= value; } }
-        public event ItemHandler ItemFound { add { itemHandler += value; } remove { itemHandler -= value; } }
-        public event ItemsHandler ItemsFound { add { itemsHandler += value; } remove { itemsHandler -= value; } }
-        public event ImageHandler ImageSaved { add { imageHandler += value; } remove { imageHandler -= value; } }
-        public event EventHandler Updated { add { updatedHandler += value; } remove { updatedHandler -= value; } }
+        //アセンブリ内補助クラス--start
 
-        /// <summary>接続中の数</summary>
-        public static int ConnectionCount { get { return instanceCount; } }
-
-        private bool rejected;
-        private string title;
-
-        public StateFlags State
+        public class StateChange
         {
-            get { return state; }
-            set
+            /// <summary>
+            /// 古いステータス情報
+            /// </summary>
+            public readonly StateFlags OldState;
+
+            /// <summary>
+            /// 新しいステータス情報
+            /// </summary>
+            public readonly StateFlags NewState;
+
+
+            public StateChange(StateFlags oldState, StateFlags newState)
             {
-                StateFlags old = state;
-                if (old == value)
-                    return;
-                state = value;
-                if (stateChangedHandler != null)
-                    stateChangedHandler(this, new StateChange(old, value));
+                OldState = oldState;
+                NewState = newState;
             }
-        }
-
-        public StateFlags Flags { get { return state; } }
-        public ConnectStatus Status { get { return status; } }
-        public ActivityState Activity { get { return activity; } }
-        public FetchMode Mode { get { return mode; } }
-        public RootKind Kind { get { return rootKind; } }
-        public bool IsPaused { get { return state == StateFlags.Hold; } }
-        public bool IsFinished { get { return finished; } }
-        public Http.ResponseHeaders Headers { get { return headers; } }
-        public Ranges.StatusRange Range { get { return statusRange; } }
-        public long Size { get { return size; } }
-        public float Weight { get { return weight; } set { weight = value; } }
-        public float Score { get { return weight; } }
-        public UrlInfo Target { get { return url; } }
-        public string Url { get { return url.FullUrl; } }
-        public UrlEntry2 Parent { get { return parent; } }
-        public UrlEntry2 SubItem { get { return parent; } }
-        public QueueEntry Entry { get { return queueEntry; } }
-        public QueueEntry Info { get { return queueEntry; } }
-        public QueueEntry cnn { get { return queueEntry; } }
-        public FileInfo LocalFile { get { return file; } }
-        public string ErrorText { get { return note; } }
-        public string Title { get { return title; } }
-        public UrlEntry2 Display { get { return this; } }
-
-        /// <summary>表示を更新させる</summary>
-        public void Refresh()
-        {
-            OnChanged(EventArgs.Empty);
-        }
-
-        private void OnUpdated(EventArgs e)
-        {
-            if (updatedHandler != null)
-                updatedHandler(this, e);
         }
 
         /// <summary>
-        /// 接続を開始する
+        /// ステータス変更用デリゲート
         /// </summary>
-        public void Start()
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public delegate void StateChangedHandler(object sender, StateChange e);
+
+
+        /// <summary>
+        /// URLリストの情報クラス <see cref="CancelHandler"/> のイベント引数を表します。
+        /// </summary>
+        public class CancelArgs : EventArgs
         {
-            lock (this.syncRoot)
+            /// <summary>
+            /// 表示対象を変更するか
+            /// </summary>
+            public bool Cancel = false;
+        }
+
+        /// <summary>
+        /// URLリストの情報を変更したときに発生するイベントデリゲートを表します。
+        /// </summary>
+        /// <param name="sender">イベントのソース。</param>
+        /// <param name="e">データを含むイベント。</param>
+        public delegate void CancelHandler(object sender, CancelArgs e);
+
+
+        /// <summary>
+        /// アップデートメッセージ受け渡し用クラス
+        /// </summary>
+        public class ItemArgs : EventArgs
+        {
+            /// <summary>
+            /// 対象URL
+            /// </summary>
+            public readonly UrlInfo Item;
+
+            /// <summary>
+            /// アップデートメッセージ
+            /// </summary>
+            /// <param name="item"></param>
+            public ItemArgs(UrlInfo item)
             {
-                status = ConnectStatus.Busy;
-                activity = ActivityState.Loading;
-                rejected = false;
-                this.State = StateFlags.Paused;
-                System.Threading.Interlocked.Increment(ref UrlEntry2.instanceCount);
-                connection = new HttpConnection(url, parent != null ? parent.url : null, depth, manager.FilterSettings.ProxySettings.Proxy.Resolve(url));
-                connection.Settings = manager.FilterSettings;
-                connection.ErrorOccurred += new EventHandler(this.Connection_Error);
-                connection.ResponseReceived += new HttpConnection.ResponseHandler(OnUpdated);
-                connection.ProgressChanged += new HttpConnection.ProgressHandler(OnUpdated);
-                connection.DataReceived += new HttpConnection.DataHandler(OnUpdated);
-                connection.Finished += new EventHandler(this.Connection_Finished);
-                connection.Cancelled += new System.EventHandler(this.OnUpdated);
-                connection.Start();
+                Item = item;
             }
-            OnChanged(EventArgs.Empty);
         }
 
-        /// <summary>応答ヘッダを受けて、取得を続けるかサイトの規則に問い合わせる</summary>
-        private void OnUpdated(object sender, HttpConnection.ResponseEventArgs e)
+        /// <summary>
+        /// 通知先デリゲート宣言
+        /// </summary>
+        public delegate void ItemHandler(object sender, ItemArgs e);
+
+
+        /// <summary>
+        /// ターゲットライン受け渡し用クラス
+        /// </summary>
+        public class ItemsArgs : EventArgs
         {
-            headers = e.Content;
-            statusRange = e.Source;
-            this.State = StateFlags.Failed;
-            OnChanged(EventArgs.Empty);
-            if (!statusRange.Followable)
-                return;
-            CancelArgs check = new CancelArgs();
-            if (cancelHandler != null)
-                cancelHandler(this, check);
-            if (check.Cancel)
+            /// <summary>
+            /// 変更時に追加対象となるdataset列
+            /// </summary>
+            public readonly UrlEntry[] Items;
+
+            /// <summary>
+            /// ターゲットライン受け渡し
+            /// </summary>
+            /// <param name="items">ターゲットライン</param>
+            public ItemsArgs(UrlEntry[] items)
             {
-                rejected = true;
-                e.IsComplete = true;
+                Items = items;
             }
         }
 
-        private void OnUpdated(object sender, HttpConnection.ProgressEventArgs e)
+        /// <summary>
+        /// 通知先デリゲート宣言
+        /// </summary>
+        public delegate void ItemsHandler(object sender, ItemsArgs e);
+
+        /// <summary>
+        /// サムネイル生成通知用クラス
+        /// </summary>
+        public class ImageArgs : EventArgs
         {
-            size = e.Bytes;
-            OnUpdated(EventArgs.Empty);
+            /// <summary>
+            /// サムネイル生成要求ストリーム
+            /// </summary>
+            public readonly System.IO.MemoryStream Stream;
+
+            /// <summary>
+            /// サムネイルの生成を行ったか
+            /// </summary>
+            public bool Ready;
+
+            /// <summary>
+            /// サムネイル生成サイズ
+            /// </summary>
+            public System.Drawing.Size ThumbSize;
+
+
+            /// <summary>
+            /// サムネイル生成クラス
+            /// </summary>
+            public ImageArgs(System.IO.MemoryStream stream)
+            {
+                Stream = stream;
+                ThumbSize = System.Drawing.Size.Empty;
+            }
+
         }
 
-        /// <summary>本文を受け取り、ページは解析へ、画像は保存へ回す</summary>
-        private void OnUpdated(object sender, HttpConnection.DataEventArgs e)
+        public delegate void ImageHandler(object sender, ImageArgs e);
+        //アセンブリ内サブクラス--End
+
+        #region Sender
+
+        /// <summary>
+        /// ステータス変更通知用デリゲートクラス
+        /// </summary>
+        public event EventHandler Changed;
+
+        private void OnChanged(EventArgs e)
         {
-            if (!e.IsFinal || rejected)
-                return;
-            CloseConnection();
-            size = e.Data.Length;
+            if (Changed != null)
+                Changed(this, e);
+        }
+
+
+
+        /// <summary>
+        /// 取得が完了した場合に通知する
+        /// </summary>
+        public event EventHandler Finished;
+
+        private void OnFinished(EventArgs e)
+        {
+            if (Finished != null)
+                Finished(this, e);
+        }
+
+
+
+        /// <summary>
+        /// 表示情報を変更したときの通知先デリゲート用クラス
+        /// </summary>
+        public event EventHandler Failed;
+
+        private void OnFailed(EventArgs e)
+        {
+            if (Failed != null)
+                Failed(this, e);
+        }
+
+
+
+
+        /// <summary>
+        /// 新規ターゲットを追加した場合の受け渡しに使用する
+        /// </summary>
+        public event EventHandler Cancelled;
+
+        private void OnCancelled(EventArgs e)
+        {
+            if (Cancelled != null)
+                Cancelled(this, e);
+        }
+
+        #endregion Sender
+
+
+        /// <summary>
+        /// 内部インスタンス数カウント用
+        /// </summary>
+        private static int instanceCount;
+
+        private CancelHandler cancelHandler;
+        private StateChangedHandler stateChangedHandler;
+        private ItemHandler itemHandler;
+        private ItemsHandler itemsHandler;
+        private ImageHandler imageHandler;
+        private EventHandler updatedHandler;
+        private QueueEntry queueEntry;
+        private HttpConnection connection;
+        private UrlInfo url;
+        private readonly UrlEntry2 parent;
+        private readonly UrlInfo item;
+        private string extra;
+        private Http.ResponseHeaders headers;
+        private Ranges.StatusRange statusRange;
+        private int completedCount;
+        private int length;
+        private int depth;
+        private string note;
+        private ConnectStatus status;
+        private ActivityState activity;
+        private StateFlags state;
+        private FetchMode mode;
+        private long size;
+        private bool finished;
+        private FileInfo file;
+        private bool selected;
+        private readonly DownloadManager manager;
+        private ContentKind contentKind;
+        private SearchAnalyzer analyzer;
+        private RootKind rootKind;
+        private string key;
+        private float weight;
+        private object syncRoot;
+
+
+
+        /// <summary>
+        /// 利用する属性情報
+        /// </summary>
+        public string Label
+        {
+            get
+            {
+                if (label == null)
+                {
+                    label = url.DisplayName;
+                }
+                return label;
+            }
+        }
+        private string label;
+        
+        /// <summary>
+        /// 手動解析用のターゲットを取得
+        /// </summary>
+        public UrlInfo Item
+        {
+            get { return item; }
+        }
+
+        /// <summary>
+        /// 対象取得数
+        /// </summary>
+        public int CompletedCount
+        {
+            get { return completedCount; }
+        }
+
+        /// <summary>
+        /// 内部リンク数
+        /// </summary>
+        public int Length
+        {
+            get { return length; }
+        }
+
+        /// <summary>
+        /// 外部リンク数
+        /// </summary>
+        public int Depth
+        {
+            get { return depth; }
+        }
+
+        /// <summary>
+        /// エラーメッセージ
+        /// </summary>
+        public string Note
+        {
+            get { return note; }
+            set { note = value; }
+        }
+
+        /// <summary>
+        /// 対象URL一覧リストに表示するかどうか
+        /// </summary>
+        public bool Selected
+        {
+            get { return selected; }
+            set
+            {
+                if (selected == value)
+                {
+                    return;
+                }
+
+                selected = value;
+                this.OnUpdated(EventArgs.Empty);
+            }
+        }
+
+        
+        
+        /// <summary>
+        /// ネットワークインスタンスのコンストラクタ
+        /// </summary>
+        public UrlEntry2(QueueEntry entry, DownloadManager manager)
+        {
+            this.weight = 1f;
+            this.syncRoot = new object(); 
+
+            file = entry.SavedFile;
+
             status = ConnectStatus.Ready;
-            if (headers != null && headers.MediaSubType != null && headers.MediaSubType.ToLower() == "html")
+            activity = ActivityState.Idle;
+            this.State = StateFlags.Limited;
+
+            parent = null;
+
+
+            url = entry.Source;
+            queueEntry = entry;
+            item = null;
+
+            this.completedCount = 0;
+            this.length = 0;
+            this.depth = 0;
+
+            extra = null;
+
+            this.selected = false;
+            this.manager = manager;
+
+            mode = FetchMode.Fixed;
+
+            rootKind = RootKind.Child;
+            contentKind = ContentKind.Page;
+        }
+
+        /// <summary>
+        /// ターゲット取得用コンストラクタ
+        /// </summary>
+        public UrlEntry2(QueueEntry entry, UrlEntry2 parent, UrlInfo item, int length, int depth, DownloadManager manager)
+        {
+            this.weight = 1f;
+            this.syncRoot = new object(); 
+
+            file = entry.SavedFile;
+
+            status = ConnectStatus.Ready;
+            activity = ActivityState.Loading;
+            this.State = StateFlags.Hold;
+
+
+            this.parent = parent;
+            url = entry.Source;
+
+            queueEntry = entry;
+            this.item = item;
+
+            this.completedCount = 0;
+            this.length = length;
+            this.depth = depth;
+
+            extra = null;
+
+            this.selected = false;
+            this.manager = manager;
+
+            mode = FetchMode.Auto;
+
+            rootKind = RootKind.Child;
+
+            string path = entry.Source.LocalPath.ToLower();
+
+            if ( path.EndsWith(".html") == true 
+                || path.EndsWith(".htm") == true 
+                || path.EndsWith("php")  == true 
+                || path.EndsWith("/") == true
+                )
             {
-                contentKind = ContentKind.Page;
-                activity = ActivityState.Waiting;
-                this.State = StateFlags.Error;
-                OnChanged(EventArgs.Empty);
-                DownloadManager.Parsers.Enqueue(new ParseJob(e.Data, this.Analyze));
+                contentKind = ContentKind.Page; //任意のページ
             }
             else
             {
-                contentKind = ContentKind.Binary;
-                SaveImage(e.Data);
+                contentKind = ContentKind.Binary; //無視
+            }
+
+
+            if (this.parent != null)
+            {
+                analyzer = this.parent.analyzer.Derive(this.manager.FilterSettings);
+            }
+            else
+            {
+                analyzer = AnalyzerFactory.GetAnalyzer(this.manager.FilterSettings);
             }
         }
 
-        /// <summary>中止された</summary>
-        private void OnUpdated(object sender, EventArgs e)
+        /// <summary>
+        /// 一時停止する
+        /// </summary>
+        public void Suspend()
         {
             CloseConnection();
-            status = ConnectStatus.Ready;
-            activity = ActivityState.Idle;
-            this.State = manager.IsPaused ? StateFlags.Active : StateFlags.Hold;
-            OnCancelled(EventArgs.Empty);
-            OnChanged(EventArgs.Empty);
+
+            activity = UrlEntry2.ActivityState.Idle;
+            this.State = UrlEntry2.StateFlags.Suspended;
+
+            return;
         }
 
-        /// <summary>規則で断った取得を終え、失敗した取得はやり直す。どちらかなら true</summary>
-        private bool Retry()
+        /// <summary>
+        /// 通常可動ファイルに戻す
+        /// </summary>
+        public void Resume()
         {
             CloseConnection();
-            if (rejected)
-            {
-                status = ConnectStatus.Ready;
-                Complete(StateFlags.Stopped);
-                return true;
-            }
-            if (queueEntry.AddAttempt() <= manager.FilterSettings.Data.ErrorRetryCount)
-            {
-                status = ConnectStatus.Ready;
-                activity = ActivityState.Idle;
-                this.State = manager.IsPaused ? StateFlags.Active : StateFlags.Hold;
-                OnChanged(EventArgs.Empty);
-                return true;
-            }
-            note = headers != null ? "HTTP " + headers.Port : "接続できません";
-            queueEntry.Kind = QueueEntry.EntryKind.Primary;
-            OnFailed(EventArgs.Empty);
-            return false;
+
+            activity = UrlEntry2.ActivityState.Idle;
+            this.State = UrlEntry2.StateFlags.Hold;
         }
 
-        /// <summary>取得を終える</summary>
-        private void Complete(StateFlags newState)
+        
+        /// <summary>
+        /// 設定情報を開放する
+        /// </summary>
+        private void DetachConnection()
         {
-            finished = true;
-            completedCount++;
-            activity = ActivityState.Finished;
-            queueEntry.Kind = QueueEntry.EntryKind.Secondary;
-            queueEntry.AcquiredTime = DateTime.Now;
-            this.State = newState;
+            this.connection.ErrorOccurred -= new EventHandler(this.Connection_Error);
+            this.connection.ResponseReceived -= new HttpConnection.ResponseHandler(OnUpdated);
+            this.connection.ProgressChanged -= new HttpConnection.ProgressHandler(OnUpdated);
+            this.connection.DataReceived -= new HttpConnection.DataHandler(OnUpdated);
+            this.connection.Finished -= new EventHandler(this.Connection_Finished);
+            this.connection.Cancelled -= new System.EventHandler(this.OnUpdated);
+        }
+
+
+        /// <summary>
+        /// 接続を中止する
+        /// </summary>
+        public void Stop()
+        {
+            if (connection != null)
+            {
+                connection.Abort();
+            }
+        }
+
+
+        /// <summary>
+        /// 親IDを取得 登録がない場合は""
+        /// </summary>
+        public string Key
+        {
+            get { return this.key; }
+        }
+
+
+
+
+
+        private void Connection_Error(object sender, EventArgs e)
+        {
+            status = ConnectStatus.Failed;
+            activity = ActivityState.Stopped;
+            this.State = StateFlags.Failed;
+
+
             OnChanged(EventArgs.Empty);
+            Connection_Finished(sender, e);
+        }
+
+
+        private void Connection_Finished(object sender, EventArgs e)
+        {
+            if (Retry())
+                return;
+            this.finished = true;
+            this.completedCount++;
+            status = ConnectStatus.Failed;
+            this.State = StateFlags.Finished;
+
+            OnChanged(EventArgs.Empty);
+
             OnFinished(EventArgs.Empty);
+            CloseConnection();
         }
 
-        /// <summary>ページを解析して見つかったURLを通知する</summary>
-        private void Analyze(Stream body)
+
+
+        private void CloseConnection()
         {
-            List<UrlEntry> links = new List<UrlEntry>();
-            try
+            lock (this.syncRoot)
             {
-                string text = Decode(((MemoryStream)body).ToArray());
-                analyzer.Analyze(new HtmlTokenizer(text), ref links, ref title, url, item, parent != null ? parent.Url : null, manager.FilterSettings);
-                for (int i = 0; i < links.Count; i++)
+
+                if (connection != null)
                 {
-                    if (links[i].Position == 0)
-                        links[i].Position = links.Count - i;
-                }
-                if (itemsHandler != null)
-                    itemsHandler(this, new ItemsArgs(links.ToArray()));
-            }
-            catch (Exception ex)
-            {
-                note = ex.Message;
-                Core.ErrorLogger.LogError(ex);
-            }
-            Complete(StateFlags.Stopped);
-        }
-
-        static readonly Regex metaCharset = new Regex("<meta[^>]+charset\\s*=\\s*[\"']?([-\\w]+)", RegexOptions.IgnoreCase);
-
-        /// <summary>応答ヘッダかページ自身の文字コードで文字列にする</summary>
-        private string Decode(byte[] data)
-        {
-            string name = headers != null ? headers.CharSet : null;
-            if (string.IsNullOrEmpty(name))
-            {
-                Match m = metaCharset.Match(System.Text.Encoding.ASCII.GetString(data, 0, Math.Min(data.Length, 4096)));
-                if (m.Success)
-                    name = m.Groups[1].Value;
-            }
-            try
-            {
-                if (!string.IsNullOrEmpty(name))
-                    return System.Text.Encoding.GetEncoding(name).GetString(data);
-            }
-            catch (ArgumentException)
-            {
-            }
-            try
-            {
-                return new System.Text.UTF8Encoding(false, true).GetString(data);
-            }
-            catch (ArgumentException)
-            {
-                return System.Text.Encoding.GetEncoding("shift_jis").GetString(data);
-            }
-        }
-
-        /// <summary>サイトの規則に合う画像を保存先の規則で保存する</summary>
-        private void SaveImage(MemoryStream data)
-        {
-            ImageArgs args = new ImageArgs(data);
-            if (imageHandler != null)
-                imageHandler(this, args);
-            queueEntry.Length = data.Length;
-            queueEntry.ImageSize = args.ThumbSize;
-            if (!args.Ready)
-            {
-                Complete(StateFlags.Stopped);
-                return;
-            }
-            activity = ActivityState.Saving;
-            Http.FileStore store = new Http.FileStore(GetSavePath(), manager.FilterSettings.FileUpdateType);
-            store.Start();
-            if (store.IsCompleted)
-            {
-                Complete(StateFlags.Stopped);
-                return;
-            }
-            FileInfo target = store.OutputFile;
-            File.WriteAllBytes(target.FullName, data.ToArray());
-            target.Refresh();
-            file = target;
-            queueEntry.SavedFile = target;
-            Complete(StateFlags.Removed);
-        }
-
-        /// <summary>保存先のファイル(同じ名前のファイルがあるときの扱いは FileStore)</summary>
-        private FileInfo GetSavePath()
-        {
-            NodeSettings s = manager.FilterSettings;
-            string invalid = s.InvalidPathCharsExchange;
-            string dir = s.SavePathBase;
-            string pageTitle = parent != null ? parent.Title : null;
-            for (int pattern = s.SavePathPatternType; pattern != 0; pattern /= 10)
-            {
-                switch (pattern % 10)
-                {
-                    case 1:
-                        if (s.DateOnSaveFolder)
-                            dir = Path.Combine(dir, DateTime.Now.ToString("yyyyMMdd"));
-                        break;
-                    case 2:
-                        if (s.ExtensionOnSaveFolder && url.Extension != null)
-                            dir = Path.Combine(dir, CleanName(url.Extension, invalid));
-                        break;
-                    case 3:
-                        if (s.PageTitleOnSaveFolder && !string.IsNullOrEmpty(pageTitle))
-                            dir = Path.Combine(dir, CleanName(pageTitle, invalid));
-                        break;
+                    System.Threading.Interlocked.Decrement(ref UrlEntry2.instanceCount);
+                    this.DetachConnection();
+                    connection = null;
                 }
             }
-            string[] parts = url.LocalPath.Split('/');
-            string name = CleanName(Uri.UnescapeDataString(parts[parts.Length - 1]), invalid);
-            switch (s.FolderPreservationType)
-            {
-                case LayoutKind.SaveFolderUrlFolderFile:
-                    dir = Path.Combine(dir, CleanName(url.Host, invalid));
-                    for (int i = 1; i < parts.Length - 1; i++)
-                        if (parts[i].Length != 0)
-                            dir = Path.Combine(dir, CleanName(Uri.UnescapeDataString(parts[i]), invalid));
-                    break;
-                case LayoutKind.LiteralDelivery:
-                    name = CleanName(url.Host + Uri.UnescapeDataString(url.LocalPath), invalid);
-                    break;
-            }
-            if (s.FileNamePreservationType == OrientationKind.UsePageTitle && !string.IsNullOrEmpty(pageTitle))
-                name = CleanName(pageTitle, invalid) + Path.GetExtension(name);
-            if (name.Length == 0)
-                name = "index";
-            return new FileInfo(Path.Combine(dir, name));
         }
 
-        /// <summary>パスに使えない文字と、親フォルダなどを指す「.」だけの名前を置き換える</summary>
-        private static string CleanName(string name, string exchange)
+
+
+        #region Enum,Struct
+
+
+        public enum ConnectStatus
         {
-            foreach (char c in "\\/:*?\"<>|\t\r\n")
-                name = name.Replace(c.ToString(), exchange);
-            name = name.Trim();
-            return name.Trim('.').Length == 0 ? name.Replace(".", exchange) : name;
+            /// <summary>
+            /// 未接続状態
+            /// </summary>
+            Ready,
+            /// <summary>
+            /// 接続中
+            /// </summary>
+            Busy,
+            /// <summary>
+            /// 接続外
+            /// </summary>
+            Failed,
         }
+
+
+        [Flags]
+        public enum StateFlags
+        {
+            None = 0x00,
+
+            Hold = 0x10,
+
+            Suspended = 0x20,
+
+            Queued = 0x40,
+
+            Failed = 0x80,
+
+            Skipped = 0x100,
+
+            Limited = 0x200,
+
+            Throttled = 0x400,
+
+            Finished = 0x800,
+
+
+            AllStates = 0x9F0,
+
+            Active = Suspended,
+            Paused = Queued,
+            Error = Skipped,
+            Stopped = Limited,
+            Removed = Throttled,
+            Completed = Finished,
+            規可済 = Limited,
+            規封 = Throttled,
+            Deleted = Limited,
+        }
+
+        public enum ActivityState
+        {
+            Idle,
+
+            Stopped,
+            Loading,
+            Saving,
+            Waiting,
+            Finished = Stopped,
+        }
+
+
+
+        /// <summary>
+        /// URL解析をするかどうか
+        /// </summary>
+        public enum FetchMode
+        {
+            /// <summary>
+            /// 解析を行う
+            /// </summary>
+            Auto,
+            /// <summary>
+            /// 解析を行わない
+            /// </summary>
+            Manual,
+            /// <summary>
+            /// 解析を行う(未取得項目情報を追加を行う 未取得URLの設定を行う)
+            /// </summary>
+            Fixed,
+        }
+
+
+        public enum RootKind
+        {
+            Child,
+            Root,
+        }
+
+        public enum ContentKind
+        {
+            /// <summary>
+            /// 任意のページを読み込む
+            /// </summary>
+            Page,
+            /// <summary>
+            /// 無視 dynamic,(cgi,etc)
+            /// </summary>
+            Binary,
+            Unknown,
+        }
+        #endregion
     }
 }
