@@ -49,8 +49,8 @@ namespace IeMenuCleaner
         public override void Install(IDictionary stateSaver)
         {
             base.Install(stateSaver);
-            System.IO.FileInfo ps = new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            ImageGeter.IeMenu.FileCollection fc = new ImageGeter.IeMenu.FileCollection(ps.Directory);
+            System.IO.FileInfo exeFile = new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
+            ImageGeter.IeMenu.FileCollection fc = new ImageGeter.IeMenu.FileCollection(exeFile.Directory);
             foreach (ImageGeter.IeMenu.FileData dt in fc.Datas)
             {
                 if (dt.Default)

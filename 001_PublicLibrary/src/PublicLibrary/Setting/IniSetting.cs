@@ -91,12 +91,12 @@ namespace PublicLibrary.Setting
         protected override string GetSetting(string Key, string DefaultValue, string Section)
         {
             StringBuilder temp = new StringBuilder(nSize);
-            int i = GetPrivateProfileString(Section,
-                                            Key,
-                                            DefaultValue,
-                                            temp,
-                                            nSize,
-                                            _FileName);
+            GetPrivateProfileString(Section,
+                                    Key,
+                                    DefaultValue,
+                                    temp,
+                                    nSize,
+                                    _FileName);
 
             return temp.ToString();
         }
@@ -104,23 +104,20 @@ namespace PublicLibrary.Setting
         protected override List<SettingData> GetAllSetting(string Section)
         {
             byte[] temp = new byte[nSize];
-            List<SettingData> t;
-            int ret = GetPrivateProfileSection(Section, temp, nSize, _FileName);
-            t = CutSetting(temp, Section);
-            return t;
+            GetPrivateProfileSection(Section, temp, nSize, _FileName);
+            return CutSetting(temp, Section);
         }
         protected override void DeleteSetting(string Key, string Section)
         {
-            int ret;
             if (Key == null)
             {
                 //削除
-                ret = WritePrivateProfileSection(Section, null, _FileName);
+                WritePrivateProfileSection(Section, null, _FileName);
             }
             else
             {
                 List<SettingData> temp = GetAllSetting(Section);
-                ret = WritePrivateProfileSection(Section, null, _FileName);
+                WritePrivateProfileSection(Section, null, _FileName);
 
                 foreach (SettingData s in temp)
                 {
@@ -133,10 +130,10 @@ namespace PublicLibrary.Setting
         }
         protected override void SaveSetting(string Key, string Setting, string Section)
         {
-            int ret = WritePrivateProfileString(Section,
-                                        Key,
-                                        Setting,
-                                        _FileName);
+            WritePrivateProfileString(Section,
+                                      Key,
+                                      Setting,
+                                      _FileName);
         }
     }
 }

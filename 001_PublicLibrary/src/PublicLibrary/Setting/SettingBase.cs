@@ -106,16 +106,13 @@ namespace PublicLibrary.Setting
             string org = _Section;
             _Section = Section;
 
-            MemberInfo mb;
             MemberDatas md;
-            object datos;
-            string enumint;
+            object value;
             try
             {
                 foreach (MemberInfo member in Object.GetType().GetMembers())
                 {
-                    mb = member;
-                    md = new MemberDatas(mb, Object);
+                    md = new MemberDatas(member, Object);
                     if (md.Enable)
                     {
                         if(md.Encryption)
@@ -125,25 +122,24 @@ namespace PublicLibrary.Setting
                         //デフォルト値・・・値なし＝無し
                         if (md.DefaultValue != null)
                         {
-                            datos = md.DefaultValue;
+                            value = md.DefaultValue;
                         }
                         else
                         {
-                            datos = md.Value;
+                            value = md.Value;
                         }
                         if (md.DataType.IsEnum)
                         {
-                            enumint = GetData<int>(md.SettingName, (int)datos).ToString();
-                            md.SetValue(Enum.Parse(md.DataType, enumint));
+                            md.SetValue(Enum.Parse(md.DataType, GetData<int>(md.SettingName, (int)value).ToString()));
                         }
                         //nullの場合Datasへの問い合わせはしない
-                        else if (datos == null)
+                        else if (value == null)
                         {
                             md.SetValue(GetDataFromType(md.SettingName, md.DataType));
                         }
                         else
                         {
-                            md.SetValue(GetData<object>(md.SettingName, datos));
+                            md.SetValue(GetData<object>(md.SettingName, value));
                         }
                         _SettingEncryption = false;
                     }
@@ -167,15 +163,13 @@ namespace PublicLibrary.Setting
             string org = _Section;
             _Section = Section;
 
-            MemberInfo mb;
             MemberDatas md;
             object d;
             try
             {
                 foreach (MemberInfo member in Object.GetType().GetMembers())
                 {
-                    mb = member;
-                    md = new MemberDatas(mb, Object);
+                    md = new MemberDatas(member, Object);
 
                     if (md.Enable)
                     {
@@ -227,8 +221,7 @@ namespace PublicLibrary.Setting
         {
             foreach (MemberInfo member in Object.GetType().GetMembers())
             {
-                MemberInfo mb = member;
-                MemberDatas md = new MemberDatas(mb, Object);
+                MemberDatas md = new MemberDatas(member, Object);
 
                 if (md.Enable)
                 {
@@ -588,8 +581,7 @@ namespace PublicLibrary.Setting
 
         public void AddSettingExtendClass<T>() where T : IAddSettingExtend, new()
         {
-            T t = default(T);
-            T extendClass = t == null ? new T() : t;
+            T extendClass = new T();
             _SetDatas.InsertRange(0, extendClass.DataSets(this));
         }
         public void SaveData<T>(string Key, T Value, string Section)
@@ -722,8 +714,7 @@ namespace PublicLibrary.Setting
         {
             if (st.IsArray)
             {
-                object hua = Array.CreateInstance(st.GetElementType(), 0);
-                return GetData<object>(Key, hua);
+                return GetData<object>(Key, Array.CreateInstance(st.GetElementType(), 0));
             }
             else
             {

@@ -3,7 +3,7 @@ using System.Collections;
 namespace PublicLibrary.Setting
 {
     /// <summary>
-    /// 設定圖，設定實際型別的容器
+    /// SettingDataのコレクション
     /// </summary>
     class SettingDataCollection : CollectionBase
     {
