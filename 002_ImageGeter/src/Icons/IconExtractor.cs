@@ -31,28 +31,28 @@ namespace Icons
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        /// <param name="e">アイコンを含むファイル</param>
-        public IconExtractor(string e)
+        /// <param name="file">アイコンを含むファイル</param>
+        public IconExtractor(string file)
         {
             IntPtr large = IntPtr.Zero;
             IntPtr small = IntPtr.Zero;
-            fileName = e;
+            fileName = file;
             iconCount = ExtractIconEx(fileName, -1, ref large, ref small, 0);
         }
 
         /// <summary>
         /// 指定した番号の小さいアイコンを取得します
         /// </summary>
-        /// <param name="e">アイコンの番号</param>
+        /// <param name="index">アイコンの番号</param>
         /// <returns>アイコン。取得できなければnull</returns>
-        public Icon GetIcon(int e)
+        public Icon GetIcon(int index)
         {
             Icon icon = null;
             if (iconCount > 0)
             {
                 IntPtr large = IntPtr.Zero;
                 IntPtr small = IntPtr.Zero;
-                ExtractIconEx(fileName, e, ref large, ref small, 1);
+                ExtractIconEx(fileName, index, ref large, ref small, 1);
                 if (large != IntPtr.Zero)
                 {
                     DestroyIcon(large);
@@ -69,16 +69,16 @@ namespace Icons
         /// <summary>
         /// 指定した番号の大きいアイコンを取得します
         /// </summary>
-        /// <param name="e">アイコンの番号</param>
+        /// <param name="index">アイコンの番号</param>
         /// <returns>アイコン。取得できなければnull</returns>
-        public Icon GetLargeIcon(int e)
+        public Icon GetLargeIcon(int index)
         {
             Icon icon = null;
             if (iconCount > 0)
             {
                 IntPtr large = IntPtr.Zero;
                 IntPtr small = IntPtr.Zero;
-                ExtractIconEx(fileName, e, ref large, ref small, 1);
+                ExtractIconEx(fileName, index, ref large, ref small, 1);
                 if (small != IntPtr.Zero)
                 {
                     DestroyIcon(small);

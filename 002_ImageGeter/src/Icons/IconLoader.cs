@@ -40,46 +40,44 @@ namespace Icons
         [DllImport("User32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern bool DestroyIcon(IntPtr handle);
 
-        public static System.Drawing.Icon GetSmallIcon(string e)
+        public static System.Drawing.Icon GetSmallIcon(string extension)
         {
-            IconLoader.ShellIconFlags x = ShellIconFlags.SysIconIndex | ShellIconFlags.Icon | ShellIconFlags.UseFileAttributes | ShellIconFlags.SmallIcon;
-            return IconLoader.GetIcon(e, x);
+            return IconLoader.GetIcon(extension, ShellIconFlags.SysIconIndex | ShellIconFlags.Icon | ShellIconFlags.UseFileAttributes | ShellIconFlags.SmallIcon);
         }
 
-        public static System.Drawing.Icon GetLargeIcon(string e)
+        public static System.Drawing.Icon GetLargeIcon(string extension)
         {
-            IconLoader.ShellIconFlags x = ShellIconFlags.SysIconIndex | ShellIconFlags.Icon | ShellIconFlags.UseFileAttributes;
-            return IconLoader.GetIcon(e, x);
+            return IconLoader.GetIcon(extension, ShellIconFlags.SysIconIndex | ShellIconFlags.Icon | ShellIconFlags.UseFileAttributes);
         }
 
-        public static System.Drawing.Icon GetSmallIconAt(IconLoader.IconKind e)
+        public static System.Drawing.Icon GetSmallIconAt(IconLoader.IconKind kind)
         {
-            string x = IconLoader.GetIconLocation(e);
-            string[] y = x.Split(new char[] { ',' });
-            IconExtractor z = new IconExtractor(y[0].Trim());
+            string location = IconLoader.GetIconLocation(kind);
+            string[] parts = location.Split(new char[] { ',' });
+            IconExtractor extractor = new IconExtractor(parts[0].Trim());
 
-            return z.GetIcon((int.Parse(y[1].Trim())));
+            return extractor.GetIcon((int.Parse(parts[1].Trim())));
         }
 
-        public static System.Drawing.Icon GetLargeIconAt(IconLoader.IconKind e)
+        public static System.Drawing.Icon GetLargeIconAt(IconLoader.IconKind kind)
         {
-            string x = IconLoader.GetIconLocation(e);
-            string[] y = x.Split(new char[] { ',' });
-            IconExtractor z = new IconExtractor(y[0].Trim());
+            string location = IconLoader.GetIconLocation(kind);
+            string[] parts = location.Split(new char[] { ',' });
+            IconExtractor extractor = new IconExtractor(parts[0].Trim());
 
-            return z.GetLargeIcon(int.Parse(y[1].Trim()));
+            return extractor.GetLargeIcon(int.Parse(parts[1].Trim()));
         }
 
         private static System.Drawing.Icon GetIcon(
-            string e,
-            IconLoader.ShellIconFlags x
+            string extension,
+            IconLoader.ShellIconFlags flags
             )
         {
-            IconLoader.ShellFileInfo hs = new IconLoader.ShellFileInfo();
-            IconLoader.SHGetFileInfo("*." + e, 0, ref hs, (uint)Marshal.SizeOf(hs), x);
-            System.Drawing.Icon ks = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(hs.IconHandle).Clone();
-            IconLoader.DestroyIcon(hs.IconHandle);
-            return ks;
+            IconLoader.ShellFileInfo info = new IconLoader.ShellFileInfo();
+            IconLoader.SHGetFileInfo("*." + extension, 0, ref info, (uint)Marshal.SizeOf(info), flags);
+            System.Drawing.Icon icon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(info.IconHandle).Clone();
+            IconLoader.DestroyIcon(info.IconHandle);
+            return icon;
         }
 
         public enum IconKind
@@ -93,85 +91,84 @@ namespace Icons
             ShellIcon86,
         };
 
-        private static string GetIconLocation(IconLoader.IconKind e)
+        private static string GetIconLocation(IconLoader.IconKind kind)
         {
-            string x;
-            switch (e)
+            string path;
+            switch (kind)
             {
                 case IconKind.AudioCd:
-                    x = "HKEY_CLASSES_ROOT\\AudioCD\\DefaultIcon\\";
+                    path = "HKEY_CLASSES_ROOT\\AudioCD\\DefaultIcon\\";
                     break;
                 case IconKind.Briefcase:
-                    x = "HKEY_CLASSES_ROOT\\Briefcase\\DefaultIcon\\";
+                    path = "HKEY_CLASSES_ROOT\\Briefcase\\DefaultIcon\\";
                     break;                    
                 case IconKind.Directory:
-                    x = "HKEY_CLASSES_ROOT\\Directory\\DefaultIcon\\";
+                    path = "HKEY_CLASSES_ROOT\\Directory\\DefaultIcon\\";
                     break;
                 case IconKind.Folder:
-                    x = "HKEY_CLASSES_ROOT\\Folder\\DefaultIcon\\";
+                    path = "HKEY_CLASSES_ROOT\\Folder\\DefaultIcon\\";
                     break;
                 case IconKind.FolderOpen:
-                    x = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Icons\\4";
+                    path = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Icons\\4";
                     break;
                 case IconKind.Drive:
-                    x = "HKEY_CLASSES_ROOT\\Drive\\DefaultIcon\\";
+                    path = "HKEY_CLASSES_ROOT\\Drive\\DefaultIcon\\";
                     break;
                 case IconKind.ShellIcon86:
-                    x = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Icons\\86";
+                    path = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Icons\\86";
                     break;
                 default:
                     return null;
             }
 
-            Microsoft.Win32.RegistryKey y=null;
+            Microsoft.Win32.RegistryKey root=null;
 
-            switch (x.Substring(0, x.IndexOf('\\')))
+            switch (path.Substring(0, path.IndexOf('\\')))
             {
                 case "HKEY_CLASSES_ROOT":
-                    y = Microsoft.Win32.Registry.ClassesRoot; break;
+                    root = Microsoft.Win32.Registry.ClassesRoot; break;
                 case "HKEY_LOCAL_MACHINE":
-                    y = Microsoft.Win32.Registry.LocalMachine; break;
+                    root = Microsoft.Win32.Registry.LocalMachine; break;
             }
 
-            if (y == null) return null;
+            if (root == null) return null;
             string subKey;
             string valueName;
 
-            subKey = x.Substring((x.IndexOf('\\') + 1));
+            subKey = path.Substring((path.IndexOf('\\') + 1));
             valueName = subKey.Substring(subKey.LastIndexOf('\\') + 1);
             subKey = subKey.Substring(0, subKey.LastIndexOf('\\'));
 
-            Microsoft.Win32.RegistryKey z = y.OpenSubKey(subKey);
-            if (z != null)
+            Microsoft.Win32.RegistryKey key = root.OpenSubKey(subKey);
+            if (key != null)
             {
-                object rsk = y.OpenSubKey(subKey).GetValue(valueName);
+                object value = root.OpenSubKey(subKey).GetValue(valueName);
 
-                if (rsk is string)
+                if (value is string)
                 {
-                    return (string)rsk;
+                    return (string)value;
                 }
             }
-            return IconLoader.GetDefaultIconLocation(e);
+            return IconLoader.GetDefaultIconLocation(kind);
         }
 
-        private static string GetDefaultIconLocation(IconLoader.IconKind e)
+        private static string GetDefaultIconLocation(IconLoader.IconKind kind)
         {
-            IconLoader.IconKind x = e;
-            string y;
+            string location;
 
-            switch (x)
+            switch (kind)
             {
                 case IconKind.FolderOpen:
-                    y = "%SystemRoot%\\System32\\shell32.dll,4";
+                    location = "%SystemRoot%\\System32\\shell32.dll,4";
                     break;
                 case IconKind.ShellIcon86:
-                    y = "%SystemRoot%\\System32\\shell32.dll,86";
+                    location = "%SystemRoot%\\System32\\shell32.dll,86";
                     break;
                 default:
-                    y = null;
+                    location = null;
                     break;
             }
-            return y;
+            return location;
         }
 
     } // class IconLoader
