@@ -30,7 +30,7 @@ namespace App.Downloads {
         #endregion
         #region -- Static Fields --
 
-        private const Int32 _CHANGE = 5;
+        private const Int32 _DRAG_DISTANCE = 5;
 
         #endregion
         #region -- Instance Fields --
@@ -149,8 +149,8 @@ namespace App.Downloads {
 
         protected override void Dispose(bool disposing) {
             if (disposing) {
-                _Service.Clear();
-                _Service.ProcessPending();
+                _Service.Stop();
+                _Service.ClearQueue();
                 components.Dispose();                   // ツールチップ破棄
                 if (_ResizingTimer != null) {
                     _ResizingTimer.Dispose();
@@ -429,7 +429,7 @@ namespace App.Downloads {
             if (e.Button != MouseButtons.Left || Control.ModifierKeys != Keys.None) {
                 return;
             }
-            if (Math.Abs(e.X - _MouseX) < _CHANGE && Math.Abs(e.Y - _MouseY) < _CHANGE) {
+            if (Math.Abs(e.X - _MouseX) < _DRAG_DISTANCE && Math.Abs(e.Y - _MouseY) < _DRAG_DISTANCE) {
                 return;
             }
             System.Collections.Specialized.StringCollection _Files = new System.Collections.Specialized.StringCollection();

@@ -116,7 +116,7 @@ namespace App.Downloads {
             imageSize = Core.AppContext.Settings.ThumbnailSize;
 
             itemWidth = imageSize + 10;
-            itemHeight = imageSize + 10 + 16;
+            itemHeight = imageSize + 10 + TextHeight;
 
             frameWidth = itemWidth;
             frameHeight = frameWidth;
@@ -129,7 +129,7 @@ namespace App.Downloads {
             imageSize = Core.AppContext.Settings.ThumbnailSize;
 
             itemWidth = imageSize + 10;
-            itemHeight = imageSize + 10 + 16;
+            itemHeight = imageSize + 10 + TextHeight;
 
             frameWidth = itemWidth;
             frameHeight = frameWidth;

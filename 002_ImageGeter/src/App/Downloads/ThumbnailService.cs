@@ -58,13 +58,13 @@ namespace App.Downloads
 
             waiting = true;
 
-            runner.bix(new ThreadStart(bis));
+            runner.bix(new ThreadStart(MakeThumbnails));
         }
 
         /// <summary>
         /// 待ち行列のサムネイルを取り下げます
         /// </summary>
-        public void ProcessPending()
+        public void ClearQueue()
         {
             lock (syncRoot) queue.Clear();
         }
@@ -97,7 +97,7 @@ namespace App.Downloads
         /// <summary>
         /// サムネイルを作るスレッドを終わらせます
         /// </summary>
-        public void Clear()
+        public void Stop()
         {
             active = false;
             HasWork = false;
@@ -106,7 +106,7 @@ namespace App.Downloads
         /// <summary>
         /// 待ち行列のサムネイルを順に作るスレッドの処理
         /// </summary>
-        private void bis()
+        private void MakeThumbnails()
         {
             active = true;
             while (true)
