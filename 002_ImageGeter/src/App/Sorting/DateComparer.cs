@@ -4,23 +4,23 @@ namespace App.Sorting
 {
 	internal class DateComparer : SortableMenuItem
 	{
-		public override int Compare(Models.UrlEntry2 e, Models.UrlEntry2 x)
+		public override int Compare(Models.UrlEntry2 x, Models.UrlEntry2 y)
 		{
-			int num1 = 0;
-			if (e.Info.AcquiredTime.Ticks < x.Info.AcquiredTime.Ticks)
+			int result = 0;
+			if (x.Info.AcquiredTime.Ticks < y.Info.AcquiredTime.Ticks)
 			{
-				num1 = -1;
+				result = -1;
 			}
-			if (x.Info.AcquiredTime.Ticks < e.Info.AcquiredTime.Ticks)
+			if (y.Info.AcquiredTime.Ticks < x.Info.AcquiredTime.Ticks)
 			{
-				num1 = 1;
+				result = 1;
 			}
 			switch (Order)
 			{
 				case SortOrder.Ascending:
-					return num1;
+					return result;
 				case SortOrder.Descending:
-					return -num1;
+					return -result;
 				default:
 					return 0;
 			}

@@ -10,23 +10,23 @@ namespace App.Sorting
         /// <summary>
         /// CreationNameどうしの比較をします
         /// </summary>
-        /// <param name="e">CreationName</param>
         /// <param name="x">CreationName</param>
+        /// <param name="y">CreationName</param>
         /// <returns></returns>
-        public override int Compare(Models.UrlEntry2 e, Models.UrlEntry2 x)
+        public override int Compare(Models.UrlEntry2 x, Models.UrlEntry2 y)
         {
             // 比較して結果を保存する
-            int y = 0;
-            if (e.cnn.Length < x.cnn.Length) y = -1;
-            if (x.cnn.Length < e.cnn.Length) y = 1;
+            int result = 0;
+            if (x.cnn.Length < y.cnn.Length) result = -1;
+            if (y.cnn.Length < x.cnn.Length) result = 1;
 
             // 返す値をかえる
             switch (Order)
             {
                 case SortOrder.Ascending:
-                    return y;
+                    return result;
                 case SortOrder.Descending:
-                    return -y;
+                    return -result;
                 default:
                     return 0;
             }

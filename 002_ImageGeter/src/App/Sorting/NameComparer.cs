@@ -5,16 +5,16 @@ namespace App.Sorting
 {
 	internal class NameComparer : SortableMenuItem
 	{
-		public override int Compare(Models.UrlEntry2 e, Models.UrlEntry2 x)
+		public override int Compare(Models.UrlEntry2 x, Models.UrlEntry2 y)
 		{
-			string text1 = e.Label;
-			string text2 = x.Label;
+			string left = x.Label;
+			string right = y.Label;
 			switch (Order)
 			{
 				case SortOrder.Ascending:
-					return text1.CompareTo(text2);
+					return left.CompareTo(right);
 				case SortOrder.Descending:
-					return text2.CompareTo(text1);
+					return right.CompareTo(left);
 				default:
 					return 0;
 			}

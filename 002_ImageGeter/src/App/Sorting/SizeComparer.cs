@@ -5,27 +5,27 @@ namespace App.Sorting
 {
 	internal class SizeComparer : SortableMenuItem
 	{
-		public override int Compare(Models.UrlEntry2 e, Models.UrlEntry2 x)
+		public override int Compare(Models.UrlEntry2 x, Models.UrlEntry2 y)
 		{
-			Size size1 = e.Info.ImageSize;
-			Size size2 = x.Info.ImageSize;
-			long num1 = size1.Width * size1.Height;
-			long num2 = size2.Width * size2.Height;
-			int num3 = 0;
-			if (num1 < num2)
+			Size size1 = x.Info.ImageSize;
+			Size size2 = y.Info.ImageSize;
+			long area1 = size1.Width * size1.Height;
+			long area2 = size2.Width * size2.Height;
+			int result = 0;
+			if (area1 < area2)
 			{
-				num3 = -1;
+				result = -1;
 			}
-			if (num2 < num1)
+			if (area2 < area1)
 			{
-				num3 = 1;
+				result = 1;
 			}
 			switch (Order)
 			{
 				case SortOrder.Ascending:
-					return num3;
+					return result;
 				case SortOrder.Descending:
-					return -num3;
+					return -result;
 				default:
 					return 0;
 			}

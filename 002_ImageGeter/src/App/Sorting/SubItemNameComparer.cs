@@ -4,28 +4,28 @@ namespace App.Sorting
 {
 	internal class SubItemNameComparer : SortableMenuItem
 	{
-		public override int Compare(Models.UrlEntry2 e, Models.UrlEntry2 x)
+		public override int Compare(Models.UrlEntry2 x, Models.UrlEntry2 y)
 		{
-			if (e.SubItem == null && x.SubItem == null)
+			if (x.SubItem == null && y.SubItem == null)
 			{
 				return 0;
 			}
-			if (e.SubItem == null)
+			if (x.SubItem == null)
 			{
 				return -1;
 			}
-			if (x.SubItem == null)
+			if (y.SubItem == null)
 			{
 				return 1;
 			}
-			string text1 = e.SubItem.Label;
-			string text2 = x.SubItem.Label;
+			string left = x.SubItem.Label;
+			string right = y.SubItem.Label;
 			switch (Order)
 			{
 				case System.Windows.Forms.SortOrder.Ascending:
-					return text1.CompareTo(text2);
+					return left.CompareTo(right);
 				case System.Windows.Forms.SortOrder.Descending:
-					return text2.CompareTo(text1);
+					return right.CompareTo(left);
 				default:
 					return 0;
 			}
