@@ -18,14 +18,14 @@ namespace App.Settings2
     {
         #region フィールド
         private IconMenuItem m_openItem;
-        private FileInfoPanel m_copyItemsMeny;
+        private FileInfoPanel m_copyInfoItem;
         private IconMenuItem m_copyItem;
         private IconMenuItem m_pictCopyItem;
-        private IconMenuItem m_lockMeny;
-        private IconMenuItem m_lockRemoveMeny;
-        private IconMenuItem m_removeMeny;
-        private IContextMenuTarget m_imges;
-        private SortMenu m_mainWinMeny;
+        private IconMenuItem m_lockItem;
+        private IconMenuItem m_unlockItem;
+        private IconMenuItem m_removeItem;
+        private IContextMenuTarget m_selection;
+        private SortMenu m_sortMenu;
         #endregion
 
         #region プロパティ
@@ -39,11 +39,11 @@ namespace App.Settings2
             {                
                 List<ToolStripItem> list = new List<ToolStripItem>();
                 
-                list.Add(((ButtonMenuItem)this.m_openItem).Item);
-                list.AddRange(this.m_mainWinMeny.SelectAllMenuItems);
-                list.Add(((ButtonMenuItem)this.m_lockMeny).Item);
-                list.Add(((ButtonMenuItem)this.m_lockRemoveMeny).Item);
-                list.Add(((ButtonMenuItem)this.m_removeMeny).Item);
+                list.Add(this.m_openItem.Item);
+                list.AddRange(this.m_sortMenu.SelectAllMenuItems);
+                list.Add(this.m_lockItem.Item);
+                list.Add(this.m_unlockItem.Item);
+                list.Add(this.m_removeItem.Item);
 
                 return list.ToArray();
             }
@@ -57,22 +57,22 @@ namespace App.Settings2
         {
             get
             { 
-                return this.m_imges;
+                return this.m_selection;
             }
 
             set
             {
-                if (this.m_imges == value)
+                if (this.m_selection == value)
                     return;
 
-                this.m_imges = value;
+                this.m_selection = value;
 
                 if (value == null)
                 {
                     return;
                 }
                 
-                this.m_imges.SelectionChanged += new EventHandler(this.選択が変更された);
+                this.m_selection.SelectionChanged += new EventHandler(this.選択が変更された);
                 this.UpdateItemStates();
             }
         } // Selection
@@ -83,10 +83,10 @@ namespace App.Settings2
         [System.ComponentModel.Browsable(false)]
         public SortMenu SortMenu
         {
-            get { return this.m_mainWinMeny; }
+            get { return this.m_sortMenu; }
             set
             {
-                this.m_mainWinMeny = value;
+                this.m_sortMenu = value;
                 this.AddItems(value.ToolStripItems);
             }
         }
@@ -110,7 +110,7 @@ namespace App.Settings2
             this.m_openItem = new IconMenuItem("ファイルを表示(&V)", IconCatalog.MenuIcon.Spare);
             this.m_openItem.Click += new EventHandler(this.開くがクリックされた);
 
-            this.m_copyItemsMeny = new FileInfoPanel();
+            this.m_copyInfoItem = new FileInfoPanel();
 
             this.m_copyItem = new IconMenuItem("ファイルのコピー(&C)");
             this.m_copyItem.Click += new EventHandler(this.コピーがクリックされた);
@@ -118,26 +118,26 @@ namespace App.Settings2
             this.m_pictCopyItem = new IconMenuItem("画像のコピー(&I)");
             this.m_pictCopyItem.Click += new EventHandler(this.画像のコピーがクリックされた);
 
-            this.m_lockMeny = new IconMenuItem("ファイルロック(&L)", IconCatalog.MenuIcon.Clip);
-            this.m_lockMeny.Click += new EventHandler(this.ファイルロックがクリックされた);
+            this.m_lockItem = new IconMenuItem("ファイルロック(&L)", IconCatalog.MenuIcon.Clip);
+            this.m_lockItem.Click += new EventHandler(this.ファイルロックがクリックされた);
 
-            this.m_lockRemoveMeny = new IconMenuItem("ファイルロックを解除(&U)", IconCatalog.MenuIcon.NoClip);
-            this.m_lockRemoveMeny.Click += new EventHandler(this.ファイルロックを解除がクリックされた);
+            this.m_unlockItem = new IconMenuItem("ファイルロックを解除(&U)", IconCatalog.MenuIcon.NoClip);
+            this.m_unlockItem.Click += new EventHandler(this.ファイルロックを解除がクリックされた);
 
-            this.m_removeMeny = new IconMenuItem("削除(&D)", IconCatalog.MenuIcon.Remove);
-            this.m_removeMeny.Click += new EventHandler(this.削除がクリックされた);
+            this.m_removeItem = new IconMenuItem("削除(&D)", IconCatalog.MenuIcon.Remove);
+            this.m_removeItem.Click += new EventHandler(this.削除がクリックされた);
 
             this.AddItems(new ToolStripItem[] {
                 this.m_openItem,
-                this.m_copyItemsMeny,
+                this.m_copyInfoItem,
                 new ToolStripSeparator(),
                 this.m_copyItem,
                 this.m_pictCopyItem,
                 new ToolStripSeparator(),
-                this.m_lockMeny,
-                this.m_lockRemoveMeny,
+                this.m_lockItem,
+                this.m_unlockItem,
                 new ToolStripSeparator(),
-                this.m_removeMeny,
+                this.m_removeItem,
             });
         } // メニューを初期化します。
 
@@ -156,48 +156,48 @@ namespace App.Settings2
         /// </summary>
         private void UpdateItemStates()
         {
-            ThumbnailPanel[] 読書人 = this.m_imges == null  ? new ThumbnailPanel [0]: this.m_imges.GetSelectedItems();
+            ThumbnailPanel[] items = this.m_selection == null  ? new ThumbnailPanel [0]: this.m_selection.GetSelectedItems();
 
             
-            if(読書人.Length == 0) // 選択数が0
+            if(items.Length == 0) // 選択数が0
             {
                 this.m_openItem.SyncEnabled = false;
-                this.m_lockRemoveMeny.SyncEnabled = false;
+                this.m_unlockItem.SyncEnabled = false;
             }
             else
             {
                 this.m_openItem.SyncEnabled = true;
-                this.m_lockRemoveMeny.SyncEnabled = true;
+                this.m_unlockItem.SyncEnabled = true;
             }
 
-            if (読書人.Length == 1)
+            if (items.Length == 1)
             {
                 // 選択数が1
                 this.m_pictCopyItem.SyncEnabled = true;
-                this.m_copyItemsMeny.SyncEnabled = true;
+                this.m_copyInfoItem.SyncEnabled = true;
             }
             else
             {
                 this.m_pictCopyItem.SyncEnabled = false;
-                this.m_copyItemsMeny.SyncEnabled = false;
+                this.m_copyInfoItem.SyncEnabled = false;
             }
 
-            if (読書人.Length != 0)
+            if (items.Length != 0)
             {
                 // 選択数が1以上
                 this.m_copyItem.SyncEnabled = true;
-                this.m_removeMeny.SyncEnabled = true;
-                this.m_lockMeny.SyncEnabled = true;
+                this.m_removeItem.SyncEnabled = true;
+                this.m_lockItem.SyncEnabled = true;
             }
             else
             {
                 this.m_copyItem.SyncEnabled = false;
-                this.m_removeMeny.SyncEnabled = false;
-                this.m_lockMeny.SyncEnabled = false;
+                this.m_removeItem.SyncEnabled = false;
+                this.m_lockItem.SyncEnabled = false;
             }
             
             if (this.SourceControl != null)
-                this.m_copyItemsMeny.SetSearchText(((IItemView)this.SourceControl).SearchText);
+                this.m_copyInfoItem.SetSearchText(((IItemView)this.SourceControl).SearchText);
         } // 操作のための情報をアップデートします。
         #endregion
 
@@ -205,9 +205,9 @@ namespace App.Settings2
         /// <summary>
         /// このメニューの「開く」が呼ばれた時に実行されます
         /// </summary>
-        private void 開くがクリックされた(object e, EventArgs x)
+        private void 開くがクリックされた(object sender, EventArgs e)
         {
-            foreach (ThumbnailPanel i in this.m_imges.GetSelectedItems())
+            foreach (ThumbnailPanel i in this.m_selection.GetSelectedItems())
                 i.OpenItemFile();
         }
 
@@ -215,7 +215,7 @@ namespace App.Settings2
         /// <summary>
         /// 「コピー」メニューが叩かれたとき
         /// </summary>
-        private void コピーがクリックされた(object e, EventArgs x)
+        private void コピーがクリックされた(object sender, EventArgs e)
         {
             this.ファイルをコピーする();
         }
@@ -223,7 +223,7 @@ namespace App.Settings2
         /// <summary>
         /// 「画像のコピー」メニューが叩かれたとき
         /// </summary>
-        private void 画像のコピーがクリックされた(object e, EventArgs x)
+        private void 画像のコピーがクリックされた(object sender, EventArgs e)
         {
             this.画像をコピーする();
         }
@@ -232,7 +232,7 @@ namespace App.Settings2
         /// <summary>
         /// このメニューの「削除」メニューが呼ばれた時に実行されます
         /// </summary>
-        private void 削除がクリックされた(object e, EventArgs x)
+        private void 削除がクリックされた(object sender, EventArgs e)
         {
             this.ファイルを削除する();
         }
@@ -254,17 +254,17 @@ namespace App.Settings2
                 this.ファイルを削除する();
         }
 
-        private void 選択が変更された(object A_1, EventArgs A_2)
+        private void 選択が変更された(object sender, EventArgs e)
         {
             this.UpdateItemStates();
         }
 
-        private void ファイルロックがクリックされた(object e, EventArgs x)
+        private void ファイルロックがクリックされた(object sender, EventArgs e)
         {
             this.ロックを設定する(true);
         }
 
-        private void ファイルロックを解除がクリックされた(object e, EventArgs x)
+        private void ファイルロックを解除がクリックされた(object sender, EventArgs e)
         {
             this.ロックを設定する(false);
         }
@@ -277,7 +277,7 @@ namespace App.Settings2
         private void ファイルをコピーする()
         {
             StringCollection files = new StringCollection();
-            foreach (ThumbnailPanel i in this.m_imges.GetSelectedItems())
+            foreach (ThumbnailPanel i in this.m_selection.GetSelectedItems())
                 if (i.Item.LocalFile != null && File.Exists(i.Item.LocalFile.FullName))
                     files.Add(i.Item.LocalFile.FullName);
             if (files.Count != 0)
@@ -289,7 +289,7 @@ namespace App.Settings2
         /// </summary>
         private void 画像をコピーする()
         {
-            ThumbnailPanel[] items = this.m_imges.GetSelectedItems();
+            ThumbnailPanel[] items = this.m_selection.GetSelectedItems();
             if (items.Length != 1 || !File.Exists(items[0].Item.LocalFile.FullName))
                 return;
             using (Image image = Image.FromFile(items[0].Item.LocalFile.FullName))
@@ -301,7 +301,7 @@ namespace App.Settings2
         /// </summary>
         private void ロックを設定する(bool locked)
         {
-            foreach (ThumbnailPanel i in this.m_imges.GetSelectedItems())
+            foreach (ThumbnailPanel i in this.m_selection.GetSelectedItems())
             {
                 i.Item.Selected = locked;
                 i.Invalidate();
@@ -313,7 +313,7 @@ namespace App.Settings2
         /// </summary>
         private void ファイルを削除する()
         {
-            foreach (ThumbnailPanel i in this.m_imges.GetSelectedItems())
+            foreach (ThumbnailPanel i in this.m_selection.GetSelectedItems())
             {
                 if (i.Item.Selected)
                     continue;

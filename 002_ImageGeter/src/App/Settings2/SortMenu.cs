@@ -29,7 +29,7 @@ namespace App.Settings2
         /// 一覧の並び替えの仕方が変更されたときに発生します。
         /// </summary>
         public event EventHandler SortChanged;
-        private void 一覧の並び替えの仕方を変更さる(EventArgs e)
+        private void 並び替えの変更を知らせる(EventArgs e)
         {
             if (SortChanged != null)
                 SortChanged(this, e);
@@ -41,7 +41,7 @@ namespace App.Settings2
         private IconMenuItem _全て選択;
         private ToolStripMenuItem[] _並び替え順;
         private IconMenuItem _降順の標識;
-        private TabPanel _パフォーマー設定;
+        private TabPanel _タブパネル;
         private List<ToolStripItem> _list;
         #endregion
 
@@ -64,21 +64,20 @@ namespace App.Settings2
         {
             get
             {
-                ToolStripItem[] rv = new ToolStripItem[] {
-                    ((ButtonMenuItem)this._全て選択).Item,
+                return new ToolStripItem[] {
+                    this._全て選択.Item,
                 };
-                return rv;
             }
         }
 
         /// <summary>
         /// コンストラクタです。
         /// </summary>
-        /// <param name="パフォーマー">タブパネル</param>
-        public SortMenu(TabPanel パフォーマー)
+        /// <param name="タブパネル">タブパネル</param>
+        public SortMenu(TabPanel タブパネル)
         {
             this._list = new List<ToolStripItem>();
-            this._パフォーマー設定 = パフォーマー;
+            this._タブパネル = タブパネル;
 
             // 全て選択
             this._全て選択 = new IconMenuItem("全て選択(&A)", IconCatalog.MenuIcon.AllSelect);
@@ -154,7 +153,7 @@ namespace App.Settings2
 
             そのメニュー.Checked = true;
 
-            this.一覧の並び替えの仕方を変更さる(EventArgs.Empty);
+            this.並び替えの変更を知らせる(EventArgs.Empty);
         } // 一覧の並び替えの仕方が変更れた
 
         /// <summary>
@@ -164,7 +163,7 @@ namespace App.Settings2
         /// <param name="e">おまけの情報</param>
         private void 降順の標識がクリックされた(object おくりぬし, EventArgs e)
         {
-            ((ButtonMenuItem)this._降順の標識).IsChecked = !((ButtonMenuItem)this._降順の標識).IsChecked;
+            this._降順の標識.IsChecked = !this._降順の標識.IsChecked;
 
             bool 変更あり = false;
 
@@ -172,7 +171,7 @@ namespace App.Settings2
             {
                 if (i is SortableMenuItem)
                 {
-                    if (((ButtonMenuItem)this._降順の標識).IsChecked)
+                    if (this._降順の標識.IsChecked)
                         ((SortableMenuItem)i).Order = SortOrder.Descending;
                     else
                         ((SortableMenuItem)i).Order = SortOrder.Ascending;
@@ -182,7 +181,7 @@ namespace App.Settings2
             }
 
             if (変更あり)
-                this.一覧の並び替えの仕方を変更さる(EventArgs.Empty);
+                this.並び替えの変更を知らせる(EventArgs.Empty);
                 
         } // 降順の標識がクリックされた-ハンドラ
 
@@ -195,13 +194,13 @@ namespace App.Settings2
         /// <param name="e">おまけの情報</param>
         private void プレビューがクリックされた(object おくりぬし, EventArgs e)
         {
-            PreviewWindow.Open(this._パフォーマー設定);
+            PreviewWindow.Open(this._タブパネル);
         }
 
         /// <summary>
         /// 「全て選択」がクリックされた時に発生します。
         /// </summary>
-        private void 全て選択がクリックされた(object おくりぬし, EventArgs 下駄)
+        private void 全て選択がクリックされた(object おくりぬし, EventArgs e)
         {
             this.全て選択を指示す(EventArgs.Empty);
         }
