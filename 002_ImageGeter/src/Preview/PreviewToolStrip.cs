@@ -32,7 +32,7 @@ namespace Preview
         /// <summary>
         /// プロパティ「拡大モード」を格納
         /// </summary>
-        private PreviewOptions m_冗具;
+        private PreviewOptions m_オプション;
 
         /// <summary>
         /// タブパネル
@@ -94,13 +94,13 @@ namespace Preview
         {
             get
             {
-                return this.m_冗具;
+                return this.m_オプション;
             }
             set
             {
-                this.m_冗具 = value;
-                this.m_広化.Checked = this.m_冗具.AutoSizeChangeBig;
-                this.m_狭小.Checked = this.m_冗具.AutoSizeChangeSmall;
+                this.m_オプション = value;
+                this.m_広化.Checked = this.m_オプション.AutoSizeChangeBig;
+                this.m_狭小.Checked = this.m_オプション.AutoSizeChangeSmall;
             }
 
         }
@@ -261,20 +261,20 @@ namespace Preview
         /// <param name="e">おまけ情報</param>
         private void 全画面がクリックされた(object おくりぬし, EventArgs e)
         {
-            Form i = this.TopLevelControl as Form;
+            Form form = this.TopLevelControl as Form;
 
-            if (i == null)
+            if (form == null)
                 return;
 
             if (this.m_全画面表示.Checked)
             {
-                i.FormBorderStyle = FormBorderStyle.None;
-                i.WindowState = FormWindowState.Maximized;
+                form.FormBorderStyle = FormBorderStyle.None;
+                form.WindowState = FormWindowState.Maximized;
             }
             else
             {
-                i.WindowState = FormWindowState.Normal;
-                i.FormBorderStyle = FormBorderStyle.Sizable;
+                form.WindowState = FormWindowState.Normal;
+                form.FormBorderStyle = FormBorderStyle.Sizable;
             }
         }
 
@@ -285,7 +285,7 @@ namespace Preview
         /// <param name="e">おまけ情報</param>
         private void 広化がクリックされた(object おくりぬし, EventArgs e)
         {
-            this.m_冗具.AutoSizeChangeBig = this.m_広化.Checked;
+            this.m_オプション.AutoSizeChangeBig = this.m_広化.Checked;
         }
         
         /// <summary>
@@ -295,7 +295,7 @@ namespace Preview
         /// <param name="e">おまけ情報</param>
         private void 狭小がクリックされた(object おくりぬし, EventArgs e)
         {
-            this.m_冗具.AutoSizeChangeSmall = this.m_狭小.Checked;
+            this.m_オプション.AutoSizeChangeSmall = this.m_狭小.Checked;
         }
 
         /// <summary>
@@ -354,9 +354,9 @@ namespace Preview
         /// <summary>
         /// スライドショー中にタイマーが経過した時に発生します
         /// </summary>
-        /// <param name="e">タイマー</param>
-        /// <param name="x">おまけ情報</param>
-        private void スライドタイマーが経過した(object e, EventArgs x)
+        /// <param name="おくりぬし">タイマー</param>
+        /// <param name="e">おまけ情報</param>
+        private void スライドタイマーが経過した(object おくりぬし, EventArgs e)
         {
             this.m_スライドタイマー.Enabled = false;
             this.m_ナビゲータ.SelectNextTab();

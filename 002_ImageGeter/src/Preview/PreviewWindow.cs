@@ -631,8 +631,7 @@ namespace Preview {
         /// </summary>
         private void _PreviewPane_FileLoaded(object sender, EventArgs e) {
             if (this.InvokeRequired) {
-                EventHandler _Method = new EventHandler(_PreviewPane_FileLoaded);
-                this.Invoke(_Method, new object[] { sender, e });
+                this.Invoke(new EventHandler(_PreviewPane_FileLoaded), new object[] { sender, e });
                 return;
             }
             _ReloadImage();

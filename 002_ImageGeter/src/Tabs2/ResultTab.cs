@@ -12,14 +12,14 @@ namespace Tabs2
         /// <summary>
         /// リストビュー
         /// </summary>
-        private GalleryPanel m_lv;
+        private GalleryPanel m_panel;
 
         /// <summary>
         /// リストビュー
         /// </summary>
         public GalleryPanel ContentPanel
         {
-            get { return this.m_lv; }
+            get { return this.m_panel; }
         }
 
         /// <summary>
@@ -27,13 +27,13 @@ namespace Tabs2
         /// </summary>
         /// <param name="始端">始端</param>
         /// <param name="item数">item</param>
-        /// <param name="predata">predata</param>
-        public ResultTab(int 始端, int item数, FileContextMenu predata)
+        /// <param name="menu">サムネイルのメニュー</param>
+        public ResultTab(int 始端, int item数, FileContextMenu menu)
         {
-            this.m_lv = new GalleryPanel(始端, item数, predata);
-            this.m_lv.Dock = DockStyle.Fill;
+            this.m_panel = new GalleryPanel(始端, item数, menu);
+            this.m_panel.Dock = DockStyle.Fill;
             this.Text = (始端 + 1) + " - " + (始端 + item数);
-            this.Controls.Add(this.m_lv);
+            this.Controls.Add(this.m_panel);
         }
 
         /// <summary>
@@ -45,13 +45,13 @@ namespace Tabs2
             base.Dispose(disposing);
             if (disposing == true)
             {
-                this.m_lv.Dispose();
+                this.m_panel.Dispose();
             }            
         }
 
         protected override void OnVisibleChanged(EventArgs e)
         {
-            this.m_lv.IsVisible = Visible;
+            this.m_panel.IsVisible = Visible;
  	        base.OnVisibleChanged(e);
         }
     } // class ResultTab

@@ -280,8 +280,7 @@ namespace Tabs2 {
         private void _TabController_Refresh(object sender, EventArgs e) {
             DownloadManager _OldManager;
             if (this.InvokeRequired) {
-                EventHandler _DoRefresh = new EventHandler(_TabController_Refresh);
-                this.Invoke(_DoRefresh, new object[] { sender, e });
+                this.Invoke(new EventHandler(_TabController_Refresh), new object[] { sender, e });
                 return;
             }
             // 更新作業
