@@ -110,7 +110,7 @@ namespace App.Downloads {
             set { scrollPosition = value; }
         }
         #endregion
-        #region SetSaticProcess静的処理
+        #region 静的処理
         static ThumbnailPanel()
         {
             imageSize = Core.AppContext.Settings.ThumbnailSize;

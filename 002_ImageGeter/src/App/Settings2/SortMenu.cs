@@ -129,9 +129,9 @@ namespace App.Settings2
                 foreach(ToolStripMenuItem i in this._並び替え順)
                     if (i is SortableMenuItem)
                     {
-                        SortableMenuItem i1 = (SortableMenuItem)i;
-                        if (i1.Checked == true)
-                            return i1;
+                        SortableMenuItem sortItem = (SortableMenuItem)i;
+                        if (sortItem.Checked == true)
+                            return sortItem;
                     } // foreach
 
                 return null;
