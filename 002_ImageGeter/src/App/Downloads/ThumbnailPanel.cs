@@ -110,13 +110,13 @@ namespace App.Downloads {
             set { scrollPosition = value; }
         }
         #endregion
-        #region SetSaticProcess静的処理
+        #region 静的処理
         static ThumbnailPanel()
         {
             imageSize = Core.AppContext.Settings.ThumbnailSize;
 
             itemWidth = imageSize + 10;
-            itemHeight = imageSize + 10 + 16;
+            itemHeight = imageSize + 10 + TextHeight;
 
             frameWidth = itemWidth;
             frameHeight = frameWidth;
@@ -129,7 +129,7 @@ namespace App.Downloads {
             imageSize = Core.AppContext.Settings.ThumbnailSize;
 
             itemWidth = imageSize + 10;
-            itemHeight = imageSize + 10 + 16;
+            itemHeight = imageSize + 10 + TextHeight;
 
             frameWidth = itemWidth;
             frameHeight = frameWidth;
