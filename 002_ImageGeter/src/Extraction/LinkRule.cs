@@ -26,25 +26,25 @@ namespace Extraction
         /// <summary>
         /// 抽出するための情報を格納
         /// </summary>
-        /// <param name="e">抽出するタグ名</param>
-        /// <param name="x">抽出する属性名</param>
-        /// <param name="y">タグが通常の挙動か</param>
-        public LinkRule(string e, string x, bool y)
+        /// <param name="tagName">抽出するタグ名</param>
+        /// <param name="attributeName">抽出する属性名</param>
+        /// <param name="isEmbedded">タグが通常の挙動か</param>
+        public LinkRule(string tagName, string attributeName, bool isEmbedded)
         {
-            TagName = e.ToLower();
-            IsEmbedded = y;
-            attributeName = x.ToLower();
+            TagName = tagName.ToLower();
+            IsEmbedded = isEmbedded;
+            this.attributeName = attributeName.ToLower();
         }
 
         /// <summary>
         /// 抽出した結果を配列で返します
         /// </summary>
-        public virtual string[] ExtractUrls(MarkupTag e)
+        public virtual string[] ExtractUrls(MarkupTag tag)
         {
-            string y = e.GetAttribute(attributeName);
-            if (y != null)
+            string value = tag.GetAttribute(attributeName);
+            if (value != null)
             {
-                return new string[] { y.Replace("&amp;", "&") };
+                return new string[] { value.Replace("&amp;", "&") };
             }
             return new string[] { };
         }
@@ -55,39 +55,39 @@ namespace Extraction
     /// </summary>
     public class ImageRule : LinkRule
     {
-        public ImageRule(string e, string x, bool y)
-            : base(e, x, y)
+        public ImageRule(string tagName, string attributeName, bool isEmbedded)
+            : base(tagName, attributeName, isEmbedded)
         {
         }
-        public override string[] ExtractUrls(MarkupTag e)
+        public override string[] ExtractUrls(MarkupTag tag)
         {
-            string[] x = base.ExtractUrls(e);
+            string[] urls = base.ExtractUrls(tag);
 
-            string y = e.GetAttribute("onclick");
-            if (y != null)
+            string onclick = tag.GetAttribute("onclick");
+            if (onclick != null)
             {
-                string[] quoted = SplitQuotedUrls(y);
-                string[] merged = new string[x.Length + quoted.Length];
-                x.CopyTo(merged, 0);
-                quoted.CopyTo(merged, x.Length);
+                string[] quoted = SplitQuotedUrls(onclick);
+                string[] merged = new string[urls.Length + quoted.Length];
+                urls.CopyTo(merged, 0);
+                quoted.CopyTo(merged, urls.Length);
                 return merged;
             }
-            return x;
+            return urls;
         }
 
-        private string[] SplitQuotedUrls(string e)
+        private string[] SplitQuotedUrls(string script)
         {
-            List<string> x = new List<string>();
+            List<string> urls = new List<string>();
 
-            string[] y = e.Split(new char[] { '\'' });
-            for (int i = 1; i < y.Length; i += 2)
+            string[] parts = script.Split(new char[] { '\'' });
+            for (int i = 1; i < parts.Length; i += 2)
             {
-                if (y[i].Trim().Length != 0 && y[i].IndexOf(',') == -1)
+                if (parts[i].Trim().Length != 0 && parts[i].IndexOf(',') == -1)
                 {
-                    x.Add(y[i]);
+                    urls.Add(parts[i]);
                 }
             }
-            return x.ToArray();
+            return urls.ToArray();
         }
     }
 
@@ -100,15 +100,15 @@ namespace Extraction
             : base("meta", String.Empty, true)
         { }
 
-        public override string[] ExtractUrls(MarkupTag e)
+        public override string[] ExtractUrls(MarkupTag tag)
         {
-            string x = e.GetAttribute("http-equiv");
-            if (x != null && x.ToLower() == "refresh")
+            string httpEquiv = tag.GetAttribute("http-equiv");
+            if (httpEquiv != null && httpEquiv.ToLower() == "refresh")
             {
-                string y = e.GetAttribute("content");
-                if (y != null)
+                string content = tag.GetAttribute("content");
+                if (content != null)
                 {
-                    foreach (string entry in y.Split(new char[] { ';' }, 2))
+                    foreach (string entry in content.Split(new char[] { ';' }, 2))
                     {
                         string part = entry.Trim();
                         if (part.ToLower().StartsWith("url="))

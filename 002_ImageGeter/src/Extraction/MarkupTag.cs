@@ -5,17 +5,17 @@ namespace Extraction
 {
     public class MarkupTag : Token
     {
-        string bhj;
-        TextNode bhi;
-        List<HtmlAttribute> bhh;
+        string tagName;
+        TextNode attributeText;
+        List<HtmlAttribute> attributes;
 
         public string TagName
         {
             get
             {
-                if (bhj == null)
+                if (tagName == null)
                     ParseTag();
-                return bhj;
+                return tagName;
             }
         }
 
@@ -25,22 +25,22 @@ namespace Extraction
         {
             get
             {
-                if (bhh == null)
+                if (attributes == null)
                 {
-                    if (bhi == null)
+                    if (attributeText == null)
                         ParseTag();
                     
-                    bhh = new List<HtmlAttribute>();
-                    dey();
+                    attributes = new List<HtmlAttribute>();
+                    ParseAttributes();
                 }
-                return bhh;
+                return attributes;
             }
         }
 
         public MarkupTag(char[] source, ref int position)
         {
-            bhj = null;
-            bhi = null;
+            tagName = null;
+            attributeText = null;
             buffer = source;
             offset = position;
 
@@ -59,16 +59,16 @@ namespace Extraction
 
         public string GetAttribute(string name)
         {
-            if (bhh == null)
+            if (attributes == null)
             {
-                if (bhi == null)
+                if (attributeText == null)
                     ParseTag();
                 
-                bhh = new List<HtmlAttribute>();
-                dey();
+                attributes = new List<HtmlAttribute>();
+                ParseAttributes();
             }
 
-            foreach (var attribute in bhh)
+            foreach (var attribute in attributes)
             {
                 if (attribute.Name == name)
                     return attribute.Value;
@@ -79,16 +79,16 @@ namespace Extraction
         void ParseTag()
         {
             var node = new TextNode(buffer, offset, length);
-            node.aaz(new char[] { ' ' }, new char[] { ' ' });
-            bhj = node.cms.cmq.ToLower();
-            bhi = node.Next;
+            node.Split(new char[] { ' ' }, new char[] { ' ' });
+            tagName = node.Head.Text.ToLower();
+            attributeText = node.Next;
         }
 
-        void dey()
+        void ParseAttributes()
         {
-            if (bhi == null)
+            if (attributeText == null)
                 return;
-            string s = bhi.cmq;
+            string s = attributeText.Text;
             int i = 0;
             while (i < s.Length)
             {
@@ -121,7 +121,7 @@ namespace Extraction
                         value = s.Substring(n, i - n);
                     }
                 }
-                bhh.Add(new HtmlAttribute(name, value));
+                attributes.Add(new HtmlAttribute(name, value));
             }
         }
     }

@@ -26,7 +26,7 @@ namespace Extraction {
 		}
 
 		/// <summary>切り出した文字列</summary>
-		public string cmq {
+		public string Text {
 			get {
 				if (text == null)
 					text = new string(buffer, start, length);
@@ -34,17 +34,17 @@ namespace Extraction {
 			}
 		}
 
-		/// <summary>aaz で分けた先頭部分</summary>
-		public TextNode cms {
+		/// <summary>Split で分けた先頭部分</summary>
+		public TextNode Head {
 			get { return head; }
 		}
 
 		/// <summary>
-		/// 最初の区切り文字で先頭部分(cms)と残り(Next)に分けます。空白 ' ' は空白文字全般を表します。
+		/// 最初の区切り文字で先頭部分(Head)と残り(Next)に分けます。空白 ' ' は空白文字全般を表します。
 		/// </summary>
 		/// <param name="separators">区切り文字</param>
 		/// <param name="blanks">区切りの前後で読み飛ばす文字</param>
-		public void aaz(char[] separators, char[] blanks) {
+		public void Split(char[] separators, char[] blanks) {
 			int end = start + length;
 			int p = start;
 			while (p < end && Contains(blanks, buffer[p]))

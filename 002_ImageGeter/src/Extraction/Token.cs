@@ -76,26 +76,26 @@ namespace Extraction
         /// <summary>
         /// 次のタグの直前までを平文として切り出す
         /// </summary>
-        /// <param name="e">元の文字列</param>
-        /// <param name="x">開始位置。終了位置が返る</param>
-        public TextToken(char[] e, ref int x)
+        /// <param name="source">元の文字列</param>
+        /// <param name="position">開始位置。終了位置が返る</param>
+        public TextToken(char[] source, ref int position)
         {
-            buffer = e;
-            offset = x;
+            buffer = source;
+            offset = position;
 
             // 次のタグを探してその位置の直前までを対象とする。
-            while (x < buffer.Length)
+            while (position < buffer.Length)
             {
-                if (buffer[x] == '<')
+                if (buffer[position] == '<')
                 {
                     // タグの開始位置の直前までを平文とする
-                    length = x - offset;
+                    length = position - offset;
                     return;
                 }
-                x++;
+                position++;
             }
             // 最後まで平文だった
-            length = x - offset;
+            length = position - offset;
         }
 
         /// <summary>
