@@ -85,11 +85,11 @@ namespace SearchAnalyzers
                 if (anc != -1) url = url.Substring(0, anc);
                 try
                 {
-                    UrlInfo url1 = new UrlInfo(analyzeUrl, url);
-                    if (procOpt.IsExcluded(url1)) continue;
-                    if (procOpt.IsVisited(url1, prefix)) continue;
-                    UrlEntry url2 = new UrlEntry(url1, Core.AppDefaults.Rules[0], refUrl);
-                    if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
+                    UrlInfo linkUrl = new UrlInfo(analyzeUrl, url);
+                    if (procOpt.IsExcluded(linkUrl)) continue;
+                    if (procOpt.IsVisited(linkUrl, prefix)) continue;
+                    UrlEntry entry = new UrlEntry(linkUrl, Core.AppDefaults.Rules[0], refUrl);
+                    if (entry.Url.Scheme == Uri.UriSchemeHttp) rList.Add(entry);
                 }
                 catch (UriFormatException)
                 {

@@ -81,10 +81,10 @@ namespace SearchAnalyzers
                         int anc = link.IndexOf('#');
                         try
                         {
-                            UrlInfo url1 = new UrlInfo(baseUrl, anc == -1 ? link : link.Substring(0, anc));
-                            if (procOpt.IsExcluded(url1) || procOpt.IsVisited(url1, prefix)) continue;
-                            UrlEntry url2 = new UrlEntry(url1, rule, refUrl);
-                            if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
+                            UrlInfo linkUrl = new UrlInfo(baseUrl, anc == -1 ? link : link.Substring(0, anc));
+                            if (procOpt.IsExcluded(linkUrl) || procOpt.IsVisited(linkUrl, prefix)) continue;
+                            UrlEntry entry = new UrlEntry(linkUrl, rule, refUrl);
+                            if (entry.Url.Scheme == Uri.UriSchemeHttp) rList.Add(entry);
                         }
                         catch (UriFormatException)
                         {

@@ -79,21 +79,21 @@ namespace SearchAnalyzers
             List<Token> elements = content.ElementTokens;
             {
                 bool inResult = true;
-                for (int element = 0; element < elements.Count; ++element)
+                for (int i = 0; i < elements.Count; ++i)
                 {
-                    Token spElement = elements[element];
-                    if (spElement.Kind == Token.TokenKind.Tag)	// <要素>かどうか
+                    Token token = elements[i];
+                    if (token.Kind == Token.TokenKind.Tag)	// <要素>かどうか
                     {
-                        MarkupTag tag = (MarkupTag)spElement;
+                        MarkupTag tag = (MarkupTag)token;
                         if (inResult)
                         {
                             if (tag.TagName == @"img")	// <img>かどうか
                             {
-                                foreach (HtmlAttribute kvp in tag.Attributes)
+                                foreach (HtmlAttribute attribute in tag.Attributes)
                                 {
-                                    if (kvp.Name == @"rel")	// rel 属性か
+                                    if (attribute.Name == @"rel")	// rel 属性か
                                     {
-                                        string[] urls = kvp.Value.Split('|');
+                                        string[] urls = attribute.Value.Split('|');
                                         foreach (string candidate in Array.FindAll(urls, ContainsUrl))
                                         {
                                             // *の二つ後から?を除く場所を得る
@@ -101,11 +101,11 @@ namespace SearchAnalyzers
                                             address = address.Substring(0, (address + "?").IndexOf('?'));
                                             address = Uri.UnescapeDataString(address);
 
-                                            UrlInfo url1 = new UrlInfo(address);
-                                            if (procOpt.IsExcluded(url1)) continue;
-                                            if (procOpt.IsVisited(url1, prefix)) continue;
-                                            UrlEntry url2 = new UrlEntry(url1, Core.AppDefaults.Rules[0], refUrl);
-                                            if (url2.Url.Scheme == Uri.UriSchemeHttp) rList.Add(url2);
+                                            UrlInfo linkUrl = new UrlInfo(address);
+                                            if (procOpt.IsExcluded(linkUrl)) continue;
+                                            if (procOpt.IsVisited(linkUrl, prefix)) continue;
+                                            UrlEntry entry = new UrlEntry(linkUrl, Core.AppDefaults.Rules[0], refUrl);
+                                            if (entry.Url.Scheme == Uri.UriSchemeHttp) rList.Add(entry);
                                         }
                                     }
                                 }
