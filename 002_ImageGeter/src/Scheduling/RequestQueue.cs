@@ -8,27 +8,27 @@ namespace Scheduling
 {
 	class RequestQueue
 	{
-		public void RemoveRequest(AuthorizationEntry rp)
+		public void RemoveRequest(AuthorizationEntry entry)
 		{
-			TabPageDatas.Remove(rp);
+			entries.Remove(entry);
 		}
 
-		List<AuthorizationEntry> TabPageDatas = new List<AuthorizationEntry>();
+		List<AuthorizationEntry> entries = new List<AuthorizationEntry>();
 
 		public AuthorizationEntry[] Items
 		{
-			get { return TabPageDatas.ToArray(); }
+			get { return entries.ToArray(); }
 		}
 
 		public void Add(AuthorizationEntry entry)
 		{
-			TabPageDatas.Add(entry);
+			entries.Add(entry);
 		}
 
 		public void Add(RequestQueue queue)
 		{
-			foreach (AuthorizationEntry entry in queue.TabPageDatas)
-				TabPageDatas.Add(entry.Clone());
+			foreach (AuthorizationEntry entry in queue.entries)
+				entries.Add(entry.Clone());
 		}
 
 		/// <summary>
@@ -36,7 +36,7 @@ namespace Scheduling
 		/// </summary>
 		public AuthorizationEntry Find(UrlInfo url)
 		{
-			foreach (AuthorizationEntry entry in TabPageDatas)
+			foreach (AuthorizationEntry entry in entries)
 			{
 				if (!string.IsNullOrEmpty(entry.Site) && url.AbsoluteUri.StartsWith(entry.Site))
 					return entry;
@@ -51,22 +51,22 @@ namespace Scheduling
 		{
 			AuthorizationCount count = new AuthorizationCount();
 			ini.LoadObject(count, "Authorization");
-			TabPageDatas.Clear();
+			entries.Clear();
 			for (int i = 0; i < count.Count; i++)
 			{
 				AuthorizationEntry entry = new AuthorizationEntry();
 				ini.LoadObject(entry, "Authorization_" + i);
-				TabPageDatas.Add(entry);
+				entries.Add(entry);
 			}
 		}
 
 		public void Save(SettingsBinder ini)
 		{
 			AuthorizationCount count = new AuthorizationCount();
-			count.Count = TabPageDatas.Count;
+			count.Count = entries.Count;
 			ini.SaveObject(count, "Authorization");
-			for (int i = 0; i < TabPageDatas.Count; i++)
-				ini.SaveObject(TabPageDatas[i], "Authorization_" + i);
+			for (int i = 0; i < entries.Count; i++)
+				ini.SaveObject(entries[i], "Authorization_" + i);
 		}
 
 		class AuthorizationCount
