@@ -46,7 +46,7 @@ namespace Tests.Http
                 result = Fetch(server.Url("/missing"));
                 Assert.True(result.Error);
                 Assert.Null(result.Data);
-                Assert.Equal(404, result.Connection.Headers.Port);
+                Assert.Equal(404, result.Connection.Headers.StatusCode);
             }
         }
 

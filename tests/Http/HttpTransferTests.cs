@@ -51,7 +51,7 @@ namespace Tests.Http
         static HttpRequest Request(string url, TransferBase options, out TcpConnection connection)
         {
             connection = new TcpConnection();
-            Assert.True(connection.Connect(options.Host, options.Port, options.IsReady));
+            Assert.True(connection.Connect(options.Host, options.Port, options.IsProxy));
             var request = new HttpRequest(new UrlInfo(url), null, connection);
             Assert.Equal(ModeKind.Succeeded, request.Execute());
             return request;
@@ -63,7 +63,7 @@ namespace Tests.Http
             var store = new InMemoryStore();
             Assert.Equal(ModeKind.Succeeded, request.Run(store));
             connection.Disconnect();
-            Assert.Equal(200, request.Result.Port);
+            Assert.Equal(200, request.Result.StatusCode);
             return store.Stream.ToArray();
         }
 

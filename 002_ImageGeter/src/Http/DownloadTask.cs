@@ -114,21 +114,21 @@ namespace Http
 			return true;
 		}
 
-		private void ReportProgress(long total, long downsize)
+		private void ReportProgress(long total, long downloaded)
 		{
-			downloadedSize = downsize;
+			downloadedSize = downloaded;
 			OnDownloading();
 			if (progressCallback == null)
 				return;
-			if (downsize != total && (DateTime.Now - lastProgressTime).TotalMilliseconds < 100)
+			if (downloaded != total && (DateTime.Now - lastProgressTime).TotalMilliseconds < 100)
 				return;
 			lastProgressTime = DateTime.Now;
-			progressCallback(total, downsize);
+			progressCallback(total, downloaded);
 		}
 
 		private bool ReadChunkedBody()
 		{
-			byte[] buffer = new byte[40960];
+			byte[] buffer = new byte[Network.ProtocolLimits.MaxPayloadSize];
 			while (true)
 			{
 				string line = connection.ReadLine();
@@ -160,16 +160,16 @@ namespace Http
 		public class ProgressEventArgs
 		{
 			public readonly long Total;
-			public readonly long Downsize;
+			public readonly long Downloaded;
 
-			public ProgressEventArgs(long total, long downsize)
+			public ProgressEventArgs(long total, long downloaded)
 			{
 				this.Total = total;
-				this.Downsize = downsize;
+				this.Downloaded = downloaded;
 			}
 		}
 
 		public delegate void ProgressEventHandler(object sender, ProgressEventArgs e);
-		public delegate void ProgressCallback(long total, long downsize);
+		public delegate void ProgressCallback(long total, long downloaded);
 	}
 }

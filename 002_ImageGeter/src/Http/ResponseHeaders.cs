@@ -5,8 +5,8 @@ using System.Net.Mime;
 
 namespace Http {
 	class ResponseHeaders: WebHeaderCollection {
-		public readonly string Host;
-		public readonly int Port;
+		public readonly string Version;
+		public readonly int StatusCode;
 		bool parsed;
 		string mediaType;
 		string charSet;
@@ -78,11 +78,11 @@ namespace Http {
 			t = base["Content-Type"];
 			if(t != null) {
 				try {
-					ContentType nm = new ContentType(t);
-					string[] k = nm.MediaType.Split('/');
-					mediaType = k[0];
-					mediaSubType = k[1];
-					charSet = nm.CharSet;
+					ContentType contentType = new ContentType(t);
+					string[] parts = contentType.MediaType.Split('/');
+					mediaType = parts[0];
+					mediaSubType = parts[1];
+					charSet = contentType.CharSet;
 				} catch(FormatException) {
 					mediaType = string.Empty;
 					mediaSubType = string.Empty;
@@ -110,9 +110,9 @@ namespace Http {
 		}
 
 		public ResponseHeaders(string line) {
-			string[] t = line.Split(' ');
-			Host = t[0];
-			Port = int.Parse(t[1]);
+			string[] parts = line.Split(' ');
+			Version = parts[0];
+			StatusCode = int.Parse(parts[1]);
 			contentLength = null;
 		}
 		string mediaSubType = string.Empty;

@@ -75,7 +75,7 @@ namespace ListItems
                         //ポート
                         if (urlEntry.Headers != null)
                         {
-                            int s = urlEntry.Headers.Port;
+                            int s = urlEntry.Headers.StatusCode;
                             Msg = s.ToString();
                         }
                         break;
@@ -256,7 +256,7 @@ namespace ListItems
                         //ポート
                         if (urlEntry.Headers != null)
                         {
-                            sItem.Text = urlEntry.Headers.Port.ToString();
+                            sItem.Text = urlEntry.Headers.StatusCode.ToString();
                         }
                         else
                         {
@@ -396,7 +396,7 @@ namespace ListItems
                     if (urlEntry.Headers == null)
                         break;
                     ApplyUpdate(CommandId.ContentLength, urlEntry.Headers.ContentLength.ToString());
-                    ApplyUpdate(CommandId.Port, urlEntry.Headers.Port.ToString());
+                    ApplyUpdate(CommandId.Port, urlEntry.Headers.StatusCode.ToString());
                     ApplyUpdate(CommandId.MediaType, urlEntry.Headers.MediaType + "/" + urlEntry.Headers.MediaSubType);
                     break;
 

@@ -549,7 +549,7 @@ namespace Models
         {
             UrlEntry2 item = (UrlEntry2)sender;
 
-            if (!item.Range.Followable)
+            if (!item.Range.IsSuccess)
             {
                 e.Cancel = true;
                 return;

@@ -106,11 +106,11 @@ namespace Models
         /// <summary>応答ヘッダを受けて、取得を続けるかサイトの規則に問い合わせる</summary>
         private void OnUpdated(object sender, HttpConnection.ResponseEventArgs e)
         {
-            headers = e.Content;
-            statusRange = e.Source;
+            headers = e.Headers;
+            statusRange = e.Range;
             this.State = StateFlags.Failed;
             OnChanged(EventArgs.Empty);
-            if (!statusRange.Followable)
+            if (!statusRange.IsSuccess)
                 return;
             CancelArgs check = new CancelArgs();
             if (cancelHandler != null)
@@ -118,7 +118,7 @@ namespace Models
             if (check.Cancel)
             {
                 rejected = true;
-                e.IsComplete = true;
+                e.SkipBody = true;
             }
         }
 
@@ -180,7 +180,7 @@ namespace Models
                 OnChanged(EventArgs.Empty);
                 return true;
             }
-            note = headers != null ? "HTTP " + headers.Port : "接続できません";
+            note = headers != null ? "HTTP " + headers.StatusCode : "接続できません";
             queueEntry.Kind = QueueEntry.EntryKind.Primary;
             OnFailed(EventArgs.Empty);
             return false;

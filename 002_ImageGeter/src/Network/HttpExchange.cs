@@ -18,7 +18,7 @@ namespace Network
         readonly TcpConnection _connection;
         readonly string _method;
         readonly string _payload;
-        readonly SortKind _sink;
+        readonly SortKind _connectionHeader;
         readonly bool _reuse;
         readonly string _authorization;
         ResponseHeaders _headers;
@@ -32,7 +32,7 @@ namespace Network
         }
 
         /// <param name="authorization">Authorization ヘッダの値。送らない場合は null。</param>
-        public HttpExchange(LevelKind level, string host, UrlInfo url, UrlInfo refUrl, TcpConnection connection, string method, string payload, SortKind sink, bool reuse, string authorization)
+        public HttpExchange(LevelKind level, string host, UrlInfo url, UrlInfo refUrl, TcpConnection connection, string method, string payload, SortKind connectionHeader, bool reuse, string authorization)
         {
             _level = level;
             _host = host;
@@ -41,7 +41,7 @@ namespace Network
             _connection = connection;
             _method = method == null ? "GET" : method;
             _payload = payload;
-            _sink = sink;
+            _connectionHeader = connectionHeader;
             _reuse = reuse;
             _authorization = authorization;
         }
@@ -53,7 +53,7 @@ namespace Network
         public bool Send()
         {
             StringBuilder request = new StringBuilder();
-            string target = _connection.IsSecure ? _url.AbsoluteUri : _url.PathAndQuery;
+            string target = _connection.ViaProxy ? _url.AbsoluteUri : _url.PathAndQuery;
             request.Append(_method + " " + target + " HTTP/1.1\r\n");
             request.Append("Host: " + (_url.Port == 80 ? _host : _host + ":" + _url.Port) + "\r\n");
             string agent = Core.AppContext.Connections.SelectedUserAgent;
@@ -68,8 +68,8 @@ namespace Network
                 request.Append("Referer: " + _refUrl.AbsoluteUri + "\r\n");
             if (_authorization != null)
                 request.Append("Authorization: " + _authorization + "\r\n");
-            bool keepAlive = _reuse || _sink == SortKind.Alive;
-            request.Append((_connection.IsSecure ? "Proxy-Connection: " : "Connection: ") + (keepAlive ? "keep-alive" : "close") + "\r\n");
+            bool keepAlive = _reuse || _connectionHeader == SortKind.Alive;
+            request.Append((_connection.ViaProxy ? "Proxy-Connection: " : "Connection: ") + (keepAlive ? "keep-alive" : "close") + "\r\n");
             if (_payload != null)
             {
                 request.Append("Content-Type: application/x-www-form-urlencoded\r\n");
@@ -93,7 +93,7 @@ namespace Network
                         if (index > 0)
                             _headers.Add(line.Substring(0, index).Trim(), line.Substring(index + 1).Trim());
                     }
-                } while (_headers.Port / 100 == 1);
+                } while (_headers.StatusCode / 100 == 1);
             }
             catch (IOException)
             {

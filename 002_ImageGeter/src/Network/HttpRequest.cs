@@ -59,8 +59,8 @@ namespace Network
         UrlInfo _refUrl;                                      // 参照元。
 
         TcpConnection _connection;
-        SortKind _sink;
-        string _label;
+        SortKind _connectionHeader;
+        string _authorization;
         ResponseHeaders _result;                              // 取得したレスポンスの情報。
         bool _reuse;
         string _method;
@@ -71,21 +71,21 @@ namespace Network
         #region プロパティ
 
         /// <summary>
-        /// 取得したデータの処理方法を取得または設定します。
+        /// Connection ヘッダの値を取得または設定します。
         /// </summary>
-        public SortKind Sink
+        public SortKind ConnectionHeader
         {
-            get { return _sink; }
-            set { _sink = value; }
+            get { return _connectionHeader; }
+            set { _connectionHeader = value; }
         }
 
         /// <summary>
-        /// 接続のラベルを取得または設定します。
+        /// Authorization ヘッダの値を取得または設定します。
         /// </summary>
-        public string Label
+        public string Authorization
         {
-            get { return _label; }
-            set { _label = value; }
+            get { return _authorization; }
+            set { _authorization = value; }
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace Network
         public ModeKind Execute()
         {
             _result = null;
-            HttpExchange exchange = new HttpExchange(LevelKind.Normal, _host, _url, _refUrl, _connection, _method, _payload, _sink, _reuse, _label);
+            HttpExchange exchange = new HttpExchange(LevelKind.Normal, _host, _url, _refUrl, _connection, _method, _payload, _connectionHeader, _reuse, _authorization);
 
             if (!exchange.Send()) return ModeKind.Failed;
 
@@ -205,14 +205,14 @@ namespace Network
             /// <summary>
             /// コンストラクタ。
             /// </summary>
-            /// <param name="pabCnt">新たにバッファへ書き込まれた Byte 数。</param>
-            /// <param name="bufCnt">ファイルが書き込まれた Byte 数の合計。</param>
-            /// <param name="totalPabCnt">帯域幅を再計算するための合計バイト数。</param>
-            public TransferProgressEventArgs(long pabCnt, long bufCnt, long totalPabCnt)
+            /// <param name="newBytes">新たにバッファへ書き込まれた Byte 数。</param>
+            /// <param name="totalBytes">ファイルが書き込まれた Byte 数の合計。</param>
+            /// <param name="pendingBytes">帯域幅を再計算するための合計バイト数。</param>
+            public TransferProgressEventArgs(long newBytes, long totalBytes, long pendingBytes)
             {
-                NewBytes = pabCnt;
-                TotalBytes = bufCnt;
-                PendingBytes =  totalPabCnt;
+                NewBytes = newBytes;
+                TotalBytes = totalBytes;
+                PendingBytes =  pendingBytes;
             }
         }
     }

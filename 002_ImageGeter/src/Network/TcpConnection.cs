@@ -13,7 +13,7 @@ namespace Network
 		private BufferedStreamReader reader;
 		private long bytesReceived;
 		private StatusKind state;
-		private bool isSecure;
+		private bool viaProxy;
 		private TcpClient client;
 
 		private static Random random = new Random();
@@ -30,12 +30,12 @@ namespace Network
 		{
 			get { return state; }
 		}
-		public bool IsSecure
+		public bool ViaProxy
 		{
-			get { return isSecure; }
+			get { return viaProxy; }
 		}
 
-		public bool Connect(string hostName, int port, bool secure)
+		public bool Connect(string hostName, int port, bool viaProxy)
 		{
 			state = StatusKind.StatusBusy;
 			try
@@ -51,7 +51,7 @@ namespace Network
 				client.Close();
 				return false;
 			}
-			isSecure = secure;
+			this.viaProxy = viaProxy;
 			client.ReceiveTimeout = 5000;
 			stream = client.GetStream();
 			writer = new StreamWriter(stream);

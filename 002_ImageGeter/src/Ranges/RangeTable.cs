@@ -21,35 +21,35 @@ namespace Ranges
         /// <summary>
         /// ディフォルトを指定して初期化
         /// </summary>
-        /// <param name="e">ディフォルトのしきい値</param>
-        public RangeTable(StatusRange e)
+        /// <param name="range">ディフォルトのしきい値</param>
+        public RangeTable(StatusRange range)
         {
-            defaultRange = e;
+            defaultRange = range;
             ranges = new List<StatusRange>();
         }
 
         /// <summary>
         /// しきい値を登録する
         /// </summary>
-        /// <param name="e">しきい値</param>
-        public void AddRange(StatusRange e)
+        /// <param name="range">しきい値</param>
+        public void AddRange(StatusRange range)
         {
-            ranges.Add(e);
+            ranges.Add(range);
         }
 
         /// <summary>
         /// HTTP通信の戻りのしきい値情報を見る
         /// </summary>
         [System.Runtime.CompilerServices.IndexerName("Range")]
-        public StatusRange this[int e]
+        public StatusRange this[int status]
         {
             get
             {
-                foreach (StatusRange x in ranges)
+                foreach (StatusRange range in ranges)
                 {
-                    if (x.MinStatus <= e && e <= x.MaxStatus)
+                    if (range.MinStatus <= status && status <= range.MaxStatus)
                     {
-                        return x;
+                        return range;
                     }
                 }
                 return defaultRange;

@@ -16,42 +16,42 @@ namespace Ranges
         public readonly int MaxStatus;
 
         /// <summary>
-        /// 対象のしきい値で、HTTPのとおりに取得できるのならばtrue
+        /// 対象のしきい値で、エラーでない場合はtrue
         /// </summary>
-        public readonly bool Cacheable;
+        public readonly bool IsValid;
 
         /// <summary>
-        /// 対象のしきい値で、やり直しを行いたい場合はtrue
+        /// 対象のしきい値で、認証が必要な場合はtrue
         /// </summary>
-        public readonly bool Secure;
+        public readonly bool NeedsAuthorization;
 
         /// <summary>
-        /// 対象のしきい値で、内部的に取得できた場合はtrue
+        /// 対象のしきい値で、本体を取得できる場合はtrue
         /// </summary>
-        public readonly bool Followable;
+        public readonly bool IsSuccess;
 
         /// <summary>
-        /// 対象のしきい値で、有効である場合はtrue
+        /// 対象のしきい値で、リダイレクトである場合はtrue
         /// </summary>
-        public readonly bool Retryable;
+        public readonly bool IsRedirect;
 
         /// <summary>
-        /// 対象のしきい値で、ブックマークに取得できる場合はtrue
+        /// 対象のしきい値で、本体を受信しない場合はtrue
         /// </summary>
-        public readonly bool Fallback;
+        public readonly bool SkipBody;
 
         /// <summary>
         /// 初期化する
         /// </summary>
-        public StatusRange(int minStatus, int maxStatus, bool cacheable, bool secure, bool followable, bool retryable, bool fallback)
+        public StatusRange(int minStatus, int maxStatus, bool isValid, bool needsAuthorization, bool isSuccess, bool isRedirect, bool skipBody)
         {
             MinStatus = minStatus;
             MaxStatus = maxStatus;
-            Cacheable = cacheable;
-            Secure = secure;
-            Followable = followable;
-            Retryable = retryable;
-            Fallback = fallback;
+            IsValid = isValid;
+            NeedsAuthorization = needsAuthorization;
+            IsSuccess = isSuccess;
+            IsRedirect = isRedirect;
+            SkipBody = skipBody;
         }
     }
 }

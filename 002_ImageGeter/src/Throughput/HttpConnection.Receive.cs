@@ -48,7 +48,7 @@ namespace Throughput
         /// </summary>
         public void Start()
         {
-            ConnectionName.bix(new ThreadStart(Run));
+            Runner.bix(new ThreadStart(Run));
         }
 
         /// <summary>
@@ -66,21 +66,21 @@ namespace Throughput
             {
                 HttpRequest request = new HttpRequest(url, refUrl, _connection);
                 request.Reuse = true;
-                request.Label = authorization;
+                request.Authorization = authorization;
                 if (request.Execute() == ModeKind.Failed || _aborted)
                     return false;
                 _headers = request.Result;
-                _range = AppDefaults.StatusRanges[_headers.Port];
+                _range = AppDefaults.StatusRanges[_headers.StatusCode];
 
                 UrlInfo next = null;
-                if (_range.Secure && !authorized)
+                if (_range.NeedsAuthorization && !authorized)
                 {
                     authorized = true;
                     authorization = FindAuthorization(url);
                     if (authorization != null)
                         next = url;
                 }
-                else if (_range.Retryable && _headers.Location != null && redirects++ < ProtocolLimits.RetryCount)
+                else if (_range.IsRedirect && _headers.Location != null && redirects++ < ProtocolLimits.RetryCount)
                 {
                     next = new UrlInfo(url, _headers.Location);
                     authorization = null;
@@ -89,7 +89,7 @@ namespace Throughput
                 if (next != null)
                 {
                     bool reusable = next.Host == url.Host && next.Port == url.Port && _headers.Connection != SortKind.Close
-                        && (_headers.Host != "HTTP/1.0" || _headers.Connection == SortKind.Alive)
+                        && (_headers.Version != "HTTP/1.0" || _headers.Connection == SortKind.Alive)
                         && (_headers.ContentLength.HasValue || _headers.IsChunked)
                         && request.Run(new InMemoryStore()) == ModeKind.Succeeded;
                     url = next;
@@ -100,12 +100,12 @@ namespace Throughput
 
                 ResponseEventArgs e = new ResponseEventArgs(_headers, _range);
                 OnResponseReceived(e);
-                if (!_range.Cacheable || _range.Secure || _range.Retryable)
+                if (!_range.IsValid || _range.NeedsAuthorization || _range.IsRedirect)
                 {
                     OnErrorOccurred(EventArgs.Empty);
                     return true;
                 }
-                if (!_range.Followable || e.IsComplete)
+                if (!_range.IsSuccess || e.SkipBody)
                 {
                     OnFinished(EventArgs.Empty);
                     return true;
@@ -152,7 +152,7 @@ namespace Throughput
         {
             _connection.Disconnect();
             _connection = new TcpConnection();
-            if (_options.IsReady)
+            if (_options.IsProxy)
                 return _connection.Connect(_options.Host, _options.Port, true);
             return _connection.Connect(url.Host, url.Port, false);
         }

@@ -31,7 +31,7 @@ namespace Throughput
         /// <summary>
         /// 同時に接続可能な接続の管理を行います。
         /// </summary>
-        public static ThreadRunner ConnectionName = new ThreadRunner("HTTPコネクション");
+        public static ThreadRunner Runner = new ThreadRunner("HTTPコネクション");
 
         /// <summary>
         /// 速度測定メソッドを取得します。
@@ -184,12 +184,12 @@ namespace Throughput
             /// <summary>
             /// 次回の接続で使用するレスポンス情報。
             /// </summary>
-            public readonly ResponseHeaders Content;
+            public readonly ResponseHeaders Headers;
 
             /// <summary>
-            /// 荷物。
+            /// ステータスコードの範囲。
             /// </summary>
-            public readonly StatusRange Source;
+            public readonly StatusRange Range;
 
             /// <summary>
             /// 書きこんだファイルの名前。書きこまなかった場合は null。
@@ -197,9 +197,9 @@ namespace Throughput
             public FileInfo SavedFile;
 
             /// <summary>
-            /// 画像の保存権がある場合は <see langword="true"/>。
+            /// 本体を受信しない場合は <see langword="true"/>。
             /// </summary>
-            public bool IsComplete;
+            public bool SkipBody;
 
             #endregion
 
@@ -207,12 +207,12 @@ namespace Throughput
             /// コンストラクタ。
             /// </summary>
             /// <param name="headers">次回の接続で使用する <see cref="ResponseHeaders"/> オブジェクト。</param>
-            /// <param name="range">取得に使用した荷物。</param>
+            /// <param name="range">ステータスコードの範囲。</param>
             public ResponseEventArgs(ResponseHeaders headers, StatusRange range)
             {
-                Content = headers;
-                Source = range;
-                IsComplete = range.Fallback;
+                Headers = headers;
+                Range = range;
+                SkipBody = range.SkipBody;
                 SavedFile = null;
             }
         }
@@ -292,10 +292,10 @@ namespace Throughput
             {
                 // 通信用クラスを初期化
                 _connection = new TcpConnection();
-                if (!_connection.Connect(_options.Host, _options.Port, _options.IsReady))
+                if (!_connection.Connect(_options.Host, _options.Port, _options.IsProxy))
                 {
                     OnFinished(EventArgs.Empty);
-                    _options.Complete();
+                    _options.AddFailure();
                     return;
                 }
 
@@ -307,7 +307,7 @@ namespace Throughput
                     _connection.Disconnect();
                     OnCancelled(EventArgs.Empty);
                     Throttle.Speedup(_url);
-                    _options.Complete();
+                    _options.AddFailure();
                     return;
                 }
 
@@ -327,7 +327,7 @@ namespace Throughput
                         if (_aborted) OnCancelled(EventArgs.Empty);
                         else
                         {
-                            _options.Complete();
+                            _options.AddFailure();
                             OnFinished(EventArgs.Empty);
                         }
                     }

@@ -5,42 +5,42 @@ namespace Transfer
 {
     class ValueReference : TransferBase
     {
-        public override bool IsReady { get { return false; } }
+        public override bool IsProxy { get { return false; } }
 
         public ValueReference(Urls.UrlInfo url)
         {
-            label = url.Host;
-            priority = url.Port;
+            host = url.Host;
+            port = url.Port;
         }
 
-        public override void Complete() { }
+        public override void AddFailure() { }
         public override void Cleanup() { }
     }
 
     class CountedReference : TransferBase
     {
-        int cbn;
-        int cbl;
+        int failureCount;
+        int useCount;
 
-        public int ReferenceCount { get { return cbn; } }
-        public override bool IsReady { get { return true; } }
+        public int FailureCount { get { return failureCount; } }
+        public override bool IsProxy { get { return true; } }
 
         public CountedReference(string text)
         {
             var parts = text.Split(':');
-            label = parts[0];
-            priority = int.Parse(parts[1]);
-            cbl = 1;
+            host = parts[0];
+            port = int.Parse(parts[1]);
+            useCount = 1;
         }
 
-        public override void Complete()
+        public override void AddFailure()
         {
-            Interlocked.Increment(ref cbn);
+            Interlocked.Increment(ref failureCount);
         }
 
         public override void Cleanup()
         {
-            Interlocked.Decrement(ref cbl);
+            Interlocked.Decrement(ref useCount);
         }
     }
 }

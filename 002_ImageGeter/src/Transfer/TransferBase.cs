@@ -6,34 +6,34 @@ namespace Transfer
     abstract class TransferBase
     {
         /// <summary>
-        /// データ保存場所パスの前半部分。
-        /// </summary>
-        protected string label;
-
-        /// <summary>
-        /// 取得失敗回数。
-        /// </summary>
-        protected int priority;
-
-        /// <summary>
         /// 接続先のホスト。
         /// </summary>
-        public string Host { get { return label; } }
+        protected string host;
 
         /// <summary>
         /// 接続先のポート。
         /// </summary>
-        public int Port { get { return priority; } }
+        protected int port;
 
         /// <summary>
-        /// 接続の準備ができている場合は true。
+        /// 接続先のホスト。
         /// </summary>
-        public abstract bool IsReady { get; }
+        public string Host { get { return host; } }
+
+        /// <summary>
+        /// 接続先のポート。
+        /// </summary>
+        public int Port { get { return port; } }
+
+        /// <summary>
+        /// プロキシを経由する場合は true。
+        /// </summary>
+        public abstract bool IsProxy { get; }
 
         /// <summary>
         /// 失敗設定。
         /// </summary>
-        public abstract void Complete();
+        public abstract void AddFailure();
 
         /// <summary>
         /// 後処理を行います。
