@@ -16,15 +16,15 @@ namespace Throughput
             /// <summary>
             /// このインスタンスが有効なホスト。
             /// </summary>
-            public readonly string key;
+            public readonly string host;
 
             /// <summary>
             /// 同時接続数の倍率。
             /// </summary>
             public float scale;
-            public ThrottleEntry(string prefix)
+            public ThrottleEntry(string host)
             {
-                key = prefix;
+                this.host = host;
                 scale = 0.5f;
             }
         }
@@ -51,7 +51,7 @@ namespace Throughput
             {
                 foreach (ThrottleEntry entry in _entries)
                 {
-                    if (entry.key == url.Host)
+                    if (entry.host == url.Host)
                     {
                         entry.scale /= 2;
                         return;
@@ -71,7 +71,7 @@ namespace Throughput
             {
                 foreach (ThrottleEntry entry in _entries)
                 {
-                    if (entry.key == url.Host)
+                    if (entry.host == url.Host)
                     {
                         entry.scale *= 2;
                         if (1 <= entry.scale)
@@ -94,7 +94,7 @@ namespace Throughput
             {
                 foreach (ThrottleEntry entry in _entries)
                 {
-                    if (entry.key == url.Host)
+                    if (entry.host == url.Host)
                     {
                         return entry.scale;
                     }
