@@ -48,7 +48,7 @@ namespace Throughput
         /// </summary>
         public void Start()
         {
-            ConnectionName.bix(new ThreadStart(Run));
+            ConnectionName.Run(new ThreadStart(Run));
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace App.Downloads
 
             waiting = true;
 
-            runner.bix(new ThreadStart(bis));
+            runner.Run(new ThreadStart(bis));
         }
 
         /// <summary>

@@ -28,31 +28,31 @@ namespace Threading.Runner
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        /// <param name="e">名称</param>
-        public ThreadRunner(string e)
-            : this(e, 1)
+        /// <param name="name">名称</param>
+        public ThreadRunner(string name)
+            : this(name, 1)
         {
         }
 
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        /// <param name="e">名称</param>
-        /// <param name="x">同時に動作させられるスレッド数</param>
-        public ThreadRunner(string e, int x)
+        /// <param name="name">名称</param>
+        /// <param name="maxThreads">同時に動作させられるスレッド数</param>
+        public ThreadRunner(string name, int maxThreads)
         {
             syncRoot = new object();
 
             workers = new Queue<Worker>();
-            name = e;
-            maxThreads = x;
+            this.name = name;
+            this.maxThreads = maxThreads;
         }
 
         /// <summary>
         /// 処理を待機中のスレッドに渡して実行します。待機中のスレッドがなければ新しく作ります。
         /// </summary>
-        /// <param name="e">処理</param>
-        public void bix(ThreadStart e)
+        /// <param name="task">処理</param>
+        public void Run(ThreadStart task)
         {
             Worker worker = null;
             lock (syncRoot)
@@ -62,7 +62,7 @@ namespace Threading.Runner
             }
             if (worker == null)
                 worker = new Worker(name);
-            worker.Assign(e, new WorkerCallback(ReturnWorker));
+            worker.Assign(task, new WorkerCallback(ReturnWorker));
         }
 
         /// <summary>
@@ -95,29 +95,29 @@ namespace Threading.Runner
             /// <summary>
             /// 仕事をする人を作る
             /// </summary>
-            /// <param name="e">人の名前</param>
-            public Worker(string e)
+            /// <param name="name">人の名前</param>
+            public Worker(string name)
             {
                 lockObject = new object();
                 stopping = false;
 
                 thread = new Thread(WorkLoop);
                 thread.IsBackground = true;
-                thread.Name = e;
+                thread.Name = name;
                 thread.Start();
             }
 
             /// <summary>
             /// 処理を渡して通知を送信します
             /// </summary>
-            /// <param name="e">処理</param>
-            /// <param name="x">戻すためのデリゲート</param>
-            public void Assign(ThreadStart e, WorkerCallback x)
+            /// <param name="task">処理</param>
+            /// <param name="callback">戻すためのデリゲート</param>
+            public void Assign(ThreadStart task, WorkerCallback callback)
             {
                 lock (lockObject)
                 {
-                    callback = x;
-                    task = e;
+                    this.callback = callback;
+                    this.task = task;
                     Monitor.Pulse(lockObject);
                 }
             }
@@ -162,8 +162,8 @@ namespace Threading.Runner
         /// <summary>
         /// 戻すための委譲
         /// </summary>
-        /// <param name="ThreadData">処理に使ったスレッド</param>
-        private delegate void WorkerCallback(Worker ThreadData);
+        /// <param name="worker">処理に使ったスレッド</param>
+        private delegate void WorkerCallback(Worker worker);
 
     }
 }
