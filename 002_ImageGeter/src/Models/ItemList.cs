@@ -11,20 +11,20 @@ namespace Models
         /// <summary>
         /// 状態ごとの件数
         /// </summary>
-        private DownloadManager.QueueCounts _範囲;
+        private DownloadManager.QueueCounts _counts;
         public DownloadManager.QueueCounts SizeTotal
         {
-            get { return this._範囲; }
+            get { return this._counts; }
         }
 
         /// <summary>
         /// 状態の変化を知らせる先
         /// </summary>
-        private ItemCache _合いの手;
+        private ItemCache _refreshTarget;
         public ItemCache RefreshTarget
         {
-            get { return this._合いの手; }
-            set { this._合いの手 = value; }
+            get { return this._refreshTarget; }
+            set { this._refreshTarget = value; }
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Models
         /// </summary>
         public ItemList()
         {
-            this._範囲 = new DownloadManager.QueueCounts();
+            this._counts = new DownloadManager.QueueCounts();
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Models
             新しいデータ.StateChanged += new UrlEntry2.StateChangedHandler(this.データの状態が変更された);
 
             this.Add(新しいデータ);
-            this._範囲 = DownloadManager.QueueCounts.Increment(this._範囲, 新しいデータ.State);
+            this._counts = DownloadManager.QueueCounts.Increment(this._counts, 新しいデータ.State);
 
             新しいデータ.Display.Refresh();
         }
@@ -59,7 +59,7 @@ namespace Models
         /// </summary>
         public void ClearAll()
         {
-            this._範囲 = new DownloadManager.QueueCounts();
+            this._counts = new DownloadManager.QueueCounts();
             base.Clear();
         }
 
@@ -75,7 +75,7 @@ namespace Models
 
                 // 一覧を更新します
                 base.Remove(i);
-                this._範囲 = DownloadManager.QueueCounts.Decrement(this._範囲, i.State);
+                this._counts = DownloadManager.QueueCounts.Decrement(this._counts, i.State);
             }
         } // 消去します。
 
@@ -89,16 +89,16 @@ namespace Models
             lock (this._排他制御用)
             {
                 // 旧状態の件数を減らす
-                this._範囲 = DownloadManager.QueueCounts.Decrement(this._範囲, e.OldState);
+                this._counts = DownloadManager.QueueCounts.Decrement(this._counts, e.OldState);
                 // 新状態の件数を増やす
-                this._範囲 = DownloadManager.QueueCounts.Increment(this._範囲, e.NewState);
+                this._counts = DownloadManager.QueueCounts.Increment(this._counts, e.NewState);
 
-                if ((e.NewState == UrlEntry2.StateFlags.規可済)
-                || (e.NewState == UrlEntry2.StateFlags.規封))
+                if ((e.NewState == UrlEntry2.StateFlags.Stopped)
+                || (e.NewState == UrlEntry2.StateFlags.Removed))
                 {
-                    if (this._合いの手 != null)
+                    if (this._refreshTarget != null)
                     {
-                        this._合いの手.Tick();
+                        this._refreshTarget.Tick();
                     }
                 }
 

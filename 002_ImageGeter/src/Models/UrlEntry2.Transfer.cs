@@ -60,7 +60,6 @@ namespace Models
         public UrlEntry2 SubItem { get { return parent; } }
         public QueueEntry Entry { get { return queueEntry; } }
         public QueueEntry Info { get { return queueEntry; } }
-        public QueueEntry cnn { get { return queueEntry; } }
         public FileInfo LocalFile { get { return file; } }
         public string ErrorText { get { return note; } }
         public string Title { get { return title; } }
@@ -93,18 +92,18 @@ namespace Models
                 connection = new HttpConnection(url, parent != null ? parent.url : null, depth, manager.FilterSettings.ProxySettings.Proxy.Resolve(url));
                 connection.Settings = manager.FilterSettings;
                 connection.ErrorOccurred += new EventHandler(this.Connection_Error);
-                connection.ResponseReceived += new HttpConnection.ResponseHandler(OnUpdated);
-                connection.ProgressChanged += new HttpConnection.ProgressHandler(OnUpdated);
-                connection.DataReceived += new HttpConnection.DataHandler(OnUpdated);
+                connection.ResponseReceived += new HttpConnection.ResponseHandler(Connection_ResponseReceived);
+                connection.ProgressChanged += new HttpConnection.ProgressHandler(Connection_ProgressChanged);
+                connection.DataReceived += new HttpConnection.DataHandler(Connection_DataReceived);
                 connection.Finished += new EventHandler(this.Connection_Finished);
-                connection.Cancelled += new System.EventHandler(this.OnUpdated);
+                connection.Cancelled += new System.EventHandler(this.Connection_Cancelled);
                 connection.Start();
             }
             OnChanged(EventArgs.Empty);
         }
 
         /// <summary>応答ヘッダを受けて、取得を続けるかサイトの規則に問い合わせる</summary>
-        private void OnUpdated(object sender, HttpConnection.ResponseEventArgs e)
+        private void Connection_ResponseReceived(object sender, HttpConnection.ResponseEventArgs e)
         {
             headers = e.Content;
             statusRange = e.Source;
@@ -122,14 +121,14 @@ namespace Models
             }
         }
 
-        private void OnUpdated(object sender, HttpConnection.ProgressEventArgs e)
+        private void Connection_ProgressChanged(object sender, HttpConnection.ProgressEventArgs e)
         {
             size = e.Bytes;
             OnUpdated(EventArgs.Empty);
         }
 
         /// <summary>本文を受け取り、ページは解析へ、画像は保存へ回す</summary>
-        private void OnUpdated(object sender, HttpConnection.DataEventArgs e)
+        private void Connection_DataReceived(object sender, HttpConnection.DataEventArgs e)
         {
             if (!e.IsFinal || rejected)
                 return;
@@ -152,7 +151,7 @@ namespace Models
         }
 
         /// <summary>中止された</summary>
-        private void OnUpdated(object sender, EventArgs e)
+        private void Connection_Cancelled(object sender, EventArgs e)
         {
             CloseConnection();
             status = ConnectStatus.Ready;

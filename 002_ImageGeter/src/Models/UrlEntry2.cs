@@ -11,8 +11,6 @@ namespace Models
     /// </summary>
     partial class UrlEntry2
     {
-        //アセンブリ内補助クラス--start
-
         public class StateChange
         {
             /// <summary>
@@ -144,7 +142,6 @@ namespace Models
         }
 
         public delegate void ImageHandler(object sender, ImageArgs e);
-        //アセンブリ内サブクラス--End
 
         #region Sender
 
@@ -447,11 +444,11 @@ namespace Models
         private void DetachConnection()
         {
             this.connection.ErrorOccurred -= new EventHandler(this.Connection_Error);
-            this.connection.ResponseReceived -= new HttpConnection.ResponseHandler(OnUpdated);
-            this.connection.ProgressChanged -= new HttpConnection.ProgressHandler(OnUpdated);
-            this.connection.DataReceived -= new HttpConnection.DataHandler(OnUpdated);
+            this.connection.ResponseReceived -= new HttpConnection.ResponseHandler(Connection_ResponseReceived);
+            this.connection.ProgressChanged -= new HttpConnection.ProgressHandler(Connection_ProgressChanged);
+            this.connection.DataReceived -= new HttpConnection.DataHandler(Connection_DataReceived);
             this.connection.Finished -= new EventHandler(this.Connection_Finished);
-            this.connection.Cancelled -= new System.EventHandler(this.OnUpdated);
+            this.connection.Cancelled -= new System.EventHandler(this.Connection_Cancelled);
         }
 
 
@@ -574,8 +571,6 @@ namespace Models
             Stopped = Limited,
             Removed = Throttled,
             Completed = Finished,
-            規可済 = Limited,
-            規封 = Throttled,
             Deleted = Limited,
         }
 

@@ -17,8 +17,8 @@ namespace App.Sorting
         {
             // 比較して結果を保存する
             int y = 0;
-            if (e.cnn.Length < x.cnn.Length) y = -1;
-            if (x.cnn.Length < e.cnn.Length) y = 1;
+            if (e.Entry.Length < x.Entry.Length) y = -1;
+            if (x.Entry.Length < e.Entry.Length) y = 1;
 
             // 返す値をかえる
             switch (Order)
