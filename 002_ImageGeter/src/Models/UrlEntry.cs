@@ -32,15 +32,15 @@ namespace Models
 
         public readonly bool IsExternal;
 
-        public UrlEntry(UrlInfo e, LinkRule x, UrlInfo y)
+        public UrlEntry(UrlInfo url, LinkRule origin, UrlInfo page)
         {
-            this.Url = e;
-            this.Origin = x;
+            this.Url = url;
+            this.Origin = origin;
             this.Host = this.Url.Host; // Host
 
             if (Url.Scheme == System.Uri.UriSchemeHttp)
             {
-                string 元のパス = e.ParsedUri.AbsolutePath; // 元のURLのパス(クエリは後で付ける)
+                string 元のパス = url.ParsedUri.AbsolutePath; // 元のURLのパス(クエリは後で付ける)
                 string パス = 元のパス;
 
                 // 「/../」の除去
@@ -54,28 +54,27 @@ namespace Models
                 if (元のパス.Length != パス.Length)
                 {
                     this.Path = パス + this.Url.Query;
-                    Url = new UrlInfo(System.Uri.UriSchemeHttp + "://" + e.ParsedUri.Authority + this.Path);
+                    Url = new UrlInfo(System.Uri.UriSchemeHttp + "://" + url.ParsedUri.Authority + this.Path);
                 }
                 else
                 {
                     this.Path = this.Url.PathAndQuery;
                 }
 
-                this.IsExternal = CheckExternal(y);
+                this.IsExternal = CheckExternal(page);
             }
         }
 
         /// <summary>
         /// URLが指定されたページのディレクトリの外を指しているかを返します。
         /// </summary>
-        /// <param name="A_1">リンク元のURL</param>
+        /// <param name="page">リンク元のURL</param>
         /// <returns>外を指しているならtrue</returns>
-        private bool CheckExternal(UrlInfo A_1)
+        private bool CheckExternal(UrlInfo page)
         {
-            string target = A_1.FullUrl;
+            string target = page.FullUrl;
             target = target.Substring(0, target.LastIndexOf('/') + 1);
-            string x = this.Url.FullUrl;
-            return !x.StartsWith(target);
+            return !this.Url.FullUrl.StartsWith(target);
         }
     }
 }

@@ -49,19 +49,19 @@ namespace Models
             }
         }
 
-        private Dictionary<string, List<PendingEntry>> _裏地;
+        private Dictionary<string, List<PendingEntry>> _byHost;
 
         public UrlIndex()
         {
-            this._裏地 = new Dictionary<string, List<PendingEntry>>();
+            this._byHost = new Dictionary<string, List<PendingEntry>>();
         }
 
-        public void Register(UrlEntry E)
+        public void Register(UrlEntry entry)
         {
-            PendingEntry 新しい項目 = new PendingEntry(E);
+            PendingEntry 新しい項目 = new PendingEntry(entry);
             List<PendingEntry> 一覧;
 
-            if (_裏地.TryGetValue(E.Host, out 一覧))
+            if (_byHost.TryGetValue(entry.Host, out 一覧))
             {
                 foreach (PendingEntry 既存 in 一覧)
                 {
@@ -73,7 +73,7 @@ namespace Models
             {
                 一覧 = new List<PendingEntry>();
                 一覧.Add(新しい項目);
-                _裏地.Add(E.Host, 一覧);
+                _byHost.Add(entry.Host, 一覧);
             }
 
         }
