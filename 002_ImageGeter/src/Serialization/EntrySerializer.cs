@@ -10,43 +10,41 @@ namespace Serialization
         /// <summary>
         /// 具データを書き込みます
         /// </summary>
-        /// <param name="e">書き込むデータ</param>
-        /// <param name="x">書き込み先</param>
-        public void WriteEntry(QueueEntry e, System.IO.BinaryWriter x)
+        /// <param name="entry">書き込むデータ</param>
+        /// <param name="writer">書き込み先</param>
+        public void WriteEntry(QueueEntry entry, System.IO.BinaryWriter writer)
         {
-            x.Write(e.Number);
-            x.Write(e.Length);
-            x.Write(e.ImageSize.Width);
-            x.Write(e.ImageSize.Height);
-            x.Write((int)e.Kind);
-            x.Write(e.AcquiredTime.Ticks);
-            x.Write(e.Source.FullUrl); // URL
-            x.Write(
-                e.SavedFile == null ? string.Empty : 
-                    e.SavedFile.FullName
+            writer.Write(entry.Number);
+            writer.Write(entry.Length);
+            writer.Write(entry.ImageSize.Width);
+            writer.Write(entry.ImageSize.Height);
+            writer.Write((int)entry.Kind);
+            writer.Write(entry.AcquiredTime.Ticks);
+            writer.Write(entry.Source.FullUrl); // URL
+            writer.Write(
+                entry.SavedFile == null ? string.Empty : 
+                    entry.SavedFile.FullName
                 ); // 保存先ファイル
         }
 
         /// <summary>
         /// 具データを読み込みます
         /// </summary>
-        /// <param name="e">読み込み元</param>
+        /// <param name="reader">読み込み元</param>
         /// <returns>読み込んだデータ</returns>
-        public QueueEntry ReadEntry(System.IO.BinaryReader e)
+        public QueueEntry ReadEntry(System.IO.BinaryReader reader)
         {
-            int number = e.ReadInt32();
-            long fileSize = e.ReadInt64();
+            int number = reader.ReadInt32();
+            long fileSize = reader.ReadInt64();
             System.Drawing.Size size = new
-                System.Drawing.Size(e.ReadInt32(), e.ReadInt32());
-            QueueEntry.EntryKind kind = (QueueEntry.EntryKind)e.ReadInt32();
-            System.DateTime getTime = new DateTime(e.ReadInt64());
-            UrlInfo url = new UrlInfo(e.ReadString());
-            string path = e.ReadString();
+                System.Drawing.Size(reader.ReadInt32(), reader.ReadInt32());
+            QueueEntry.EntryKind kind = (QueueEntry.EntryKind)reader.ReadInt32();
+            System.DateTime getTime = new DateTime(reader.ReadInt64());
+            UrlInfo url = new UrlInfo(reader.ReadString());
+            string path = reader.ReadString();
             System.IO.FileInfo file = path.Length == 0 ? null : new FileInfo(path);
             
-            QueueEntry entry = new QueueEntry( url, getTime, fileSize, size, kind, number, file);
-            
-            return entry;
+            return new QueueEntry( url, getTime, fileSize, size, kind, number, file);
         }
 
         public EntrySerializer()
