@@ -178,17 +178,17 @@ namespace Models
         /// <summary>
         /// 自動保存。
         /// </summary>
-        public void SaveList(bool flag)
+        public void SaveList(bool writeEmpty)
         {
-            writer.Save(flag, new System.Collections.Generic.List<QueueEntry>(Snapshot), Site);
+            writer.Save(writeEmpty, new System.Collections.Generic.List<QueueEntry>(Snapshot), Site);
         }
 
         /// <summary>
         /// 直接保存。履歴ファイルをひとつにまとめます。
         /// </summary>
-        public void SaveData(bool flag)
+        public void SaveData(bool writeEmpty)
         {
-            writer.Load(flag, new System.Collections.Generic.List<QueueEntry>(Snapshot), Site);
+            writer.SaveMerged(writeEmpty, new System.Collections.Generic.List<QueueEntry>(Snapshot), Site);
         }
 
         public void SaveData(UrlEntry2[] entries)

@@ -28,14 +28,14 @@ namespace Serialization {
 			string f = fileName + "*" + fileExt;
 			List<FileInfo> l = new List<FileInfo>();
 			foreach(FileInfo i in d.GetFiles(f)) {
-				bool isFor = false;
+				bool inserted = false;
 				for(int n = 0;n < l.Count;n++)
 					if(i.CreationTime < l[n].CreationTime) {
 						l.Insert(n,i);
-						isFor = true;
+						inserted = true;
 						break;
 					}
-				if(!isFor)
+				if(!inserted)
 					l.Add(i);
 			}
 			return l.ToArray();
@@ -64,15 +64,15 @@ namespace Serialization {
 				File.Move(filepath,Path.Combine(dirPath,fileName + fileExt));
 
 		}
-		public string GetPath(string raw) {
-			return Path.Combine(Core.AppPaths.SettingFolder.FullName,raw);
+		public string GetPath(string site) {
+			return Path.Combine(Core.AppPaths.SettingFolder.FullName,site);
 		}
-		public FileInfo[] GetFiles(string raw) {
-			return GetFilesSorted(GetPath(raw));
+		public FileInfo[] GetFiles(string site) {
+			return GetFilesSorted(GetPath(site));
 		}
-		public void Clean(string dirPath,string raw) {
+		public void Clean(string dirPath,string site) {
 			if(dirPath.Length == 0) {
-				foreach(FileInfo i in GetFiles(raw))
+				foreach(FileInfo i in GetFiles(site))
 					i.Delete();
 				return;
 			}

@@ -32,26 +32,26 @@ namespace Serialization
             finder = new FileFinder(FileTypeRegistry.HistoryFileName, ext);
         }
 
-        public FileFinder Category
+        public FileFinder Finder
         {
             get { return finder; }
         }
 
-        public abstract List<QueueEntry> Search(string text);
+        public abstract List<QueueEntry> ReadFile(string path);
 
         protected abstract void Write(string path, List<QueueEntry> entries);
 
         /// <summary>
-        /// 項目を新しいファイルに書きます。option(直接保存)なら他のファイルを消してひとつにまとめます。flag なら空でも書きます。
+        /// 項目を新しいファイルに書きます。merge(直接保存)なら他のファイルを消してひとつにまとめます。writeEmpty なら空でも書きます。
         /// </summary>
-        public void SearchInto(bool flag, List<QueueEntry> entries, string path, bool option)
+        public void WriteFile(bool writeEmpty, List<QueueEntry> entries, string path, bool merge)
         {
-            if (entries.Count == 0 && !flag && !option)
+            if (entries.Count == 0 && !writeEmpty && !merge)
                 return;
             Directory.CreateDirectory(path);
             string file = finder.CreateUniquePath(path);
             Write(file, entries);
-            if (option)
+            if (merge)
                 finder.ArchiveFile(file, path);
         }
     }
@@ -65,10 +65,10 @@ namespace Serialization
             this.converter = converter;
         }
 
-        public override List<QueueEntry> Search(string text)
+        public override List<QueueEntry> ReadFile(string path)
         {
             List<QueueEntry> result = new List<QueueEntry>();
-            foreach (string line in File.ReadAllLines(text, Encoding.UTF8))
+            foreach (string line in File.ReadAllLines(path, Encoding.UTF8))
             {
                 QueueEntry e = converter.FromText(line);
                 if (e != null)
@@ -92,10 +92,10 @@ namespace Serialization
             this.serializer = serializer;
         }
 
-        public override List<QueueEntry> Search(string text)
+        public override List<QueueEntry> ReadFile(string path)
         {
             List<QueueEntry> result = new List<QueueEntry>();
-            using (BinaryReader r = new BinaryReader(File.OpenRead(text), Encoding.UTF8))
+            using (BinaryReader r = new BinaryReader(File.OpenRead(path), Encoding.UTF8))
             {
                 for (int n = r.ReadInt32(); 0 < n; n--)
                     result.Add(serializer.ReadEntry(r));

@@ -5,9 +5,9 @@ namespace Serialization
 {
     interface IListWriter
     {
-        void Save(bool flag, List<QueueEntry> entries, string path);
-        void Load(bool flag, List<QueueEntry> entries, string path);
-        Dictionary<string, QueueEntry> ReadAll(string raw);
-        void Invalidate(string raw);
+        void Save(bool writeEmpty, List<QueueEntry> entries, string site);
+        void SaveMerged(bool writeEmpty, List<QueueEntry> entries, string site);
+        Dictionary<string, QueueEntry> ReadAll(string site);
+        void Invalidate(string site);
     }
 }

@@ -5,8 +5,8 @@ namespace Serialization
 {
     internal interface ISearchProvider
     {
-        FileFinder Category { get; }
-        List<QueueEntry> Search(string text);
-        void SearchInto(bool flag, List<QueueEntry> entries, string path, bool option);
+        FileFinder Finder { get; }
+        List<QueueEntry> ReadFile(string path);
+        void WriteFile(bool writeEmpty, List<QueueEntry> entries, string path, bool merge);
     }
 }

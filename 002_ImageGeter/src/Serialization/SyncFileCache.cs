@@ -25,9 +25,9 @@ namespace Serialization
 		/// <summary>
 		/// コンストラクタ。
 		/// </summary>
-		public SyncFileCache(ISearchProvider manager)
+		public SyncFileCache(ISearchProvider provider)
 		{
-			_provider = manager;
+			_provider = provider;
 			_lock = new object();
 		}
 
@@ -36,49 +36,48 @@ namespace Serialization
 		/// <summary>
 		/// 自動保存。
 		/// </summary>
-		public void Save(bool flag, List<QueueEntry> list, string keyword)
+		public void Save(bool writeEmpty, List<QueueEntry> list, string site)
 		{
-			string dirPath = _provider.Category.GetPath(keyword);
-            lock (_lock) _provider.SearchInto(flag, list, dirPath, false);
+			string dirPath = _provider.Finder.GetPath(site);
+            lock (_lock) _provider.WriteFile(writeEmpty, list, dirPath, false);
 		}
 
 		/// <summary>
 		/// 直接保存。
 		/// </summary>
-		public void Load(bool flag, List<QueueEntry> list, string keyword)
+		public void SaveMerged(bool writeEmpty, List<QueueEntry> list, string site)
 		{
-			string dirPath = _provider.Category.GetPath(keyword);
-			lock (_lock) _provider.SearchInto(flag, list, dirPath, true);
+			string dirPath = _provider.Finder.GetPath(site);
+			lock (_lock) _provider.WriteFile(writeEmpty, list, dirPath, true);
 		}
 
         /// <summary>
         /// キーワード指定で監視予約
         /// </summary>
-        public Dictionary<string, QueueEntry> ReadAll(string raw)
+        public Dictionary<string, QueueEntry> ReadAll(string site)
         {
             Dictionary<string, QueueEntry> entries = new Dictionary<string, QueueEntry>();
 
-            FileInfo[] info = _provider.Category.GetFiles(raw);
-            foreach (FileInfo fi in info)
+            FileInfo[] files = _provider.Finder.GetFiles(site);
+            foreach (FileInfo file in files)
             {
-                List<QueueEntry> rr = _provider.Search(fi.FullName);
-                foreach (QueueEntry w in rr) {
-                    if (w.Age < Core.AppContext.Settings.ReservedWatchDays)
+                foreach (QueueEntry entry in _provider.ReadFile(file.FullName)) {
+                    if (entry.Age < Core.AppContext.Settings.ReservedWatchDays)
                     {
-                        entries[w.Source.AbsoluteUri] = w;
+                        entries[entry.Source.AbsoluteUri] = entry;
                     }
                 }
             }
 
             // ステータスファイルが複数あったら、作り直す
-            if (2 <= info.Length)
+            if (2 <= files.Length)
             {
-                string dirPath = _provider.Category.GetPath(raw);
+                string dirPath = _provider.Finder.GetPath(site);
                 lock (_lock)
                 {
                     List<QueueEntry> list = new List<QueueEntry>(entries.Values);
-                    _provider.SearchInto(false, list, dirPath, false);
-                    _provider.Category.Clean(dirPath, raw);
+                    _provider.WriteFile(false, list, dirPath, false);
+                    _provider.Finder.Clean(dirPath, site);
                 }
             }
 
@@ -88,10 +87,9 @@ namespace Serialization
         /// <summary>
         /// 保存した直接保存情報を削除
         /// </summary>
-        public void Invalidate(string raw)
+        public void Invalidate(string site)
         {
-            string keyword = string.Empty;
-            _provider.Category.Clean(keyword, raw);
+            _provider.Finder.Clean(string.Empty, site);
         }
 	}
 }
