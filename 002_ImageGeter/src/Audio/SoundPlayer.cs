@@ -7,9 +7,9 @@ namespace Audio {
 
 		///<summary>音を鳴らす</summary>
 		[DllImport("winmm.dll")]
-		private static extern long PlaySound(String str1,IntPtr str2,int num);
+		private static extern long PlaySound(String pszSound,IntPtr hmod,int fdwSound);
 		[DllImport("winmm.dll")]
-		private static extern int PlaySound([MarshalAs(UnmanagedType.LPArray)] byte[] p,IntPtr ip,int num);
+		private static extern int PlaySound([MarshalAs(UnmanagedType.LPArray)] byte[] pszSound,IntPtr hmod,int fdwSound);
 
 		private FileInfo file;
 		private byte[] bin;
@@ -50,10 +50,10 @@ namespace Audio {
 				Play(file.FullName,type);
 		}
 		public static void Play(byte[] data,SoundFlags type) {
-			PlaySound(data,IntPtr.Zero,(int)type | 0x00000004);
+			PlaySound(data,IntPtr.Zero,(int)type | (int)SoundFlags.Memory);
 		}
 		public static void Play(string path,SoundFlags type) {
-			PlaySound(path,IntPtr.Zero,((int)type | 0x00000004) ^ 0x00000004);
+			PlaySound(path,IntPtr.Zero,((int)type | (int)SoundFlags.Memory) ^ (int)SoundFlags.Memory);
 
 		}
 	}
