@@ -17,9 +17,9 @@ namespace Tests.History
         {
             var root = new SiteNode(FolderNode.Load(AppPaths.SettingFolder));
             root.Start();
-            Assert.False(root.Store.IsStopped);
+            Assert.False(root.Connections.IsStopped);
             root.Stop();
-            Assert.True(root.Store.IsStopped);
+            Assert.True(root.Connections.IsStopped);
         }
 
         [Fact]
@@ -38,10 +38,10 @@ namespace Tests.History
                 SiteNode na = root.Children.Single(n => n.Site.FilterSettings.Name == a);
                 SiteNode nb = na.Children.Single();
                 Assert.Equal(b, nb.Site.FilterSettings.Name);
-                for (int i = 0; i < 50 && !root.Store.IsConnected(nb.Site); i++)
+                for (int i = 0; i < 50 && !root.Connections.IsConnected(nb.Site); i++)
                     Thread.Sleep(100);
-                Assert.True(root.Store.IsConnected(nb.Site));
-                Assert.False(root.Store.IsConnected(na.Site));
+                Assert.True(root.Connections.IsConnected(nb.Site));
+                Assert.False(root.Connections.IsConnected(na.Site));
                 Assert.Same(root, nb.Root);
 
                 na.AddNew(PriorityKind.Normal);

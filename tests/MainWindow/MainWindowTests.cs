@@ -103,9 +103,9 @@ namespace Tests.MainWindow
             WithWindow(form =>
             {
                 root = Field<NodeTreeView>(form, "siteTreeView").RootNode;
-                Assert.False(root.Store.IsStopped);
+                Assert.False(root.Connections.IsStopped);
             });
-            Assert.True(root.Store.IsStopped);
+            Assert.True(root.Connections.IsStopped);
         }
 
         [Fact]
@@ -185,13 +185,13 @@ namespace Tests.MainWindow
                         data.SavePathBase = save;
                         ((TreeView)tree).SelectedNode = tree.Nodes[0].Nodes.Cast<ItemNode>().Single(n => n.Entry == site);
                         Click(menu, "サイト接続(&C)");
-                        Assert.True(site.Store.IsConnected(site.Site));
+                        Assert.True(site.Connections.IsConnected(site.Site));
                         Assert.True(Pump(() => Directory.Exists(save) && Directory.GetFiles(save, "*.jpg", SearchOption.AllDirectories).Length == 2));
                         var tabs = Field<Tabs2.TabPanel>(form, "thumbnailTab");
                         Assert.True(Pump(() => tabs.TabPages.Count > 0 && ((Tabs2.ResultTab)tabs.TabPages[0]).ContentPanel.Controls.Count == 2));
                         Assert.Contains("2", Field<ConnectionStatusBar>(form, "siteStatus").Panels.Cast<StatusBarPanel>().Select(p => p.Text.Trim()));
                         Click(menu, "全て停止(&Q)");
-                        Assert.False(site.Store.IsConnected(site.Site));
+                        Assert.False(site.Connections.IsConnected(site.Site));
                         SiteDialogTests.Answer<SiteSettingsPanel>(d => SiteDialogTests.Find<Button>(d, "_OK").PerformClick());
                         Click(menu, "サイトの設定(&P)...");
                         Assert.False(site.Site.HasActiveItems);
@@ -220,7 +220,7 @@ namespace Tests.MainWindow
                 {
                     var tree = Field<NodeTreeView>(form, "siteTreeView");
                     SiteNode boot = tree.RootNode.Children.Single(n => n.Site.FilterSettings.Name == name + "boot");	// 起動前からの igc も一度だけ木に入り、ファイルのとおり始まる
-                    Assert.True(boot.Store.IsConnected(boot.Site));
+                    Assert.True(boot.Connections.IsConnected(boot.Site));
                     File.WriteAllText(Path.Combine(AppPaths.CmdFolder.FullName, name + ".tmp"), "[DownLoad]\r\nBootAutoStart=False\r\n");
                     File.Move(Path.Combine(AppPaths.CmdFolder.FullName, name + ".tmp"), Path.Combine(AppPaths.CmdFolder.FullName, name + ".igc"));
                     Assert.True(Pump(() => tree.Nodes[0].Nodes.Cast<ItemNode>().Any(n => n.Entry.Site.FilterSettings.Name == name)));

@@ -70,7 +70,7 @@ namespace Models
 			get { return folder; }
 		}
 
-		public ConnectionManager Store
+		public ConnectionManager Connections
 		{
 			get { return connections; }
 		}

@@ -73,7 +73,7 @@ namespace App.Settings2
 		void UpdateItems()
 		{
 			SiteNode node = Selected;
-			bool connected = node != null && node.Store.IsConnected(node.Site);
+			bool connected = node != null && node.Connections.IsConnected(node.Site);
 			connectItem.SyncEnabled = node != null && !connected;
 			stopItem.SyncEnabled = connected;
 			removeItem.SyncEnabled = node != null && !node.IsRoot;
@@ -94,7 +94,7 @@ namespace App.Settings2
 		void StopClick(object sender, EventArgs e)
 		{
 			SiteNode node = Selected;
-			node.Store.Disconnect(node.Site);
+			node.Connections.Disconnect(node.Site);
 			UpdateItems();
 		}
 
@@ -107,7 +107,7 @@ namespace App.Settings2
 		void StopAllClick(object sender, EventArgs e)
 		{
 			SiteNode root = treeView.RootNode;
-			root.Store.DisconnectAll(root.AllSites);
+			root.Connections.DisconnectAll(root.AllSites);
 			UpdateItems();
 		}
 
@@ -132,7 +132,7 @@ namespace App.Settings2
 			using (SiteSettingsPanel dialog = new SiteSettingsPanel(node.Folder))
 			{
 				dialog.AutoPathPending = added;
-				dialog.AddChildControl(new Tabs.StatisticsPanel(node.Site, !node.Store.IsConnected(node.Site)));
+				dialog.AddChildControl(new Tabs.StatisticsPanel(node.Site, !node.Connections.IsConnected(node.Site)));
 				dialog.ShowDialog(treeView.FindForm());
 				if (dialog.Accepted && dialog.ListEdited)
 					node.Site.AddUrls(dialog.Urls);

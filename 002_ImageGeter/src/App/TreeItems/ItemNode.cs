@@ -35,7 +35,7 @@ namespace App.TreeItems
 			string text = (entry.IsRoot ? "全体" : site.FilterSettings.Name) + " (" + counts.Removed + "/" + counts.Stopped + ")";
 			int image;
 			if (site.IsPaused) image = 5;
-			else if (entry.Store.IsConnected(site)) image = 2;
+			else if (entry.Connections.IsConnected(site)) image = 2;
 			else if (Nodes.Count != 0) image = IsExpanded ? 7 : 6;
 			else image = 1;
 			if (Text != text) Text = text;
