@@ -4,13 +4,13 @@ namespace Models
     {
         class ScheduleEntry : System.IComparable<ScheduleEntry>
         {
-            public readonly DownloadManager Connection;
+            public readonly DownloadManager Site;
             public readonly System.DateTime Time;
             public readonly bool isRepeating;
 
-            public ScheduleEntry(DownloadManager connection, System.TimeSpan timeOfDay)
+            public ScheduleEntry(DownloadManager site, System.TimeSpan timeOfDay)
             {
-                Connection = connection;
+                Site = site;
                 Time = System.DateTime.Today + timeOfDay;
                 if (Time < System.DateTime.Now)
                     Time = Time.AddDays(1);
@@ -18,17 +18,17 @@ namespace Models
                 return;
             }
 
-            public ScheduleEntry(DownloadManager connection, System.DateTime time)
+            public ScheduleEntry(DownloadManager site, System.DateTime time)
             {
-                Connection = connection;
+                Site = site;
                 Time = time;
                 isRepeating = true;
                 return;
             }
 
-            public ScheduleEntry(DownloadManager connection)
+            public ScheduleEntry(DownloadManager site)
             {
-                Connection = connection;
+                Site = site;
                 Time = System.DateTime.Now;
                 isRepeating = false;
                 return;
@@ -52,20 +52,20 @@ namespace Models
             return;
         }
 
-        public void Schedule(DownloadManager connection, System.TimeSpan[] times, bool now)
+        public void Schedule(DownloadManager site, System.TimeSpan[] times, bool now)
         {
             ScheduleEntry entry;
             for (int index = entries.Count - 1; 0 <= index; index--)
             {
                 entry = entries[index];
-                if (entry.Connection == connection)
+                if (entry.Site == site)
                     entries.RemoveAt(index);
             }
             if (now == true)
-                entries.Add(new ScheduleEntry(connection));
+                entries.Add(new ScheduleEntry(site));
             foreach (System.TimeSpan time in times)
             {
-                entries.Add(new ScheduleEntry(connection, time));
+                entries.Add(new ScheduleEntry(site, time));
             }
             entries.Sort();
             UpdateTimer();
@@ -112,15 +112,15 @@ namespace Models
                     entries.RemoveAt(0);
                     due.Add(entry);
                     if (entry.isRepeating)
-                        entries.Add(new ScheduleEntry(entry.Connection, entry.Time.AddDays(1)));
+                        entries.Add(new ScheduleEntry(entry.Site, entry.Time.AddDays(1)));
                 }
                 entries.Sort();
             }
             foreach (ScheduleEntry entry in due)
             {
-                if (entry.Connection.FilterSettings.AutoStartUrlReset)
-                    entry.Connection.InitializationUrlList();
-                manager.Connect(entry.Connection);
+                if (entry.Site.FilterSettings.AutoStartUrlReset)
+                    entry.Site.InitializationUrlList();
+                manager.Connect(entry.Site);
             }
             UpdateTimer();
         }
