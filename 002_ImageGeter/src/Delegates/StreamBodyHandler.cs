@@ -2,5 +2,5 @@ using System.IO;
 
 namespace Delegates
 {
-    delegate void StreamBodyHandler(Stream BodyData);
+    delegate void StreamBodyHandler(Stream body);
 }

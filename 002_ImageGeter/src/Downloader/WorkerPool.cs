@@ -47,9 +47,9 @@ namespace Downloader
         {
             lock (parsers)
             {
-                foreach (HtmlParser x in parsers)
+                foreach (HtmlParser parser in parsers)
                 {
-                    x.Stop();
+                    parser.Stop();
                 }
                 parsers.Clear();
             }
@@ -58,10 +58,10 @@ namespace Downloader
         /// <summary>
         /// 仕事を登録してスレッドに渡す
         /// </summary>
-        /// <param name="e"></param>
-        public void Enqueue(ParseJob e)
+        /// <param name="job"></param>
+        public void Enqueue(ParseJob job)
         {
-            jobs.Enqueue(e);
+            jobs.Enqueue(job);
             AdjustParsers();
         }
 

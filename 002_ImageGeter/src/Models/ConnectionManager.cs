@@ -79,8 +79,7 @@ namespace Models
 
         public void Disconnect(DownloadManager manager)
         {
-            DownloadManager[] managers = new DownloadManager[] {manager};
-            DisconnectAll(managers);
+            DisconnectAll(new DownloadManager[] {manager});
             return;
         }
 
@@ -110,16 +109,14 @@ namespace Models
 
         public void Connect(DownloadManager manager)
         {
-            DownloadManager[] managers = new DownloadManager[] {manager};
-            ConnectAll(managers);
+            ConnectAll(new DownloadManager[] {manager});
             return;
         }
 
         public void Stop()
         {
             stopped = true;
-            bool finished = loopThread.Join(5000);
-            if (finished == false)
+            if (loopThread.Join(5000) == false)
                 loopThread.Abort();
             StopAll();
             return;

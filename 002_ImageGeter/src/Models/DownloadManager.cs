@@ -205,8 +205,7 @@ namespace Models
                 {
                     foreach (UrlEntry2 item in items)
                     {
-                        UrlEntry2.StateFlags state = item.State;
-                        if (state == UrlEntry2.StateFlags.Hold)
+                        if (item.State == UrlEntry2.StateFlags.Hold)
                         {
                             item.Suspend();
                         }
@@ -224,8 +223,7 @@ namespace Models
             {
                 foreach (UrlEntry2 item in items)
                 {
-                    UrlEntry2.StateFlags state = item.State;
-                    switch (state)
+                    switch (item.State)
                     {
                         case UrlEntry2.StateFlags.Active:
                             {

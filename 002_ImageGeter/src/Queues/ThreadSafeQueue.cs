@@ -26,11 +26,11 @@ namespace Queues
 			items = new Queue<T>();
 		}
 
-		public void Enqueue(T a)
+		public void Enqueue(T item)
 		{
 			lock (items)
 			{
-				items.Enqueue(a);
+				items.Enqueue(item);
 			}
 		}
 

@@ -70,7 +70,7 @@ namespace Watchers
         /// <summary>
         /// ファイルの名前が変更されたとき呼び出されます
         /// </summary>
-        private void OnRenamed(object e, RenamedEventArgs x)
+        private void OnRenamed(object sender, RenamedEventArgs e)
         {
             ScanFiles();
         }
@@ -78,7 +78,7 @@ namespace Watchers
         /// <summary>
         /// ファイルが作成されたとき呼び出されます
         /// </summary>
-        private void OnCreated(object e, FileSystemEventArgs x)
+        private void OnCreated(object sender, FileSystemEventArgs e)
         {
             ScanFiles();
         }
@@ -90,9 +90,9 @@ namespace Watchers
         {
             lock (watcher)
             {
-                foreach (FileInfo x in Core.AppPaths.CmdFolder.GetFiles("*.igc"))
+                foreach (FileInfo file in Core.AppPaths.CmdFolder.GetFiles("*.igc"))
                 {
-                    RaiseChanged(new FileEventArgs(x.FullName));
+                    RaiseChanged(new FileEventArgs(file.FullName));
                 }
             }
         }
