@@ -186,7 +186,7 @@ namespace Models
         private bool stopping;
         private bool updating;
         private bool refreshing;
-        private System.DateTime lastChecked = DateTime.MinValue;
+        private System.DateTime lastConnected = DateTime.MinValue;
 
         public DownloadManager(NodeSettings settings)
         {
@@ -642,14 +642,14 @@ namespace Models
                     return false;
                 if (Core.AppContext.Settings.MaxConnectionsPerSite <= connecting)
                     return false;
-                return lastChecked.AddSeconds(settings.NextConnectionTime) <= DateTime.Now;
+                return lastConnected.AddSeconds(settings.NextConnectionTime) <= DateTime.Now;
             }
         }
 
         /// <summary>項目の接続を始めます。</summary>
         public void Connect(UrlEntry2 item)
         {
-            lastChecked = DateTime.Now;
+            lastConnected = DateTime.Now;
             Interlocked.Exchange(ref idleNotified, 0);
             item.Start();
         }

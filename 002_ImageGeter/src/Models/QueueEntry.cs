@@ -47,7 +47,7 @@ namespace Models {
 			return ++this.attempts;
 		}
 
-		public int Number { get { return attempts; } }
+		public int Attempts { get { return attempts; } }
 		public DateTime AcquiredTime { get { return lastModified; } set { lastModified = value; dirty = true; } }
 		public FileInfo SavedFile { get { return file; } set { file = value; dirty = true; } }
 		public long Length { get { return length; } set { length = value; dirty = true; } }

@@ -23,7 +23,7 @@ namespace Models
         public event EventHandler Updated { add { updatedHandler += value; } remove { updatedHandler -= value; } }
 
         /// <summary>接続中の数</summary>
-        public static int ConnectionCount { get { return instanceCount; } }
+        public static int ConnectionCount { get { return connectionCount; } }
 
         private bool rejected;
         private string title;
@@ -88,7 +88,7 @@ namespace Models
                 activity = ActivityState.Loading;
                 rejected = false;
                 this.State = StateFlags.Paused;
-                System.Threading.Interlocked.Increment(ref UrlEntry2.instanceCount);
+                System.Threading.Interlocked.Increment(ref UrlEntry2.connectionCount);
                 connection = new HttpConnection(url, parent != null ? parent.url : null, depth, manager.FilterSettings.ProxySettings.Proxy.Resolve(url));
                 connection.Settings = manager.FilterSettings;
                 connection.ErrorOccurred += new EventHandler(this.Connection_Error);

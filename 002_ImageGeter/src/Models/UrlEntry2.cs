@@ -200,9 +200,9 @@ namespace Models
 
 
         /// <summary>
-        /// 内部インスタンス数カウント用
+        /// 接続中の数
         /// </summary>
-        private static int instanceCount;
+        private static int connectionCount;
 
         private CancelHandler cancelHandler;
         private StateChangedHandler stateChangedHandler;
@@ -512,7 +512,7 @@ namespace Models
 
                 if (connection != null)
                 {
-                    System.Threading.Interlocked.Decrement(ref UrlEntry2.instanceCount);
+                    System.Threading.Interlocked.Decrement(ref UrlEntry2.connectionCount);
                     this.DetachConnection();
                     connection = null;
                 }

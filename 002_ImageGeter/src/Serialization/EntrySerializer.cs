@@ -14,7 +14,7 @@ namespace Serialization
         /// <param name="writer">書き込み先</param>
         public void WriteEntry(QueueEntry entry, System.IO.BinaryWriter writer)
         {
-            writer.Write(entry.Number);
+            writer.Write(entry.Attempts);
             writer.Write(entry.Length);
             writer.Write(entry.ImageSize.Width);
             writer.Write(entry.ImageSize.Height);
@@ -34,7 +34,7 @@ namespace Serialization
         /// <returns>読み込んだデータ</returns>
         public QueueEntry ReadEntry(System.IO.BinaryReader reader)
         {
-            int number = reader.ReadInt32();
+            int attempts = reader.ReadInt32();
             long fileSize = reader.ReadInt64();
             System.Drawing.Size size = new
                 System.Drawing.Size(reader.ReadInt32(), reader.ReadInt32());
@@ -44,7 +44,7 @@ namespace Serialization
             string path = reader.ReadString();
             System.IO.FileInfo file = path.Length == 0 ? null : new FileInfo(path);
             
-            return new QueueEntry( url, getTime, fileSize, size, kind, number, file);
+            return new QueueEntry( url, getTime, fileSize, size, kind, attempts, file);
         }
 
         public EntrySerializer()
