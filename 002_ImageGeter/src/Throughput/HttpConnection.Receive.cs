@@ -48,7 +48,7 @@ namespace Throughput
         /// </summary>
         public void Start()
         {
-            Runner.bix(new ThreadStart(Run));
+            Runner.Run(new ThreadStart(Run));
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace App.Downloads
 
             waiting = true;
 
-            runner.bix(new ThreadStart(MakeThumbnails));
+            runner.Run(new ThreadStart(MakeThumbnails));
         }
 
         /// <summary>

@@ -17,8 +17,8 @@ namespace App.Sorting
         {
             // 比較して結果を保存する
             int result = 0;
-            if (x.cnn.Length < y.cnn.Length) result = -1;
-            if (y.cnn.Length < x.cnn.Length) result = 1;
+            if (x.Entry.Length < y.Entry.Length) result = -1;
+            if (y.Entry.Length < x.Entry.Length) result = 1;
 
             // 返す値をかえる
             switch (Order)
