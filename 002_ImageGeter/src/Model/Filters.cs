@@ -5,7 +5,7 @@ namespace Model
 {
     class ExactFilter : ParserBase
     {
-        string[] vq;
+        string[] extensions;
 
         public override FilterKind Kind
         {
@@ -15,16 +15,16 @@ namespace Model
         public ExactFilter(string pattern)
             : base(pattern)
         {
-            vq = pattern.Split(';', '|');
-            for (int i = 0; i < vq.Length; i++)
+            extensions = pattern.Split(';', '|');
+            for (int i = 0; i < extensions.Length; i++)
             {
-                vq[i] = vq[i].Trim().ToLower();
+                extensions[i] = extensions[i].Trim().ToLower();
             }
         }
 
         public override bool IsMatch(Urls.UrlInfo url)
         {
-            foreach (var extension in vq)
+            foreach (var extension in extensions)
             {
                 if (extension == url.Extension)
                     return true;
@@ -35,7 +35,7 @@ namespace Model
 
     class ContainsFilter : ParserBase
     {
-        string[] vs;
+        string[] names;
 
         public override FilterKind Kind
         {
@@ -45,16 +45,16 @@ namespace Model
         public ContainsFilter(string pattern)
             : base(pattern)
         {
-            vs = pattern.Split(';', '|');
-            for (int i = 0; i < vs.Length; i++)
+            names = pattern.Split(';', '|');
+            for (int i = 0; i < names.Length; i++)
             {
-                vs[i] = vs[i].Trim().ToLower();
+                names[i] = names[i].Trim().ToLower();
             }
         }
 
         public override bool IsMatch(Urls.UrlInfo url)
         {
-            foreach (var name in vs)
+            foreach (var name in names)
             {
                 if (name.Length != 0 && url.FileName.IndexOf(name) != -1)
                     return true;
@@ -65,7 +65,7 @@ namespace Model
 
     class WordFilter : ParserBase
     {
-        string[] vt;
+        string[] words;
 
         public override FilterKind Kind
         {
@@ -75,18 +75,18 @@ namespace Model
         public WordFilter(string pattern)
             : base(pattern)
         {
-            vt = pattern.Split(';', '|');
-            for (int i = 0; i < vt.Length; i++)
+            words = pattern.Split(';', '|');
+            for (int i = 0; i < words.Length; i++)
             {
-                vt[i] = vt[i].Trim().ToLower();
+                words[i] = words[i].Trim().ToLower();
             }
         }
 
         public override bool IsMatch(Urls.UrlInfo url)
         {
-            foreach (var region in vt)
+            foreach (var word in words)
             {
-                if (region.Length != 0 && url.NormalizedUrl.IndexOf(region) != -1)
+                if (word.Length != 0 && url.NormalizedUrl.IndexOf(word) != -1)
                     return true;
             }
             return false;
@@ -95,7 +95,7 @@ namespace Model
 
     class RegexFilter : ParserBase
     {
-        Regex vu;
+        Regex regex;
 
         public override FilterKind Kind
         {
@@ -107,17 +107,17 @@ namespace Model
         {
             try
             {
-                vu = new Regex(pattern, RegexOptions.Compiled);
+                regex = new Regex(pattern, RegexOptions.Compiled);
             }
             catch
             {
-                vu = null;
+                regex = null;
             }
         }
 
         public override bool IsMatch(Urls.UrlInfo url)
         {
-            return vu != null && vu.IsMatch(url.NormalizedUrl);
+            return regex != null && regex.IsMatch(url.NormalizedUrl);
         }
     }
 }
