@@ -57,7 +57,7 @@ namespace Tests.Http
             {
                 var settings = new NodeSettings();
                 settings.Data.UsesPranetSetting_Authorizations = false;
-                settings.Data.FilterSettings.Add(new AuthorizationEntry { Site = server.Url("/"), UserName = "user", Password = "pass" });
+                settings.Data.Authorizations.Add(new AuthorizationEntry { Site = server.Url("/"), UserName = "user", Password = "pass" });
                 Result result = Fetch(server.Url("/secret"), settings);
                 Assert.False(result.Error);
                 Assert.Equal(HttpTransferTests.Page, result.Data);

@@ -62,7 +62,7 @@ namespace Tests.Preview
         [Fact]
         public void PreviewFitsALargeImageAndShowsASmallOneAsIs()
         {
-            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Unregister();
+            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Save();
             using (var form = new Form())
             {
                 PreviewPanel panel = ShowPanel(form);
@@ -92,7 +92,7 @@ namespace Tests.Preview
         [Fact]
         public void ATallJpegShowsOnTheScreenAtItsOwnSize()
         {
-            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Unregister();
+            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Save();
             using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = Point.Empty })
             using (var shot = new Bitmap(1, 1))
             {
@@ -113,7 +113,7 @@ namespace Tests.Preview
         public void PreviewOptionsAreKeptInTheSettingsFile()
         {
             string ini = Path.Combine(AppPaths.AppDataFolder.FullName, "ImageGeter.ini");
-            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Unregister();
+            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Save();
             using (var form = new Form())
             {
                 PreviewPanel panel = ShowPanel(form);
@@ -135,7 +135,7 @@ namespace Tests.Preview
                     Assert.True(Box(other).Width > 40);
                 }
             }
-            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Unregister();
+            new PreviewOptions(AppContext.AppSettingsStore) { AutoSizeChangeBig = false, AutoSizeChangeSmall = true }.Save();
         }
 
         [Fact]

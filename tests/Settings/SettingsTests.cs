@@ -118,7 +118,7 @@ namespace Tests.Settings
             var site = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
             var settings = new DownloadSettings("site", false);
             settings.LoadFrom(site);
-            Assert.Equal("jpg;jpeg", Assert.Single(settings.AuthSettings.Entries).Pattern);
+            Assert.Equal("jpg;jpeg", Assert.Single(settings.FindSettings.Entries).Pattern);
             settings.SiteUrl = new[] { "http://127.0.0.1/a/", "http://127.0.0.1/b/" };
             settings.NoDownLoadStrings = new string[0];
             settings.FileUpdateType = ScanMode.Overwrite;
@@ -126,7 +126,7 @@ namespace Tests.Settings
             settings.MinSize = new Size(33, 44);
             settings.AutoStartTimeList = new[] { TimeSpan.FromHours(1.5), TimeSpan.FromMinutes(5) };
             settings.BannerRaito = 2.5f;
-            settings.AuthSettings.Entries = new[] { ParserBase.Create("png;gif", FilterKind.Exact) };
+            settings.FindSettings.Entries = new[] { ParserBase.Create("png;gif", FilterKind.Exact) };
             settings.ProxySettings.Mode = ImageFormat.Open;
             settings.ProxySettings.Host = "127.0.0.1:8080";
             settings.SaveTo(site);
@@ -139,7 +139,7 @@ namespace Tests.Settings
             Assert.Equal(new Size(33, 44), read.MinSize);
             Assert.Equal(settings.AutoStartTimeList, read.AutoStartTimeList);
             Assert.Equal(2.5f, read.BannerRaito);
-            Assert.Equal("png;gif", Assert.Single(read.AuthSettings.Entries).Pattern);
+            Assert.Equal("png;gif", Assert.Single(read.FindSettings.Entries).Pattern);
             Assert.Equal(ImageFormat.Open, read.ProxySettings.Mode);
             Assert.Equal("127.0.0.1:8080", read.ProxySettings.Host);
             Assert.IsType<Transfer.HostProxy>(read.ProxySettings.Proxy);

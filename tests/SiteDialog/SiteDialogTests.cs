@@ -33,7 +33,7 @@ namespace Tests.SiteDialog
             d.AutoStartTimeList = new[] { TimeSpan.FromHours(6) };
             d.ProxySettings.Host = "127.0.0.1:8080";
             d.ProxySettings.Mode = ImageFormat.Open;
-            d.FilterSettings.Add(new Scheduling.AuthorizationEntry { Site = "http://127.0.0.1/", UserName = "u", Password = "p" });
+            d.Authorizations.Add(new Scheduling.AuthorizationEntry { Site = "http://127.0.0.1/", UserName = "u", Password = "p" });
             return site;
         }
 
@@ -78,7 +78,7 @@ namespace Tests.SiteDialog
             Ok(dialog);
             Assert.True(dialog.Accepted);
             Assert.Equal(before, Values(d).Concat(Values(d.ProxySettings)).ToArray());
-            Assert.Equal("u", d.FilterSettings.Items.Single().UserName);
+            Assert.Equal("u", d.Authorizations.Items.Single().UserName);
 
             dialog = new SiteSettingsPanel(site);
             Find<NumericUpDown>(dialog, "_internalPageMaxLinkNum").Value = 7;
@@ -92,8 +92,8 @@ namespace Tests.SiteDialog
             Assert.Equal(500L * 1024L, again.DataSizeMaxValue);
             Assert.False(again.UsesParentSetting_SaveFile);
             Assert.Equal("127.0.0.1:8080", again.ProxySettings.Host);
-            Assert.Equal("p", again.FilterSettings.Items.Single().Password);
-            Assert.Equal("png", Assert.Single(again.AuthSettings.Entries).Pattern);
+            Assert.Equal("p", again.Authorizations.Items.Single().Password);
+            Assert.Equal("png", Assert.Single(again.FindSettings.Entries).Pattern);
         }
 
         [Fact]

@@ -47,7 +47,7 @@ namespace Tests.Sites
             Assert.False(s.Accepts(U("http://h/a/b.png")));
             Assert.True(s.IsExcluded(U("http://h/b.jpg?x=1")));
             Assert.False(s.Accepts(U("http://h/b.jpg?x=1")));
-            _Site.Settings.Data.AuthSettings.Entries = new[] { ParserBase.Create("png", FilterKind.Exact) };
+            _Site.Settings.Data.FindSettings.Entries = new[] { ParserBase.Create("png", FilterKind.Exact) };
             Assert.True(s.Accepts(U("http://h/a/b.png")));
             _Site.Settings.Data.NoDownLoadStrings = new[] { "", "ads" };
             Assert.True(s.Accepts(U("http://h/b.png?x=1")));
@@ -106,7 +106,7 @@ namespace Tests.Sites
             _Site.Settings.Data.UsesParentSetting_SaveName = false;
             _Site.Settings.Data.FileUpdateType = ScanMode.Overwrite;
             _Site.Settings.Data.UsesPranetSetting_Authorizations = false;
-            _Site.Settings.Data.FilterSettings.Add(new Scheduling.AuthorizationEntry { Site = "http://a/" });
+            _Site.Settings.Data.Authorizations.Add(new Scheduling.AuthorizationEntry { Site = "http://a/" });
             Assert.Equal(ScanMode.Overwrite, _Child.Settings.FileUpdateType);
             Assert.NotNull(_Child.Settings.Authorizations.Find(U("http://a/x.jpg")));
             _Child.Settings.Data.UsesParentSetting_SaveFolder = false;

@@ -32,7 +32,7 @@ namespace Core
         public static void SaveAll()
         {
             Settings.Save();
-            Connections.ReleaseConnection();
+            Connections.Save();
             return;
         }
     }

@@ -76,13 +76,13 @@ namespace Filtering2
             NewConnectionWait = 200;
 
             _binder = binder;
-            ResolveUserAgent();
+            Load();
         }
 
         /// <summary>
         /// パラメータを再設定します。
         /// </summary>
-        public void ResolveUserAgent()
+        public void Load()
         {
             _binder.LoadObject(this, "Connection");
             // 未設定ならば IE8 のユーザーエージェント文字列から選ぶ
@@ -106,7 +106,7 @@ namespace Filtering2
         /// <summary>
         /// パラメータをファイルへ保存します。
         /// </summary>
-        public void ReleaseConnection()
+        public void Save()
         {
             _binder.SaveObject(this, "Connection");
         }

@@ -120,9 +120,9 @@ namespace Model
 		[Setting("AutoStartUrlReset")]
 		public bool AutoStartUrlReset;
 
-		public readonly Scheduling.RequestQueue FilterSettings;
+		public readonly Scheduling.RequestQueue Authorizations;
 		public readonly ProxySettings ProxySettings;
-		public readonly FindConditions AuthSettings;
+		public readonly FindConditions FindSettings;
 
 		public DownloadSettings(string name, bool isRoot)
 		{
@@ -130,8 +130,8 @@ namespace Model
 			this.ParentFolderName = string.Empty;
 
 			this.DownLoadFileExists = new string[0];
-			this.AuthSettings = new FindConditions();
-			this.AuthSettings.LoadFromStore(null, new string[2] { "jpg", "jpeg" });
+			this.FindSettings = new FindConditions();
+			this.FindSettings.LoadFromStore(null, new string[2] { "jpg", "jpeg" });
 			this.NoDownLoadStrings = new string[1] { "?" };
 			this.DataSizeMinValue = 10L * 1024L;
 			this.DataSizeMaxValue = 10L * 1024L * 1024L;
@@ -155,7 +155,7 @@ namespace Model
 			this.FolderPreservationType = LayoutKind.SaveFolderFile;
 			this.InvalidPathCharsExchange = "_";
 			this.FileUpdateType = ScanMode.NoSave;
-			this.FilterSettings = new Scheduling.RequestQueue();
+			this.Authorizations = new Scheduling.RequestQueue();
 			this.ProxySettings = new ProxySettings();
 			this.CompleteSound = true;
 			this.CompleteSoundFile = Core.AppContext.Settings.SoundFile;
@@ -212,9 +212,9 @@ namespace Model
 		{
 			SettingsBinder ini = OpenSettingFile(dir);
 			ini.LoadObject(this, "DownLoad");
-			this.FilterSettings.Load(ini);
-			this.ProxySettings.Save(ini, new FileInfo(Path.Combine(dir.FullName, "Proxy.txt")));
-			this.AuthSettings.LoadFromStore(ini, this.DownLoadFileExists);
+			this.Authorizations.Load(ini);
+			this.ProxySettings.Load(ini, new FileInfo(Path.Combine(dir.FullName, "Proxy.txt")));
+			this.FindSettings.LoadFromStore(ini, this.DownLoadFileExists);
 			this.DownLoadFileExists = new string[0];
 		}
 
@@ -222,9 +222,9 @@ namespace Model
 		{
 			SettingsBinder ini = OpenSettingFile(dir);
 			ini.SaveObject(this, "DownLoad");
-			this.FilterSettings.Save(ini);
+			this.Authorizations.Save(ini);
 			this.ProxySettings.Save(ini);
-			this.AuthSettings.SaveToStore(ini);
+			this.FindSettings.SaveToStore(ini);
 		}
 
 		private SettingsBinder OpenSettingFile(DirectoryInfo dir)

@@ -280,7 +280,7 @@ namespace Model
 		public OrientationKind FileNamePreservationType { get { return SaveName.FileNamePreservationType; } }
 		public ScanMode FileUpdateType { get { return SaveName.FileUpdateType; } }
 		public ProxySettings ProxySettings { get { return Effective(s => s.UsesPranetSetting_Proxy).ProxySettings; } }
-		public Scheduling.RequestQueue Authorizations { get { return Effective(s => s.UsesPranetSetting_Authorizations).FilterSettings; } }
+		public Scheduling.RequestQueue Authorizations { get { return Effective(s => s.UsesPranetSetting_Authorizations).Authorizations; } }
 		public bool AutoStartUrlReset { get { return AutoStart.AutoStartUrlReset; } }
 		public TimeSpan[] AutoStartTimeList { get { return AutoStart.AutoStartTimeList; } }
 		[Setting("MaxConnectionCount")]
@@ -366,7 +366,7 @@ namespace Model
 			if (IsExcluded(url))
 				return false;
 			DownloadSettings s = SaveFile;
-			return Array.Exists(s.DownLoadFileExists, e => string.Equals(e, url.Extension, StringComparison.OrdinalIgnoreCase)) || s.AuthSettings.Matches(url);
+			return Array.Exists(s.DownLoadFileExists, e => string.Equals(e, url.Extension, StringComparison.OrdinalIgnoreCase)) || s.FindSettings.Matches(url);
 		}
 
 		/// <summary>データサイズが範囲内か</summary>

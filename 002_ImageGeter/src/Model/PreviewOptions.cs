@@ -22,34 +22,34 @@ namespace Model
         /// <summary>
         /// 設定の読み書きを行うもの
         /// </summary>
-        private SettingsBinder m_sw;
+        private SettingsBinder m_binder;
 
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        /// <param name="施設なば">設定の読み書きを行うもの</param>
-        public PreviewOptions(SettingsBinder 施設なば)
+        /// <param name="binder">設定の読み書きを行うもの</param>
+        public PreviewOptions(SettingsBinder binder)
         {
             this.AutoSizeChangeBig = false;
             this.AutoSizeChangeSmall = true;
-            this.m_sw = 施設なば;
-            this.Register();
+            this.m_binder = binder;
+            this.Load();
         }
 
         /// <summary>
         /// データを転写します
         /// </summary>
-        public void Register()
+        public void Load()
         {
-            this.m_sw.LoadObject(this, "Preview");
+            this.m_binder.LoadObject(this, "Preview");
         }
 
         /// <summary>
         /// データへ転写します
         /// </summary>
-        public void Unregister()
+        public void Save()
         {
-            this.m_sw.SaveObject(this, "Preview");
+            this.m_binder.SaveObject(this, "Preview");
         }
     } // class PreviewOptions
 }

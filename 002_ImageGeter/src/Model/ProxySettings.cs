@@ -19,28 +19,28 @@ namespace Model
 		[SettingAttribute( "ProxySelect" )]
 		public ImageFormat Mode = ImageFormat.None ;
 
-		private IKeyResolver _Service ;
+		private IKeyResolver _Proxy ;
 
 		public IKeyResolver Proxy
 		{
-			get { return _Service ; }
+			get { return _Proxy ; }
 		}
 
 		public ProxySettings()		
 		{
-			_Service = new NoProxy();
+			_Proxy = new NoProxy();
 		}
 
-		public void Save( SettingsBinder fw, FileInfo file )
+		public void Load( SettingsBinder binder, FileInfo file )
 		{
-			fw.LoadObject( this, "Proxy" ) ;
+			binder.LoadObject( this, "Proxy" ) ;
 
 			CreateProxyObject( file );
 		}
 
-		public void Save( SettingsBinder fw )
+		public void Save( SettingsBinder binder )
 		{
-			fw.SaveObject( this, "Proxy" );
+			binder.SaveObject( this, "Proxy" );
 		}		
 
 		private void CreateProxyObject( FileInfo file )
@@ -48,22 +48,22 @@ namespace Model
 			switch( Mode )
 			{
 				case ImageFormat.None:
-					_Service = new NoProxy();
+					_Proxy = new NoProxy();
 					return;
 
 				case ImageFormat.Open:
 					try
 					{
-						_Service = new HostProxy( Host );
+						_Proxy = new HostProxy( Host );
 					}
 					catch( IndexOutOfRangeException )
 					{
-						_Service = new NoProxy();
+						_Proxy = new NoProxy();
 					}
 					break ;
 
 				case ImageFormat.List:
-					_Service = new FileProxy( file.FullName, ConnectFrequency );
+					_Proxy = new FileProxy( file.FullName, ConnectFrequency );
 					break;
 			}
 		}

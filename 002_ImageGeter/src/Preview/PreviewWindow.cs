@@ -677,7 +677,7 @@ namespace Preview {
         }
 
         void ControlBinder.ILayoutItem.WriteSettings(SettingsBinder binder) {
-            _PreviewOption.Unregister();
+            _PreviewOption.Save();
         }
 
         #endregion

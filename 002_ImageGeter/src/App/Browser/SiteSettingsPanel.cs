@@ -22,9 +22,9 @@ namespace App.Browser {
             stateFlag2 = _downloadSettings.YahooAnalyzer;
             dataGridSettings_SiteUrl_r1a.Bind(_downloadSettings);
             ProxySetting_r1a.Bind(_downloadSettings.ProxySettings);
-            authorizationList.Authorizations = _downloadSettings.FilterSettings;
+            authorizationList.Authorizations = _downloadSettings.Authorizations;
             FindConditions conditions = new FindConditions();
-            conditions.CopyFrom(_downloadSettings.AuthSettings);
+            conditions.CopyFrom(_downloadSettings.FindSettings);
             findConditionEditor.Conditions = conditions;
             foreach (CheckBox box in parentBoxes) {
                 box.Visible = !node.IsRoot;
@@ -36,11 +36,11 @@ namespace App.Browser {
         protected override void OnApplied(EventArgs e) {
             dataGridSettings_SiteUrl_r1a.Load(_downloadSettings);
             ProxySetting_r1a.Load(_downloadSettings.ProxySettings);
-            foreach (Scheduling.AuthorizationEntry entry in _downloadSettings.FilterSettings.Items) {
-                _downloadSettings.FilterSettings.RemoveRequest(entry);
+            foreach (Scheduling.AuthorizationEntry entry in _downloadSettings.Authorizations.Items) {
+                _downloadSettings.Authorizations.RemoveRequest(entry);
             }
-            _downloadSettings.FilterSettings.Add(authorizationList.Authorizations);
-            _downloadSettings.AuthSettings.CopyFrom(findConditionEditor.Conditions);
+            _downloadSettings.Authorizations.Add(authorizationList.Authorizations);
+            _downloadSettings.FindSettings.CopyFrom(findConditionEditor.Conditions);
             _downloadSettings.DefaultReferer = optionTxb.Text;
             _downloadSettings.GoogleAnalyzer = stateFlag1;
             _downloadSettings.YahooAnalyzer = stateFlag2;
