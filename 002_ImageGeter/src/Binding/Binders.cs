@@ -9,7 +9,7 @@ using Settings3;
 namespace Binding {
 	partial class ControlBinder {
 
-		EventHandler ContentHolderHandle;
+		EventHandler saveOnClose;
 		SettingsBinder binder;
 		string targetFormName;
 		List<IBindingTarget> controlItems;
@@ -25,9 +25,9 @@ namespace Binding {
 				controlItems.Add(new CommandTarget((ILayoutItem)control));
 			if(control is Form) {
 				controlItems.Add(new FormTarget((Form)control));
-				ContentHolderHandle = delegate { Save(); };
+				saveOnClose = delegate { Save(); };
 				((Form)control).Load += delegate { Apply(); };
-				((Form)control).Closed += ContentHolderHandle;
+				((Form)control).Closed += saveOnClose;
 			}
 			if(control is ListView)
 				controlItems.Add(new ListViewTarget((ListView)control));
@@ -198,18 +198,18 @@ namespace Binding {
 						continue;
 					if(reader.Encrypted)
 						encrypt = true;
-					object saveDefalult = null;
+					object saveDefault = null;
 					if(!reader.NoDefault)
-						saveDefalult = reader.Default;
+						saveDefault = reader.Default;
 					if(reader.ValueType.IsEnum) {
-						if(saveDefalult == null)
+						if(saveDefault == null)
 							writeData(reader.Key,(int)reader.CurrentValue);
 						else
-							writeData(reader.Key,(int)reader.CurrentValue,(int)saveDefalult);
+							writeData(reader.Key,(int)reader.CurrentValue,(int)saveDefault);
 					} else if(reader.CurrentValue == null)
 						DeleteKey(reader.Key);
 					else
-						writeData(reader.Key,reader.CurrentValue,saveDefalult);
+						writeData(reader.Key,reader.CurrentValue,saveDefault);
 					encrypt = false;
 				}
 			} finally {
@@ -220,10 +220,10 @@ namespace Binding {
 		///<summary>属性のデフォルト値をメンバーに入れる</summary>
 		public static object ApplyDefaults(object target) {
 			foreach(MemberInfo m in target.GetType().GetMembers()) {
-				MemberReader l = new MemberReader(m,target);
-				if(!l.Valid || l.Default == null)
+				MemberReader reader = new MemberReader(m,target);
+				if(!reader.Valid || reader.Default == null)
 					continue;
-				l.SetValue(l.Default);
+				reader.SetValue(reader.Default);
 			}
 			return target;
 		}
@@ -373,9 +373,9 @@ namespace Binding {
 		class IntHandler: StructHandler<int> {
 			public IntHandler(SettingsBinder owner) : base(owner) { }
 			protected override int Read(string r) {
-				int s;
-				int.TryParse(r, out s);
-				return s;
+				int value;
+				int.TryParse(r, out value);
+				return value;
 			}
 			protected override object DefaultValue {
 				get { return 0; }
@@ -385,9 +385,9 @@ namespace Binding {
 		class LongHandler: StructHandler<long> {
 			public LongHandler(SettingsBinder owner) : base(owner) { }
 			protected override long Read(string r) {
-				long u;
-				long.TryParse(r, out u);
-				return u;
+				long value;
+				long.TryParse(r, out value);
+				return value;
 			}
 			protected override object DefaultValue {
 				get { return 0; }
@@ -396,9 +396,9 @@ namespace Binding {
 		class FloatHandler: StructHandler<float> {
 			public FloatHandler(SettingsBinder owner) : base(owner) { }
 			protected override float Read(string r) {
-				float a;
-				float.TryParse(r, out a);
-				return a;
+				float value;
+				float.TryParse(r, out value);
+				return value;
 			}
 			protected override object DefaultValue {
 				get { return 0f; }
@@ -410,9 +410,9 @@ namespace Binding {
 		class BoolHandler: StructHandler<bool> {
 			public BoolHandler(SettingsBinder owner) : base(owner) { }
 			protected override bool Read(string r) {
-				bool d;
-				bool.TryParse(r, out d);
-				return d;
+				bool value;
+				bool.TryParse(r, out value);
+				return value;
 			}
 			protected override object DefaultValue {
 				get { return false; }
@@ -421,9 +421,9 @@ namespace Binding {
 		class DateTimeHandler: StructHandler<DateTime> {
 			public DateTimeHandler(SettingsBinder owner) : base(owner) { }
 			protected override DateTime Read(string r) {
-				DateTime e;
-				DateTime.TryParse(r,out e);
-				return e;
+				DateTime value;
+				DateTime.TryParse(r,out value);
+				return value;
 			}
 			protected override object DefaultValue {
 				get { return DateTime.MinValue; }

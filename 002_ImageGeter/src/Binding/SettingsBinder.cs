@@ -97,9 +97,9 @@ namespace Binding {
 
 		partial class DoubleHandler {
 			protected override double Read(string r) {
-				double d;
-				double.TryParse(r, out d);
-				return d;
+				double value;
+				double.TryParse(r, out value);
+				return value;
 			}
 			protected override object DefaultValue {
 				get { return 0d; }
