@@ -60,9 +60,9 @@ namespace Core
 				            new ImageRule("img", "src", false),
 				            new MetaRefreshRule() };
             // ディフォルトの情報
-            StatusRange zj = new StatusRange(0, 0, true, false, false, false, true);
+            StatusRange defaultRange = new StatusRange(0, 0, true, false, false, false, true);
             // 正しいHttpが通信なのかを判定する
-            StatusRanges = new RangeTable(zj);
+            StatusRanges = new RangeTable(defaultRange);
             StatusRanges.AddRange(new StatusRange(200, 200, true, false, true, false, false));
             StatusRanges.AddRange(new StatusRange(301, 302, true, false, false, true, false));
             StatusRanges.AddRange(new StatusRange(401, 401, true, true, false, false, true));

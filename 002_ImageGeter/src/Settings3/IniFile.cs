@@ -18,11 +18,11 @@ namespace Settings3
         static extern int WritePrivateProfileSection(string section, string lines, string path);
 
         /// <summary>INIファイルのパス</summary>
-        readonly string aro;
+        readonly string path;
 
         public IniFile(string path)
         {
-            aro = path;
+            this.path = path;
         }
 
         List<SettingEntry> ParseSection(byte[] buffer, string section)
@@ -54,29 +54,28 @@ namespace Settings3
         protected override string ReadValue(string key, string defaultValue, string section)
         {
             var result = new StringBuilder(4096);
-            GetPrivateProfileString(section, key, defaultValue, result, 4096, aro);
+            GetPrivateProfileString(section, key, defaultValue, result, 4096, path);
             return result.ToString();
         }
 
         protected override List<SettingEntry> ReadEntries(string section)
         {
             var buffer = new byte[4096];
-            GetPrivateProfileSection(section, buffer, 4096, aro);
+            GetPrivateProfileSection(section, buffer, 4096, path);
 
-            var entries = ParseSection(buffer, section);
-            return entries;
+            return ParseSection(buffer, section);
         }
 
         protected override void DeleteValue(string key, string section)
         {
             if (key == null)
             {
-                WritePrivateProfileSection(section, null, aro);
+                WritePrivateProfileSection(section, null, path);
                 return;
             }
 
             var entries = ReadEntries(section);
-            WritePrivateProfileSection(section, null, aro);
+            WritePrivateProfileSection(section, null, path);
 
             foreach (var entry in entries)
             {
@@ -88,7 +87,7 @@ namespace Settings3
 
         protected override void WriteValue(string key, string value, string section)
         {
-            WritePrivateProfileString(section, key, value, aro);
+            WritePrivateProfileString(section, key, value, path);
         }
     }
 }

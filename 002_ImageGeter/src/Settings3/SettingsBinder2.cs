@@ -35,7 +35,7 @@ namespace Settings3
             readonly System.Windows.Forms.RadioButton secondaryButton;
 
             public RadioPairBinding(string name, System.Windows.Forms.RadioButton primary)
-                : this(name, primary, ((System.Windows.Forms.RadioButton)null))
+                : this(name, primary, null)
             {
                 return;
             }
@@ -85,11 +85,11 @@ namespace Settings3
                 return;
             }
 
-            public NumericBinding(string name, System.Windows.Forms.NumericUpDown ud, int min)
+            public NumericBinding(string name, System.Windows.Forms.NumericUpDown ud, int div)
                 : base(name)
             {
                 upDown = ud;
-                divisor = min;
+                divisor = div;
                 if (typeof(T) == typeof(int))
                     return;
                 if (typeof(T) == typeof(long))
@@ -368,11 +368,11 @@ namespace Settings3
                 return;
             }
 
-            public NumericRangeBinding(string name, System.Windows.Forms.NumericUpDown min, System.Windows.Forms.NumericUpDown ud, int div)
+            public NumericRangeBinding(string name, System.Windows.Forms.NumericUpDown min, System.Windows.Forms.NumericUpDown max, int div)
                 : base(name)
             {
                 minUpDown = min;
-                maxUpDown = ud;
+                maxUpDown = max;
                 divisor = div;
             }
 
