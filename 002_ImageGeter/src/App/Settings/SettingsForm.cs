@@ -216,24 +216,24 @@ namespace App.Settings {
         /// <param name="e"></param>
         protected override void OnLoad (EventArgs e) {
             DeliveryTreeParentPageToChildPage();
-            SynchronizeToWindow( _CurrentPage );
+            SelectPage( _CurrentPage );
             ShrinkFirstNode();
             base.OnLoad( e );
         }
 
-        private void PreventNewlineKeyDown( object sender, EventArgs e ) {
-            SynchronizeToWindow( (Control)sender );
+        private void ShowHintOnEnter( object sender, EventArgs e ) {
+            ShowHint( (Control)sender );
         }
 
-        private void PreventNewlineKeyPress ( object sender, EventArgs e ) {
-            SynchronizeToWindow( (Control)sender );
+        private void ShowHintOnMouseEnter ( object sender, EventArgs e ) {
+            ShowHint( (Control)sender );
         }
 
         private void CompleteSettingPage ( object sender, EventArgs e ) {
-            CancelEventArgs ActionCanceler = new CancelEventArgs();
-			SynchronizeToWindow( ActionCanceler );
+            CancelEventArgs cancelArgs = new CancelEventArgs();
+			OnApplying( cancelArgs );
 
-			if ( ActionCanceler.Cancel )
+			if ( cancelArgs.Cancel )
 			    return;
 
             OnApplied( EventArgs.Empty );
@@ -246,7 +246,7 @@ namespace App.Settings {
         }
 
         private void StartWizard ( object sender, EventArgs e ) {
-            SynchronizeToWindow( e );
+            ShowNextPage( e );
         }
 
         /// <summary>
@@ -594,8 +594,8 @@ namespace App.Settings {
         /// </summary>
         public void SetHint( Control control, string hint ) {
             if( !_Hints.ContainsKey( control ) ) {
-                control.Enter += PreventNewlineKeyDown;
-                control.MouseEnter += PreventNewlineKeyPress;
+                control.Enter += ShowHintOnEnter;
+                control.MouseEnter += ShowHintOnMouseEnter;
             }
             _Hints[control] = hint;
         }
@@ -644,7 +644,7 @@ namespace App.Settings {
             RefreshTree();
         }
 
-        private void SynchronizeToWindow( PagePanel page ) {
+        private void SelectPage( PagePanel page ) {
             SettingTreeNode node = FindNode( _SettingTree.Nodes, page );
             if( node == null )
                 return;
@@ -671,11 +671,11 @@ namespace App.Settings {
             return null;
         }
 
-        private void SynchronizeToWindow( Control control ) {
+        private void ShowHint( Control control ) {
             _SettingHintText.Text = GetHint( control );
         }
 
-        private void SynchronizeToWindow( CancelEventArgs e ) {
+        private void OnApplying( CancelEventArgs e ) {
             if( _Applying != null )
                 _Applying( this, e );
         }
@@ -683,14 +683,14 @@ namespace App.Settings {
         /// <summary>
         /// ウィザード: ツリー順で次の設定ページを表示します。
         /// </summary>
-        private void SynchronizeToWindow( EventArgs e ) {
+        private void ShowNextPage( EventArgs e ) {
             System.Collections.Generic.List<SettingTreeNode> order = new System.Collections.Generic.List<SettingTreeNode>();
             CollectNodes( _SettingTree.Nodes, order );
             int index = order.FindIndex( delegate( SettingTreeNode n ) { return n.Data.Page == _CurrentPage; } );
             for( int i = 1; i <= order.Count; i++ ) {
                 SettingTreeNode next = order[( index + i ) % order.Count];
                 if( next.Data.Page != null ) {
-                    SynchronizeToWindow( next.Data.Page );
+                    SelectPage( next.Data.Page );
                     return;
                 }
             }
@@ -938,10 +938,10 @@ namespace App.Settings {
     /// </summary>
     internal class SettingPage : System.ComponentModel.Component {
         private string _Name;
-        private PagePanel _ParentTreeView;
+        private PagePanel _Page;
         private bool _Expanded;
         private bool _ShowAllowed;
-        private ExtraKind _TreeNodeType;
+        private ExtraKind _PageKind;
         private SettingPage[] _ChildNodes;
 
         /// <summary>
@@ -949,10 +949,10 @@ namespace App.Settings {
         /// </summary>
         public ExtraKind PageKind {
             get {
-                return _TreeNodeType;
+                return _PageKind;
             }
             set {
-                _TreeNodeType = value;
+                _PageKind = value;
             }
         }
 
@@ -963,14 +963,14 @@ namespace App.Settings {
         [DefaultValue( null )]
         public PagePanel Page {
             get {
-                if( _ParentTreeView != null ) {
-                    Control parent = _ParentTreeView.Parent;
-                    parent.Controls.SetChildIndex( _ParentTreeView, 0 );
+                if( _Page != null ) {
+                    Control parent = _Page.Parent;
+                    parent.Controls.SetChildIndex( _Page, 0 );
                 }
-                return _ParentTreeView;
+                return _Page;
             }
             set {
-                _ParentTreeView = value;
+                _Page = value;
             }
         }
 
@@ -1021,7 +1021,7 @@ namespace App.Settings {
         /// </summary>
         public SettingPage () {
             _Name = "未設定";
-            _TreeNodeType = ExtraKind.OnlyLeaf;
+            _PageKind = ExtraKind.OnlyLeaf;
             _ChildNodes = new SettingPage[0];
 			_Expanded = true;
             _ShowAllowed = true;
