@@ -15,10 +15,10 @@ namespace Core
 		{
 			LogErrorWithMessage(e, string.Empty);
 		}
-		public static void LogErrorWithMessage(Exception e, string s)
+		public static void LogErrorWithMessage(Exception e, string message)
 		{
 			lock (SharedLocks.SharedLock)
-				File.AppendAllText(Path.Combine(AppPaths.AppDataFolder.FullName, "error.log"), DateTime.Now + "\t" + s + Environment.NewLine + e + Environment.NewLine);
+				File.AppendAllText(Path.Combine(AppPaths.AppDataFolder.FullName, "error.log"), DateTime.Now + "\t" + message + Environment.NewLine + e + Environment.NewLine);
 		}
 	}
 }

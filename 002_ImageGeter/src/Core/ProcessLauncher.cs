@@ -1,5 +1,5 @@
 using System;
-using ie = System.Diagnostics.Process;
+using Process = System.Diagnostics.Process;
 
 namespace Core
 {
@@ -12,13 +12,13 @@ namespace Core
         {
             if (!AppContext.Settings.UseDefaultBrowser && System.IO.File.Exists(AppContext.Settings.BrowserPath))
             {
-                ie.Start(AppContext.Settings.BrowserPath, @"""" + url.Replace("\"", "%22") + @"""");
+                Process.Start(AppContext.Settings.BrowserPath, @"""" + url.Replace("\"", "%22") + @"""");
             }
             else
             {
                 try
                 {
-                    ie.Start(url);
+                    Process.Start(url);
                 }
                 catch (Exception er)
                 {
@@ -34,13 +34,13 @@ namespace Core
         {
             if (!AppContext.Settings.UseDefaultAltBrowser && System.IO.File.Exists(AppContext.Settings.AltBrowserPath))
             {
-                ie.Start(AppContext.Settings.AltBrowserPath, @"""" + url.Replace("\"", "%22") + @"""");
+                Process.Start(AppContext.Settings.AltBrowserPath, @"""" + url.Replace("\"", "%22") + @"""");
             }
             else
             {
                 try
                 {
-                    ie.Start(url);
+                    Process.Start(url);
                 }
                 catch (Exception er)
                 {
@@ -53,7 +53,7 @@ namespace Core
         /// <param name="url"></param>
         public static void OpenUrl(string url)
         {
-            ie.Start(url);
+            Process.Start(url);
         }
     }
 }

@@ -17,7 +17,6 @@ namespace Core
 				{
 					ErrorLogger.LogError(e);
 				}
-				finally{}
 			};
 		}
 	}

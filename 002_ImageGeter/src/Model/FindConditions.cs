@@ -59,12 +59,12 @@ namespace Model
             return;
         }
 
-        public void LoadFromStore(Binding.SettingsBinder store, string[] args)
+        public void LoadFromStore(Binding.SettingsBinder store, string[] extensions)
         {
             int i;
-            if (args.Length != 0)
+            if (extensions.Length != 0)
             {
-                FindStrings = new string[] {string.Join(";", args)};
+                FindStrings = new string[] {string.Join(";", extensions)};
                 types = new FilterKind[1];
             }
             else
