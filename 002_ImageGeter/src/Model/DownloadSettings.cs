@@ -213,7 +213,7 @@ namespace Model
 			SettingsBinder ini = OpenSettingFile(dir);
 			ini.LoadObject(this, "DownLoad");
 			this.Authorizations.Load(ini);
-			this.ProxySettings.Load(ini, new FileInfo(Path.Combine(dir.FullName, "Proxy.txt")));
+			this.ProxySettings.Load(ini, new FileInfo(Path.Combine(dir.FullName, AppPaths.ProxyFile)));
 			this.FindSettings.LoadFromStore(ini, this.DownLoadFileExists);
 			this.DownLoadFileExists = new string[0];
 		}
@@ -229,7 +229,7 @@ namespace Model
 
 		private SettingsBinder OpenSettingFile(DirectoryInfo dir)
 		{
-			SettingsBinder ini = new IniFile(Path.Combine(dir.FullName, "DownLoadSetting.ini"));
+			SettingsBinder ini = new IniFile(Path.Combine(dir.FullName, AppPaths.DownLoadSettingFile));
 			ini.AddHandlers<DownloadSettingsSection>();
 			ini.AddHandlers<ProxySettingsSection>();
 			return ini;
