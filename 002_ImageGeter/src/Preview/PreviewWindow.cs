@@ -676,7 +676,7 @@ namespace Preview {
         }
 
         void ControlBinder.ILayoutItem.WriteSettings(SettingsBinder binder) {
-            _PreviewOption.Unregister();
+            _PreviewOption.Save();
         }
 
         #endregion
