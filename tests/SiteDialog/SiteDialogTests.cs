@@ -71,8 +71,8 @@ namespace Tests.SiteDialog
             object[] before = Values(d).Concat(Values(d.ProxySettings)).ToArray();
             SiteSettingsPanel dialog = new SiteSettingsPanel(site);
             Assert.Equal(3m, Find<NumericUpDown>(dialog, "_internalPageMaxLinkNum").Value);
-            Assert.Equal(new[] { "http://127.0.0.1/a/" }, Find<StringListControl>(dialog, "allwaysPboss").Strings);
-            Assert.Equal("127.0.0.1:8080", Find<TextBox>(dialog, "ProxyURlTB").Text);
+            Assert.Equal(new[] { "http://127.0.0.1/a/" }, Find<StringListControl>(dialog, "siteUrlList").Strings);
+            Assert.Equal("127.0.0.1:8080", Find<TextBox>(dialog, "proxyHostTxb").Text);
             Assert.True(Find<RadioButton>(dialog, "FolderPreservationTypeRadio1").Checked);
             Assert.False(Find<NumericUpDown>(dialog, "_FileSizeUpper").Enabled);
             Ok(dialog);
@@ -82,7 +82,7 @@ namespace Tests.SiteDialog
 
             dialog = new SiteSettingsPanel(site);
             Find<NumericUpDown>(dialog, "_internalPageMaxLinkNum").Value = 7;
-            Find<CheckBox>(dialog, "files_is_parented").Checked = false;
+            Find<CheckBox>(dialog, "usesParentSaveFile").Checked = false;
             Assert.True(Find<NumericUpDown>(dialog, "_FileSizeUpper").Enabled);
             Find<NumericUpDown>(dialog, "_FileSizeUpper").Value = 500;
             Find<Views2.FindConditionEditor>(dialog, "findConditionEditor").Conditions = new FindConditions { Entries = new[] { ParserBase.Create("png", FilterKind.Exact) } };
@@ -100,14 +100,14 @@ namespace Tests.SiteDialog
         public void InvalidUrlOrSavePathStopsOk()
         {
             SiteSettingsPanel dialog = new SiteSettingsPanel(Site());
-            Find<StringListControl>(dialog, "allwaysPboss").Strings = new[] { "127.0.0.1/no-scheme" };
+            Find<StringListControl>(dialog, "siteUrlList").Strings = new[] { "127.0.0.1/no-scheme" };
             string message = null;
             Answer<Form>(f => { message = f.Controls.Cast<Control>().Select(c => c.Text).FirstOrDefault(t => t.Contains("URL")) ?? f.Text; f.Close(); }, typeof(MessageBox));
             Ok(dialog);
             Assert.False(dialog.Accepted);
             Assert.True(dialog.Visible);
             Assert.NotNull(message);
-            Find<StringListControl>(dialog, "allwaysPboss").Strings = new[] { "http://127.0.0.1/" };
+            Find<StringListControl>(dialog, "siteUrlList").Strings = new[] { "http://127.0.0.1/" };
             Find<TextBox>(dialog, "_ancestorFolderTxb").Text = "relative";
             Answer<Form>(f => f.Close(), typeof(MessageBox));
             Find<Button>(dialog, "_OK").PerformClick();
@@ -123,17 +123,17 @@ namespace Tests.SiteDialog
             dialog.Show();
             Answer<AdultFilterDialog>(f => { f.Controls.Find("_NewString", true)[0].Text = "猫"; Find<Button>(f, "_OK").PerformClick(); });
             Find<Button>(Find<Control>(dialog, "GooglePresetPanel"), "actionButton").PerformClick();
-            string[] urls = Find<StringListControl>(dialog, "allwaysPboss").Strings;
+            string[] urls = Find<StringListControl>(dialog, "siteUrlList").Strings;
             Assert.Equal(50, urls.Length);
             Assert.StartsWith("http://www.google.co.jp/search?q=%E7%8C%AB&", urls[0]);
             Assert.Equal("猫", Find<TextBox>(dialog, "projNameTxb").Text);
             Assert.Equal(new object[] { 1m, 2m, true, 30m, 150m },
                 new object[] { Find<NumericUpDown>(dialog, "_internalPageMaxLinkNum").Value, Find<NumericUpDown>(dialog, "outsideAnalisys_MaxLinkNum").Value,
-                    Find<CheckBox>(dialog, "_NoDownLoadURLState").Checked, Find<NumericUpDown>(dialog, "_FileSizeLower").Value, Find<NumericUpDown>(dialog, "limitsFileSpinner_width").Value });
+                    Find<CheckBox>(dialog, "NoPageLink").Checked, Find<NumericUpDown>(dialog, "_FileSizeLower").Value, Find<NumericUpDown>(dialog, "limitsFileSpinner_width").Value });
 
             Answer<App.Controls.StringInputDialog>(f => { f.Controls.Find("_NewString", true)[0].Text = "dog"; Find<Button>(f, "_OK").PerformClick(); });
             Find<Button>(Find<Control>(dialog, "YahooPresetPanel"), "actionButton").PerformClick();
-            urls = Find<StringListControl>(dialog, "allwaysPboss").Strings;
+            urls = Find<StringListControl>(dialog, "siteUrlList").Strings;
             Assert.Equal("http://image.search.yahoo.co.jp/search?p=%64%6F%67&n=72&b=73&ty=all", urls[1]);
             Assert.Equal(new[] { "yahoo.co.jp" }, Find<StringListControl>(dialog, "_NoDownLoadUrl").Strings);
             Ok(dialog);
@@ -154,7 +154,7 @@ namespace Tests.SiteDialog
                 SiteSettingsPanel dialog = new SiteSettingsPanel(Site());
                 dialog.Show();
                 Find<Button>(Find<Control>(dialog, "BrowserPresetPanel"), "actionButton").PerformClick();
-                Assert.Equal(new[] { "http://127.0.0.1:8080/cats/index.html" }, Find<StringListControl>(dialog, "allwaysPboss").Strings);
+                Assert.Equal(new[] { "http://127.0.0.1:8080/cats/index.html" }, Find<StringListControl>(dialog, "siteUrlList").Strings);
                 Assert.Equal("ネコの写真", Find<TextBox>(dialog, "projNameTxb").Text);
                 Assert.Equal(0m, Find<NumericUpDown>(dialog, "_internalPageMaxLinkNum").Value);
                 dialog.Close();

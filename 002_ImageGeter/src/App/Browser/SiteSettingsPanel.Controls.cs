@@ -14,21 +14,21 @@ namespace App.Browser
 {
     partial class SiteSettingsPanel : SettingsForm
     {
-        private SettingsBinder2 dataGridSettings_SiteUrl_r1a;
-        private SettingsBinder2 ProxySetting_r1a;
-        private Boolean stateFlag1;
-        private Boolean stateFlag2;
+        private SettingsBinder2 _settingsBinder;
+        private SettingsBinder2 _proxyBinder;
+        private Boolean _googleAnalyzer;
+        private Boolean _yahooAnalyzer;
         private DownloadSettings _downloadSettings;
         private FolderNode _folderNode;
-        private Boolean dataGridSettings_SiteUrl_ShowDialog;
-        private String dataGridSettings_SiteUrl;
+        private Boolean _autoPathPending;
+        private String _autoPath;
         private CheckDataList.CheckDataItem Save_DateFolder;
         private CheckDataList.CheckDataItem Save_UrlFolder;
         private CheckDataList.CheckDataItem Save_ExtFolder;
-        private CheckDataList.CheckDataItem UniTitle;
+        private CheckDataList.CheckDataItem Save_TitleFolder;
         private IContainer components;
         private TextBox projNameTxb;
-        private StringListControl allwaysPboss;
+        private StringListControl siteUrlList;
         private CheckBox SearchUrlInText;
         private NumericUpDown _internalPageMaxLinkNum;
         private CheckBox FrameIsInSite;
@@ -42,10 +42,10 @@ namespace App.Browser
         private Button _ancestorFolderButton;
         private TextBox _ancestorFolderTxb;
         private AuthorizationListControl authorizationList;
-        private RadioButton ProxyRader_IEPref;
-        private TextBox ProxyURlTB;
-        private RadioButton ProxyRader_Custom;
-        private RadioButton ProxyRader_ShortCut;
+        private RadioButton ProxyRadio_List;
+        private TextBox proxyHostTxb;
+        private RadioButton ProxyRadio_Custom;
+        private RadioButton ProxyRadio_None;
         private TrackBar ConnectFrequency;
         private YahooPresetPanel yahooPresetPanel;
         private BrowserPresetPanel browserPresetPanel;
@@ -59,33 +59,33 @@ namespace App.Browser
         private RadioButton FileUpdateTypeRadio_Override;
         private RadioButton FileUpdateTypeRadio_Abort;
         private RadioButton FileUpdateTypeRadio_Renzoku;
-        private SettingPage DatasSettingData_CtxStrip;
+        private SettingPage statisticsPage;
         private SettingPage settingPage1;
         private SettingPage settingPage2;
-        private PagePanel dgwSettingData_layoutPanel;
+        private PagePanel statisticsPagePanel;
         private SettingPage settingPage3;
         private SettingPage settingPage4;
         private TextBox SoundFilePath;
         private Button SoundFileButton;
         private CheckBox SoundChecker;
-        private CheckBox files_is_parented;
-        private CheckBox limits_is_valuate;
-        private CheckBox is_strboryr;
-        private CheckBox files_is_folder;
-        private CheckBox files_is_image;
-        private CheckBox setFile;
-        private CheckBox is_authres;
-        private CheckBox is_proxys;
-        private TextBox optionTxb;
-        private CheckBox complete;
+        private CheckBox usesParentSaveFile;
+        private CheckBox usesParentLinkCount;
+        private CheckBox usesParentLinkCancelChar;
+        private CheckBox usesParentSaveFolder;
+        private CheckBox usesParentSaveImage;
+        private CheckBox usesParentSaveName;
+        private CheckBox usesParentAuthorizations;
+        private CheckBox usesParentProxy;
+        private TextBox refererTxb;
+        private CheckBox usesParentComplete;
         private CheckBox BaseAnalysys;
-        private CheckBox _NoDownLoadURLState;
+        private CheckBox NoPageLink;
         private RadioButton FileNamePreservationTypeRadio0;
         private RadioButton FileNamePreservationTypeRadio1;
         private TextBox XChangingStrTextBox;
         private SettingPage settingPage5;
         private PagePanel pagePanel2;
-        private CheckBox autos;
+        private CheckBox usesParentAutoStart;
         private CheckBox AutoStartChecker;
         private TimeSpanListControl AutoStartList;
         private CheckBox AutoStartInitChecker;
@@ -93,29 +93,29 @@ namespace App.Browser
         private SettingPage settingPage6;
         private PagePanel pagePanel3;
         private NumericUpDown next_connection_time;
-        private CheckBox UseConnectionLimiter2;
+        private CheckBox usesParentConnectionLimiter2;
         private FindConditionEditor findConditionEditor;
 
         public Boolean AutoPathPending
         {
             set
             {
-                dataGridSettings_SiteUrl_ShowDialog = value;
-                if (dataGridSettings_SiteUrl_ShowDialog == true)
+                _autoPathPending = value;
+                if (_autoPathPending == true)
                 {
-                    dataGridSettings_SiteUrl = this._ancestorFolderTxb.Text;
+                    _autoPath = this._ancestorFolderTxb.Text;
                 }
             }
         }
 
 
-        private Boolean dataGridSettings_SiteUrl_ListLookState;
+        private Boolean _listEdited;
         /// <summary>
         /// サイト一覧が編集されるとtrueになります
         /// </summary>
         public Boolean ListEdited
         {
-            get { return this.dataGridSettings_SiteUrl_ListLookState; }
+            get { return this._listEdited; }
         }
 
         private Boolean _accepted;

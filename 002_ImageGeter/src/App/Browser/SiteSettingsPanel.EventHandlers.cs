@@ -16,16 +16,16 @@ namespace App.Browser {
         }
 
         private void _ancestorFolderTxb_Leave(Object sender, EventArgs e) {
-            if (dataGridSettings_SiteUrl_ShowDialog && dataGridSettings_SiteUrl == _ancestorFolderTxb.Text) {
-                DirectoryInfo dir = new DirectoryInfo(dataGridSettings_SiteUrl);
+            if (_autoPathPending && _autoPath == _ancestorFolderTxb.Text) {
+                DirectoryInfo dir = new DirectoryInfo(_autoPath);
                 if (!dir.Exists || dir.GetFiles().Length == 0 && dir.GetDirectories().Length == 0) {
-                    dataGridSettings_SiteUrl = dir.Parent.FullName + Path.DirectorySeparatorChar + AppPaths.SanitizeFileName(projNameTxb.Text);
+                    _autoPath = dir.Parent.FullName + Path.DirectorySeparatorChar + AppPaths.SanitizeFileName(projNameTxb.Text);
                     Int32 i = 1;
-                    while (Directory.Exists(dataGridSettings_SiteUrl)) {
-                        dataGridSettings_SiteUrl = dir.Parent.FullName + Path.DirectorySeparatorChar + AppPaths.SanitizeFileName(projNameTxb.Text) + "(" + i.ToString() + ")";
+                    while (Directory.Exists(_autoPath)) {
+                        _autoPath = dir.Parent.FullName + Path.DirectorySeparatorChar + AppPaths.SanitizeFileName(projNameTxb.Text) + "(" + i.ToString() + ")";
                         i++;
                     }
-                    _ancestorFolderTxb.Text = dataGridSettings_SiteUrl;
+                    _ancestorFolderTxb.Text = _autoPath;
                 }
             }
         }
@@ -38,18 +38,18 @@ namespace App.Browser {
             _ancestorFolderTxb.Text = dialog.SelectedPath;
         }
 
-        private void allwaysPboss_Changed(Object sender, StringListControl.StringListEventArgs e) {
-            dataGridSettings_SiteUrl_ListLookState = true;
+        private void siteUrlList_ValuesChanged(Object sender, StringListControl.StringListEventArgs e) {
+            _listEdited = true;
         }
 
-        private void _OkButton_Click(Object sender, EventArgs e) {
+        private void SiteSettingsPanel_Applied(Object sender, EventArgs e) {
             _accepted = true;
         }
 
-        private void SettingForm_FormClosing(Object sender, System.ComponentModel.CancelEventArgs e) {
+        private void SiteSettingsPanel_Applying(Object sender, System.ComponentModel.CancelEventArgs e) {
             e.Cancel = true;
 
-            foreach (String url in allwaysPboss.Values) {               
+            foreach (String url in siteUrlList.Values) {               
                 if (!IsValidUrl(url)) return;              
             }
 

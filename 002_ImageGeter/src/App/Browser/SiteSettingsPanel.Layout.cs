@@ -52,29 +52,29 @@ namespace App.Browser {
         private void InitializeComponent() {
             components = new Container();
             ClientSize = new Size(792, 600);
-            projNameTxb = new TextBox(); allwaysPboss = new StringListControl(); optionTxb = new TextBox();
+            projNameTxb = new TextBox(); siteUrlList = new StringListControl(); refererTxb = new TextBox();
             googlePresetPanel = new GooglePresetPanel(); yahooPresetPanel = new YahooPresetPanel(); browserPresetPanel = new BrowserPresetPanel();
-            limits_is_valuate = new CheckBox(); _internalPageMaxLinkNum = new NumericUpDown(); outsideAnalisys_MaxLinkNum = new NumericUpDown();
-            _NoDownLoadURLState = new CheckBox(); FrameIsInSite = new CheckBox(); SearchUrlInText = new CheckBox(); BaseAnalysys = new CheckBox();
-            ErrorReTry_Limit = new NumericUpDown(); is_strboryr = new CheckBox(); _NoDownLoadUrl = new StringListControl();
-            files_is_parented = new CheckBox(); findConditionEditor = new FindConditionEditor(); _FileSizeLower = new NumericUpDown(); _FileSizeUpper = new NumericUpDown();
-            files_is_image = new CheckBox(); SelectCancelBanner = new CheckBox(); _CancelBannerLowerwRatio = new NumericUpDown();
+            usesParentLinkCount = new CheckBox(); _internalPageMaxLinkNum = new NumericUpDown(); outsideAnalisys_MaxLinkNum = new NumericUpDown();
+            NoPageLink = new CheckBox(); FrameIsInSite = new CheckBox(); SearchUrlInText = new CheckBox(); BaseAnalysys = new CheckBox();
+            ErrorReTry_Limit = new NumericUpDown(); usesParentLinkCancelChar = new CheckBox(); _NoDownLoadUrl = new StringListControl();
+            usesParentSaveFile = new CheckBox(); findConditionEditor = new FindConditionEditor(); _FileSizeLower = new NumericUpDown(); _FileSizeUpper = new NumericUpDown();
+            usesParentSaveImage = new CheckBox(); SelectCancelBanner = new CheckBox(); _CancelBannerLowerwRatio = new NumericUpDown();
             limitsFileSize = new CheckBox(); limitsFileSpinner_width = new NumericUpDown(); limitsFileSpinner_height = new NumericUpDown();
-            files_is_folder = new CheckBox(); _ancestorFolderTxb = new TextBox(); _ancestorFolderButton = new Button(); Save_PathPtn = new CheckDataList();
+            usesParentSaveFolder = new CheckBox(); _ancestorFolderTxb = new TextBox(); _ancestorFolderButton = new Button(); Save_PathPtn = new CheckDataList();
             FolderPreservationTypeRadio0 = new RadioButton(); FolderPreservationTypeRadio1 = new RadioButton(); FolderPreservationTypeRadio2 = new RadioButton();
-            setFile = new CheckBox(); FileNamePreservationTypeRadio0 = new RadioButton(); FileNamePreservationTypeRadio1 = new RadioButton(); XChangingStrTextBox = new TextBox();
+            usesParentSaveName = new CheckBox(); FileNamePreservationTypeRadio0 = new RadioButton(); FileNamePreservationTypeRadio1 = new RadioButton(); XChangingStrTextBox = new TextBox();
             FileUpdateTypeRadio_Renzoku = new RadioButton(); FileUpdateTypeRadio_Abort = new RadioButton(); FileUpdateTypeRadio_Override = new RadioButton();
-            autos = new CheckBox(); AutoStartChecker = new CheckBox(); AutoStartList = new TimeSpanListControl(); AutoStartInitChecker = new CheckBox();
-            complete = new CheckBox(); SoundChecker = new CheckBox(); SoundFilePath = new TextBox(); SoundFileButton = new Button();
-            UseConnectionLimiter2 = new CheckBox(); next_connection_time = new NumericUpDown(); is_proxys = new CheckBox();
-            ProxyRader_ShortCut = new RadioButton(); ProxyRader_Custom = new RadioButton(); ProxyRader_IEPref = new RadioButton(); ProxyURlTB = new TextBox(); ConnectFrequency = new TrackBar();
-            is_authres = new CheckBox(); authorizationList = new AuthorizationListControl();
-            DatasSettingData_CtxStrip = new SettingPage(); settingPage1 = new SettingPage(); settingPage2 = new SettingPage(); settingPage3 = new SettingPage();
+            usesParentAutoStart = new CheckBox(); AutoStartChecker = new CheckBox(); AutoStartList = new TimeSpanListControl(); AutoStartInitChecker = new CheckBox();
+            usesParentComplete = new CheckBox(); SoundChecker = new CheckBox(); SoundFilePath = new TextBox(); SoundFileButton = new Button();
+            usesParentConnectionLimiter2 = new CheckBox(); next_connection_time = new NumericUpDown(); usesParentProxy = new CheckBox();
+            ProxyRadio_None = new RadioButton(); ProxyRadio_Custom = new RadioButton(); ProxyRadio_List = new RadioButton(); proxyHostTxb = new TextBox(); ConnectFrequency = new TrackBar();
+            usesParentAuthorizations = new CheckBox(); authorizationList = new AuthorizationListControl();
+            statisticsPage = new SettingPage(); settingPage1 = new SettingPage(); settingPage2 = new SettingPage(); settingPage3 = new SettingPage();
             settingPage4 = new SettingPage(); settingPage5 = new SettingPage(); settingPage6 = new SettingPage();
-            dgwSettingData_layoutPanel = new PagePanel(); pagePanel2 = new PagePanel(); pagePanel3 = new PagePanel();
+            statisticsPagePanel = new PagePanel(); pagePanel2 = new PagePanel(); pagePanel3 = new PagePanel();
             Save_DateFolder = new CheckDataList.CheckDataItem("1", "日付", true);
             Save_ExtFolder = new CheckDataList.CheckDataItem("2", "拡張子", false);
-            UniTitle = new CheckDataList.CheckDataItem("3", "ページのタイトル", false);
+            Save_TitleFolder = new CheckDataList.CheckDataItem("3", "ページのタイトル", false);
             Save_UrlFolder = new CheckDataList.CheckDataItem("0", "URLのフォルダ (保存方法で指定)", false, true);
             SuspendLayout();
 
@@ -82,12 +82,12 @@ namespace App.Browser {
             PagePanel page = Page(settingPage1, new PagePanel(), "Site", "サイト");
             Caption(page, "サイト名", 0, 2, 80);
             Put(page, projNameTxb, "projNameTxb", 88, 2, 300, 20, null);
-            Put(page, allwaysPboss, "allwaysPboss", 0, 30, 552, 150, null).Controls["_ControlLabel"].Text = "巡回するURL";
-            allwaysPboss.DialogTitle = "巡回するURL";
-            allwaysPboss.DialogLabel = "URLを入力してください";
-            allwaysPboss.ValuesChanged += new StringListControl.StringListEventHandler(allwaysPboss_Changed);
+            Put(page, siteUrlList, "siteUrlList", 0, 30, 552, 150, null).Controls["_ControlLabel"].Text = "巡回するURL";
+            siteUrlList.DialogTitle = "巡回するURL";
+            siteUrlList.DialogLabel = "URLを入力してください";
+            siteUrlList.ValuesChanged += new StringListControl.StringListEventHandler(siteUrlList_ValuesChanged);
             Caption(page, "リファラ", 0, 186, 80);
-            Put(page, optionTxb, "optionTxb", 88, 186, 460, 20, null);
+            Put(page, refererTxb, "refererTxb", 88, 186, 460, 20, null);
             Caption(page, "プリセット", 0, 216, 160);
             Int32 y = 240;
             foreach (PresetPanel preset in new PresetPanel[] { googlePresetPanel, yahooPresetPanel, browserPresetPanel }) {
@@ -97,30 +97,30 @@ namespace App.Browser {
 
             // リンク
             page = Page(settingPage2, new PagePanel(), "Link", "リンク");
-            GroupBox group = Group(page, "リンクのたどり方", limits_is_valuate, "limits_is_valuate", 0, 148);
+            GroupBox group = Group(page, "リンクのたどり方", usesParentLinkCount, "usesParentLinkCount", 0, 148);
             Caption(group, "サイト内でたどるリンクの深さ", 8, 38, 220);
             Number(group, _internalPageMaxLinkNum, "_internalPageMaxLinkNum", 236, 40, 100);
             Caption(group, "サイトの外へたどるリンクの数", 8, 64, 220);
             Number(group, outsideAnalisys_MaxLinkNum, "outsideAnalisys_MaxLinkNum", 236, 66, 100);
-            Put(group, _NoDownLoadURLState, "_NoDownLoadURLState", 8, 94, 264, 20, "ページ内のリンクをたどらない");
+            Put(group, NoPageLink, "NoPageLink", 8, 94, 264, 20, "ページ内のリンクをたどらない");
             Put(group, FrameIsInSite, "FrameIsInSite", 8, 118, 264, 20, "フレームのページをサイト内とする");
             Put(group, SearchUrlInText, "SearchUrlInText", 280, 94, 264, 20, "テキスト中のURLを探す");
             Put(group, BaseAnalysys, "BaseAnalysys", 280, 118, 264, 20, "BASEタグを解析する");
             Caption(page, "エラーのときに繰り返す回数", 8, 154, 220);
             Number(page, ErrorReTry_Limit, "ErrorReTry_Limit", 236, 156, 100);
-            group = Group(page, "除外する文字列 (URLに含むと取得しない)", is_strboryr, "is_strboryr", 184, 170);
+            group = Group(page, "除外する文字列 (URLに含むと取得しない)", usesParentLinkCancelChar, "usesParentLinkCancelChar", 184, 170);
             Put(group, _NoDownLoadUrl, "_NoDownLoadUrl", 8, 36, 536, 126, null).DialogTitle = "除外する文字列";
             _NoDownLoadUrl.DialogLabel = "文字列を入力してください";
 
             // 保存ファイル
             page = Page(settingPage3, new PagePanel(), "SaveFile", "保存ファイル");
-            group = Group(page, "保存するファイル", files_is_parented, "files_is_parented", 0, 276);
+            group = Group(page, "保存するファイル", usesParentSaveFile, "usesParentSaveFile", 0, 276);
             Put(group, findConditionEditor, "findConditionEditor", 8, 36, 456, 208, null);
             Caption(group, "最小 (KB)", 8, 246, 80);
             Number(group, _FileSizeLower, "_FileSizeLower", 92, 248, 10485760);
             Caption(group, "最大 (KB)", 200, 246, 80);
             Number(group, _FileSizeUpper, "_FileSizeUpper", 284, 248, 10485760);
-            group = Group(page, "画像の条件", files_is_image, "files_is_image", 282, 100);
+            group = Group(page, "画像の条件", usesParentSaveImage, "usesParentSaveImage", 282, 100);
             Put(group, SelectCancelBanner, "SelectCancelBanner", 8, 40, 264, 20, "縦横の比がこれ以上のバナーを除く");
             Number(group, _CancelBannerLowerwRatio, "_CancelBannerLowerwRatio", 280, 40, 100).DecimalPlaces = 1;
             _CancelBannerLowerwRatio.Increment = 0.5m;
@@ -131,17 +131,17 @@ namespace App.Browser {
 
             // 保存先
             page = Page(settingPage4, new PagePanel(), "SaveFolder", "保存先");
-            group = Group(page, "保存フォルダ", files_is_folder, "files_is_folder", 0, 252);
+            group = Group(page, "保存フォルダ", usesParentSaveFolder, "usesParentSaveFolder", 0, 252);
             Caption(group, "保存先", 8, 38, 60);
             Put(group, _ancestorFolderTxb, "_ancestorFolderTxb", 72, 40, 380, 20, null).Leave += new EventHandler(_ancestorFolderTxb_Leave);
             Put(group, _ancestorFolderButton, "_ancestorFolderButton", 460, 38, 84, 24, "参照...").Click += new EventHandler(_ancestorFolderButton_Click);
             Put(group, Save_PathPtn, "Save_PathPtn", 8, 64, 536, 132, null).Title = "フォルダの構成 (上から順に作ります)";
-            Save_PathPtn.AddItems(Save_DateFolder, Save_ExtFolder, UniTitle, Save_UrlFolder);
+            Save_PathPtn.AddItems(Save_DateFolder, Save_ExtFolder, Save_TitleFolder, Save_UrlFolder);
             Panel radios = Put(group, new Panel(), null, 8, 200, 536, 46, null);
             Put(radios, FolderPreservationTypeRadio0, "FolderPreservationTypeRadio0", 0, 0, 264, 20, "保存フォルダ/ファイル");
             Put(radios, FolderPreservationTypeRadio1, "FolderPreservationTypeRadio1", 0, 22, 264, 20, "保存フォルダ/URLのフォルダ/ファイル");
             Put(radios, FolderPreservationTypeRadio2, "FolderPreservationTypeRadio2", 272, 0, 264, 20, "URLをそのままファイル名にする");
-            group = Group(page, "ファイル名", setFile, "setFile", 258, 146);
+            group = Group(page, "ファイル名", usesParentSaveName, "usesParentSaveName", 258, 146);
             radios = Put(group, new Panel(), null, 8, 38, 536, 22, null);
             Put(radios, FileNamePreservationTypeRadio1, "FileNamePreservationTypeRadio1", 0, 0, 264, 20, "URLのファイル名");
             Put(radios, FileNamePreservationTypeRadio0, "FileNamePreservationTypeRadio0", 272, 0, 264, 20, "ページのタイトル");
@@ -155,42 +155,42 @@ namespace App.Browser {
 
             // 自動実行
             page = Page(settingPage5, pagePanel2, "AutoStart", "自動実行");
-            group = Group(page, "自動実行", autos, "autos", 0, 236);
+            group = Group(page, "自動実行", usesParentAutoStart, "usesParentAutoStart", 0, 236);
             Put(group, AutoStartChecker, "AutoStartChecker", 8, 38, 300, 20, "起動したときに開始する");
             Put(group, AutoStartList, "AutoStartList", 8, 62, 536, 140, null).Controls["_ControlLabel"].Text = "開始する時刻";
             Put(group, AutoStartInitChecker, "AutoStartInitChecker", 8, 208, 400, 20, "開始するときにURL一覧を初期化する");
-            group = Group(page, "完了したとき", complete, "complete", 242, 100);
+            group = Group(page, "完了したとき", usesParentComplete, "usesParentComplete", 242, 100);
             Put(group, SoundChecker, "SoundChecker", 8, 38, 300, 20, "音を鳴らす");
             Put(group, SoundFilePath, "SoundFilePath", 8, 66, 440, 20, null);
             Put(group, SoundFileButton, "SoundFileButton", 456, 64, 84, 24, "参照...").Click += new EventHandler(SoundFileButton_Click);
 
             // 接続
             page = Page(settingPage6, pagePanel3, "Connection", "接続");
-            group = Group(page, "接続の間隔", UseConnectionLimiter2, "UseConnectionLimiter2", 0, 70);
+            group = Group(page, "接続の間隔", usesParentConnectionLimiter2, "usesParentConnectionLimiter2", 0, 70);
             Caption(group, "次の接続までの待ち時間 (秒)", 8, 38, 220);
             Number(group, next_connection_time, "next_connection_time", 236, 40, 3600);
-            group = Group(page, "プロキシ", is_proxys, "is_proxys", 76, 130);
+            group = Group(page, "プロキシ", usesParentProxy, "usesParentProxy", 76, 130);
             radios = Put(group, new Panel(), null, 8, 38, 536, 22, null);
-            Put(radios, ProxyRader_ShortCut, "ProxyRader_ShortCut", 0, 0, 120, 20, "使わない");
-            Put(radios, ProxyRader_Custom, "ProxyRader_Custom", 124, 0, 120, 20, "指定する");
-            Put(radios, ProxyRader_IEPref, "ProxyRader_IEPref", 248, 0, 288, 20, "一覧ファイル (Proxy.txt) から順に使う");
+            Put(radios, ProxyRadio_None, "ProxyRadio_None", 0, 0, 120, 20, "使わない");
+            Put(radios, ProxyRadio_Custom, "ProxyRadio_Custom", 124, 0, 120, 20, "指定する");
+            Put(radios, ProxyRadio_List, "ProxyRadio_List", 248, 0, 288, 20, "一覧ファイル (Proxy.txt) から順に使う");
             Caption(group, "ホスト:ポート", 8, 62, 120);
-            Put(group, ProxyURlTB, "ProxyURlTB", 132, 64, 300, 20, null);
+            Put(group, proxyHostTxb, "proxyHostTxb", 132, 64, 300, 20, null);
             Caption(group, "切り替えるまでの接続数", 8, 92, 180);
             Put(group, ConnectFrequency, "ConnectFrequency", 192, 90, 352, 32, null).Maximum = 1000;
             ConnectFrequency.Minimum = 1;
             ConnectFrequency.TickFrequency = 100;
-            group = Group(page, "認証", is_authres, "is_authres", 212, 196);
+            group = Group(page, "認証", usesParentAuthorizations, "usesParentAuthorizations", 212, 196);
             Put(group, authorizationList, "authorizationList", 8, 36, 536, 152, null).Controls["_ControlLabel"].Text = "認証情報";
 
             // 統計
-            Page(DatasSettingData_CtxStrip, dgwSettingData_layoutPanel, "Statistics", "統計");
-            DatasSettingData_CtxStrip.Enabled = false;
+            Page(statisticsPage, statisticsPagePanel, "Statistics", "統計");
+            statisticsPage.Enabled = false;
 
             settingPage3.Children = new SettingPage[] { settingPage4 };
-            parentBoxes = new CheckBox[] { limits_is_valuate, is_strboryr, files_is_parented, files_is_image, files_is_folder, setFile, autos, complete, UseConnectionLimiter2, is_proxys, is_authres };
-            Applying += new CancelEventHandler(SettingForm_FormClosing);
-            Applied += new EventHandler(_OkButton_Click);
+            parentBoxes = new CheckBox[] { usesParentLinkCount, usesParentLinkCancelChar, usesParentSaveFile, usesParentSaveImage, usesParentSaveFolder, usesParentSaveName, usesParentAutoStart, usesParentComplete, usesParentConnectionLimiter2, usesParentProxy, usesParentAuthorizations };
+            Applying += new CancelEventHandler(SiteSettingsPanel_Applying);
+            Applied += new EventHandler(SiteSettingsPanel_Applied);
             Name = "SiteSettingsPanel";
             Text = "サイトの設定";
             ResumeLayout(false);

@@ -17,11 +17,11 @@ namespace App.Browser {
             _folderNode = node;
             _downloadSettings = node.Settings.Data;
             projNameTxb.Text = _downloadSettings.Name;
-            optionTxb.Text = _downloadSettings.DefaultReferer;
-            stateFlag1 = _downloadSettings.GoogleAnalyzer;
-            stateFlag2 = _downloadSettings.YahooAnalyzer;
-            dataGridSettings_SiteUrl_r1a.Bind(_downloadSettings);
-            ProxySetting_r1a.Bind(_downloadSettings.ProxySettings);
+            refererTxb.Text = _downloadSettings.DefaultReferer;
+            _googleAnalyzer = _downloadSettings.GoogleAnalyzer;
+            _yahooAnalyzer = _downloadSettings.YahooAnalyzer;
+            _settingsBinder.Bind(_downloadSettings);
+            _proxyBinder.Bind(_downloadSettings.ProxySettings);
             authorizationList.Authorizations = _downloadSettings.FilterSettings;
             FindConditions conditions = new FindConditions();
             conditions.CopyFrom(_downloadSettings.AuthSettings);
@@ -34,16 +34,16 @@ namespace App.Browser {
         }
 
         protected override void OnApplied(EventArgs e) {
-            dataGridSettings_SiteUrl_r1a.Load(_downloadSettings);
-            ProxySetting_r1a.Load(_downloadSettings.ProxySettings);
+            _settingsBinder.Load(_downloadSettings);
+            _proxyBinder.Load(_downloadSettings.ProxySettings);
             foreach (Scheduling.AuthorizationEntry entry in _downloadSettings.FilterSettings.Items) {
                 _downloadSettings.FilterSettings.RemoveRequest(entry);
             }
             _downloadSettings.FilterSettings.Add(authorizationList.Authorizations);
             _downloadSettings.AuthSettings.CopyFrom(findConditionEditor.Conditions);
-            _downloadSettings.DefaultReferer = optionTxb.Text;
-            _downloadSettings.GoogleAnalyzer = stateFlag1;
-            _downloadSettings.YahooAnalyzer = stateFlag2;
+            _downloadSettings.DefaultReferer = refererTxb.Text;
+            _downloadSettings.GoogleAnalyzer = _googleAnalyzer;
+            _downloadSettings.YahooAnalyzer = _yahooAnalyzer;
             _siteUrls = _downloadSettings.SiteUrl;
             String name = AppPaths.SanitizeFileName(projNameTxb.Text);
             if (!_folderNode.IsRoot && name.Length != 0 && name != _folderNode.Directory.Name && !FolderNode.Exists(name)) {
@@ -83,11 +83,11 @@ namespace App.Browser {
         /// </summary>
         private void preset_SelectPreset(Object sender, PresetPanel.PresetEventArgs e) {
             if (e.Title != null) projNameTxb.Text = e.Title;
-            allwaysPboss.Strings = e.Urls;
-            dataGridSettings_SiteUrl_ListLookState = true;
+            siteUrlList.Strings = e.Urls;
+            _listEdited = true;
             _internalPageMaxLinkNum.Value = e.SearchDepth;
             outsideAnalisys_MaxLinkNum.Value = e.ConnectionCount;
-            _NoDownLoadURLState.Checked = !e.AllowPageLink;
+            NoPageLink.Checked = !e.AllowPageLink;
             FrameIsInSite.Checked = e.AllowFrameLink;
             ErrorReTry_Limit.Value = e.ErrorRetryCount;
             _FileSizeLower.Value = e.MinDataSize / 1024;
@@ -101,9 +101,9 @@ namespace App.Browser {
             FindConditions conditions = new FindConditions();
             conditions.Entries = new ParserBase[] { ParserBase.Create(String.Join(";", e.ExtensionFilters), FilterKind.Exact) };
             findConditionEditor.Conditions = conditions;
-            stateFlag1 = sender is GooglePresetPanel;
-            stateFlag2 = sender is YahooPresetPanel;
-            foreach (CheckBox box in new CheckBox[] { limits_is_valuate, is_strboryr, files_is_parented, files_is_image, files_is_folder }) {
+            _googleAnalyzer = sender is GooglePresetPanel;
+            _yahooAnalyzer = sender is YahooPresetPanel;
+            foreach (CheckBox box in new CheckBox[] { usesParentLinkCount, usesParentLinkCancelChar, usesParentSaveFile, usesParentSaveImage, usesParentSaveFolder }) {
                 box.Checked = false;
             }
         }
