@@ -4,7 +4,7 @@ namespace BrowserProfiles
     {
         string Text { get; }
         bool Matches(string text);
-        string ExtractKey(string text);
-        bool IsFileName(string text);
+        string ExtractTitle(string text);
+        bool IsAddressClass(string text);
     }
 }

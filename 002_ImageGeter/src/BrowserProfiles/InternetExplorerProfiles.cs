@@ -100,9 +100,7 @@ namespace BrowserProfiles
         {
             get
             {
-                IFilterSource[] v = new[] { InternetExplorerProfile, WindowsInternetExplorerProfile, MozillaProfile, NetscapeProfile };
-
-                return v;
+                return new[] { InternetExplorerProfile, WindowsInternetExplorerProfile, MozillaProfile, NetscapeProfile };
             }
         }
     }

@@ -5,24 +5,24 @@ namespace BrowserProfiles
     /// </summary>
     public class PrefixFilter : IFilterSource
     {
-        private string m_機能;
-        private string m_先頭の何か;
-        private int m_後端の枠数;
-        private string m_ファイル名;
+        private string m_name;
+        private string m_prefix;
+        private int m_trimEnd;
+        private string m_addressClass;
 
         /// <summary>
         /// コンストラクタです。
         /// </summary>
-        /// <param name="e">名称</param>
-        /// <param name="x">先頭の文字列</param>
-        /// <param name="y">末尾から取り除く文字数</param>
-        /// <param name="nosaveSelected">比較する名前</param>
-        public PrefixFilter(string e, string x, int y, string nosaveSelected)
+        /// <param name="name">名称</param>
+        /// <param name="prefix">先頭の文字列</param>
+        /// <param name="trimEnd">末尾から取り除く文字数</param>
+        /// <param name="addressClass">比較する名前</param>
+        public PrefixFilter(string name, string prefix, int trimEnd, string addressClass)
         {
-            this.m_機能 = e;
-            this.m_先頭の何か = x;
-            this.m_後端の枠数 = y;
-            this.m_ファイル名 = nosaveSelected;
+            this.m_name = name;
+            this.m_prefix = prefix;
+            this.m_trimEnd = trimEnd;
+            this.m_addressClass = addressClass;
         }
 
 
@@ -30,25 +30,25 @@ namespace BrowserProfiles
 
         string IFilterSource.Text
         {
-            get { return this.m_機能; }
+            get { return this.m_name; }
         }
 
-        bool IFilterSource.Matches(string e)
+        bool IFilterSource.Matches(string text)
         {
-            return e.StartsWith(this.m_先頭の何か);
+            return text.StartsWith(this.m_prefix);
         }
 
 
-        string IFilterSource.ExtractKey(string e)
+        string IFilterSource.ExtractTitle(string text)
         {
-            string x = e.Substring(this.m_先頭の何か.Length);
-            x = x.Substring(0, x.Length - this.m_後端の枠数);
-            return x;
+            string title = text.Substring(this.m_prefix.Length);
+            title = title.Substring(0, title.Length - this.m_trimEnd);
+            return title;
         }
 
-        bool IFilterSource.IsFileName(string e)
+        bool IFilterSource.IsAddressClass(string text)
         {
-            return e == this.m_ファイル名;
+            return text == this.m_addressClass;
         }
 
         #endregion
@@ -59,42 +59,42 @@ namespace BrowserProfiles
     /// </summary>
     public class SuffixFilter : IFilterSource
     {
-        private string m_機能;
-        private string m_命令;
-        private int m_開始時点のちいき;
-        private string m_都;
+        private string m_name;
+        private string m_suffix;
+        private int m_trimStart;
+        private string m_addressClass;
 
-        public SuffixFilter(string e, string x, int y, string @as)
+        public SuffixFilter(string name, string suffix, int trimStart, string addressClass)
         {
-            this.m_機能 = e;
-            this.m_命令 = x;
-            this.m_開始時点のちいき = y;
-            this.m_都 = @as;
+            this.m_name = name;
+            this.m_suffix = suffix;
+            this.m_trimStart = trimStart;
+            this.m_addressClass = addressClass;
         }
 
         #region IFilterSource メンバ
 
         string IFilterSource.Text
         {
-            get { return this.m_機能; }
+            get { return this.m_name; }
         }
 
-        bool IFilterSource.Matches(string e)
+        bool IFilterSource.Matches(string text)
         {
-            return e.EndsWith(this.m_命令);
+            return text.EndsWith(this.m_suffix);
         }
 
 
-        string IFilterSource.ExtractKey(string e)
+        string IFilterSource.ExtractTitle(string text)
         {
-            string x = e.Substring(0, e.Length - this.m_命令.Length);
-            x = x.Substring(this.m_開始時点のちいき);
-            return x;
+            string title = text.Substring(0, text.Length - this.m_suffix.Length);
+            title = title.Substring(this.m_trimStart);
+            return title;
         }
 
-        bool IFilterSource.IsFileName(string e)
+        bool IFilterSource.IsAddressClass(string text)
         {
-            return e == this.m_都;
+            return text == this.m_addressClass;
         }
 
         #endregion

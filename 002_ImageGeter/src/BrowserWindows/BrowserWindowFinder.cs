@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BrowserProfiles;
-using Txt = System.Text.StringBuilder;
+using System.Text;
 using System.Runtime.InteropServices;
 
 namespace BrowserWindows
@@ -21,23 +21,23 @@ namespace BrowserWindows
         /// <summary>ウィンドウハンドル</summary>
         private IntPtr windowHandle;
 
-        /// <summary>親ウィンドウのハンドルリスト</summary>
-        private List<IntPtr> parentHandles;
+        /// <summary>アドレス欄のウィンドウのハンドルリスト</summary>
+        private List<IntPtr> addressHandles;
         private string foundText;
         private Uri[] urls;
         private IFilterSource foundFinder;//取得したブラウザ
         [DllImport("user32.dll", EntryPoint = "EnumWindows")]
-        private static extern bool EnumWindows(WindowEnumProc p0, IntPtr p1);
+        private static extern bool EnumWindows(WindowEnumProc callback, IntPtr lParam);
         [DllImport("user32.dll", EntryPoint = "EnumChildWindows")]
-        private static extern bool EnumChildWindows(IntPtr p0, WindowEnumProc p1, IntPtr p2);
+        private static extern bool EnumChildWindows(IntPtr hWndParent, WindowEnumProc callback, IntPtr lParam);
         [DllImport("user32.dll", EntryPoint = "IsWindow")]
-        private static extern bool IsWindow(IntPtr p0);
+        private static extern bool IsWindow(IntPtr hWnd);
         [DllImport("user32.dll", EntryPoint = "GetWindowText", CharSet = CharSet.Auto)]
-        private static extern int GetWindowText(IntPtr p0, [Out()] Txt p1, int p2);
+        private static extern int GetWindowText(IntPtr hWnd, [Out()] StringBuilder text, int maxCount);
         [DllImport("user32.dll", EntryPoint = "GetClassName")]
-        private static extern int GetClassName(IntPtr p0, [Out()] Txt p1, int p2);
+        private static extern int GetClassName(IntPtr hWnd, [Out()] StringBuilder className, int maxCount);
         [DllImport("user32.dll", EntryPoint = "SendMessage")]
-        private static extern IntPtr SendMessage(IntPtr p0, uint p1, int p2, [Out()] Txt p3);
+        private static extern IntPtr SendMessage(IntPtr hWnd, uint msg, int wParam, [Out()] StringBuilder lParam);
 
         /// <summary>検索したいブラウザの配列を指定する</summary>
         /// <param name="finders">検索対象を格納した配列</param>
@@ -49,7 +49,7 @@ namespace BrowserWindows
             this.finders = finders;
         }
 
-        private delegate bool WindowEnumProc(IntPtr Wnd, int lParame);
+        private delegate bool WindowEnumProc(IntPtr hWnd, int lParam);
 
         /// <summary>EnumWindowsのコールバック関数</summary>
         /// <param name="hWnd">Window handle</param>
@@ -57,7 +57,7 @@ namespace BrowserWindows
         /// <returns>True to continue</returns>
         private bool EnumWindowProc(IntPtr hWnd, int lParam)
         {
-            Txt text = new Txt(MaxTextLength);
+            StringBuilder text = new StringBuilder(MaxTextLength);
             GetWindowText(hWnd, text, MaxTextLength);
 
             //テキストが見つからなかったら次へ
@@ -75,7 +75,7 @@ namespace BrowserWindows
                 {
                     windowHandle = hWnd;
 
-                    foundText = finder.ExtractKey(caption);
+                    foundText = finder.ExtractTitle(caption);
                     foundFinder = finder;
 
                     return false;
@@ -118,12 +118,12 @@ namespace BrowserWindows
                 return false;
             }
 
-            parentHandles = new List<IntPtr>();
+            addressHandles = new List<IntPtr>();
             EnumChildWindows(windowHandle, EnumChildProc, IntPtr.Zero);
             List<Uri> found = new List<Uri>();
-            foreach (IntPtr handle in parentHandles)
+            foreach (IntPtr handle in addressHandles)
             {
-                Txt text = new Txt(MaxTextLength);
+                StringBuilder text = new StringBuilder(MaxTextLength);
                 SendMessage(handle, WM_GETTEXT, MaxTextLength, text);
                 Uri uri;
                 if (Uri.TryCreate(text.ToString(), UriKind.Absolute, out uri))
@@ -138,11 +138,11 @@ namespace BrowserWindows
         /// <summary>EnumChildWindowsのコールバック関数: アドレス欄のクラスの子ウィンドウを集める</summary>
         private bool EnumChildProc(IntPtr hWnd, int lParam)
         {
-            Txt name = new Txt(MaxTextLength);
+            StringBuilder name = new StringBuilder(MaxTextLength);
             GetClassName(hWnd, name, MaxTextLength);
-            if (foundFinder.IsFileName(name.ToString()))
+            if (foundFinder.IsAddressClass(name.ToString()))
             {
-                parentHandles.Add(hWnd);
+                addressHandles.Add(hWnd);
             }
             return true;
         }
