@@ -84,7 +84,7 @@ namespace Tests.Options
                 Assert.Equal("save all", item.SubItems[1].Text);
                 Assert.False(item.Checked);
                 item.Checked = true;
-                control.RemoveCheckedEntries();
+                control.RegisterCheckedEntries();
                 using (RegistryKey k = Registry.CurrentUser.OpenSubKey(MenuExt))
                 {
                     Assert.Equal(new object[] { script, 34, 1, "ImageGeter" }, new[] { k.GetValue(""), k.GetValue("contexts"), k.GetValue("Flags"), k.GetValue("ApplicationName") });
@@ -93,7 +93,7 @@ namespace Tests.Options
                 item = Load(control); // Mono gives the key back as "igtestoption": still checked after a restart
                 Assert.True(item.Checked);
                 item.Checked = false;
-                control.RemoveCheckedEntries();
+                control.RegisterCheckedEntries();
                 Assert.Null(Registry.CurrentUser.OpenSubKey(MenuExt));
             }
             finally

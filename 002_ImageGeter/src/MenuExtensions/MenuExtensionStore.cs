@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using OSN = Microsoft.Win32.RegistryKey;
+using Microsoft.Win32;
 using Reg = Microsoft.Win32.Registry;
-using sio = System.IO;
+using System.IO;
 
 namespace MenuExtensions
 {
@@ -17,10 +17,10 @@ namespace MenuExtensions
         }
         private List<FileEntry> entries = new List<FileEntry>();
 
-        public MenuExtensionStore(sio.DirectoryInfo folder)
+        public MenuExtensionStore(DirectoryInfo folder)
         {
             //ファイルの数だけ作る
-            foreach (sio.FileInfo item in folder.GetFiles())
+            foreach (FileInfo item in folder.GetFiles())
             {
                 FileEntry entry = new FileEntry(item);
 
@@ -40,25 +40,25 @@ namespace MenuExtensions
         private void MarkRegisteredEntries()
         {
             //登録してあるキー
-            OSN KeyMenu = Reg.CurrentUser.OpenSubKey(RegistryPath);
+            RegistryKey KeyMenu = Reg.CurrentUser.OpenSubKey(RegistryPath);
 
             if (KeyMenu == null)
             {
                 return;
             }
             //それぞれのキーを順番に見ていく
-            OSN IeKey;
-            object Key;
+            RegistryKey IeKey;
+            object appName;
             foreach (string item in KeyMenu.GetSubKeyNames())
             {
                 IeKey = KeyMenu.OpenSubKey(item);
 
-                Key = IeKey.GetValue("ApplicationName");
+                appName = IeKey.GetValue("ApplicationName");
                 IeKey.Close();
 
-                if (Key != null)
+                if (appName != null)
                 {
-                    if ((string)Key == "ImageGeter")
+                    if ((string)appName == "ImageGeter")
                     {
                         foreach (FileEntry entry in entries)
                         {
@@ -77,25 +77,25 @@ namespace MenuExtensions
         public static void RemoveImageGeterEntries()
         {
             //登録してあるキー
-            OSN KeyMenu = Reg.CurrentUser.OpenSubKey(RegistryPath, true);
+            RegistryKey KeyMenu = Reg.CurrentUser.OpenSubKey(RegistryPath, true);
 
             if (KeyMenu == null)
             {
                 return;
             }
             //それぞれのキーを順番に見ていく
-            OSN IeKey;
-            object Key;
+            RegistryKey IeKey;
+            object appName;
             foreach (string item in KeyMenu.GetSubKeyNames())
             {
                 IeKey = KeyMenu.OpenSubKey(item);
 
-                Key = IeKey.GetValue("ApplicationName");
+                appName = IeKey.GetValue("ApplicationName");
                 IeKey.Close();
 
-                if (Key != null)
+                if (appName != null)
                 {
-                    if ((string)Key == "ImageGeter")
+                    if ((string)appName == "ImageGeter")
                     {
                         KeyMenu.DeleteSubKey(item, false);
                     }

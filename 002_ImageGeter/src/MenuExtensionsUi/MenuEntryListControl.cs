@@ -12,7 +12,7 @@ namespace MenuExtensionsUi
         {
             this.entry = entry;
             Text = entry.Title;
-            SubItems.Add(entry.Extension);
+            SubItems.Add(entry.Comment);
             Checked = entry.IsSelected;
         }
         public MenuExtensions.FileEntry Entry
@@ -120,7 +120,7 @@ namespace MenuExtensionsUi
 
         #endregion
 
-        public void RemoveCheckedEntries()
+        public void RegisterCheckedEntries()
         {
             //一度すべて削除して
             MenuExtensions.MenuExtensionStore.RemoveImageGeterEntries();

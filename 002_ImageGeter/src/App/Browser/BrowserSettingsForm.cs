@@ -221,7 +221,7 @@ namespace App.Browser {
         private void SaveSettings() {
             _Binder.Load( global::Core.AppContext.Settings );
             global::Core.AppContext.Settings.Save();
-            _MenuEntryList.RemoveCheckedEntries();
+            _MenuEntryList.RegisterCheckedEntries();
 
             FileInfo assembly_file = new FileInfo( Assembly.GetExecutingAssembly().Location );
             DirectoryInfo directory = assembly_file.Directory;
