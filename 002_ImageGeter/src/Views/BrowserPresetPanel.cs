@@ -28,7 +28,7 @@ namespace Views
 					PresetEventArgs pse = BrowserPresetPanel.CreateBrowserPreset();
 					pse.Title = finder.Title;
 					pse.Urls = new string[1] { finder.Urls[0].AbsoluteUri };
-					this.ActionSource(pse);
+					this.OnSelectPreset(pse);
 					return;
 				}
 			} while (MessageBox.Show("起動中のブラウザが見つかりませんでした。", "読み出しエラー", MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand) == DialogResult.Retry);

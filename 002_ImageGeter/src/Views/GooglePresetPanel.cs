@@ -19,41 +19,41 @@ namespace Views
 		}
 		void actionButton_Click(object sender, EventArgs e)
 		{
-			AdultFilterDialog formInputUrl = new AdultFilterDialog();
-			((StringInputDialog)formInputUrl).DialogTitle = "Google画像検索ページを登録する";
-			formInputUrl.PromptText = "検索キーワードを設定してください";
-			DialogResult result = formInputUrl.ShowDialog();
+			AdultFilterDialog dialog = new AdultFilterDialog();
+			dialog.DialogTitle = "Google画像検索ページを登録する";
+			dialog.PromptText = "検索キーワードを設定してください";
+			DialogResult result = dialog.ShowDialog();
 
 			if (result != DialogResult.OK)
 				return;
 
-			PresetEventArgs pse = GooglePresetPanel.CreateGoogleSearchPreset(((StringInputDialog)formInputUrl).EnteredText, formInputUrl.UnlockAdultFilter);
+			PresetEventArgs pse = GooglePresetPanel.CreateGoogleSearchPreset(dialog.EnteredText, dialog.UnlockAdultFilter);
 
-			pse.Title = ((StringInputDialog)formInputUrl).EnteredText;
-			this.ActionSource(pse);
+			pse.Title = dialog.EnteredText;
+			this.OnSelectPreset(pse);
 		}
 		/// <summary>
 		/// Google画像検索適用//
 		/// </summary>
-		/// <param name="url">検索キーワード</param>
+		/// <param name="keyword">検索キーワード</param>
 		/// <returns>適用されたプリセット設定</returns>
-		public static PresetEventArgs CreateGoogleSearchPreset(string url)
+		public static PresetEventArgs CreateGoogleSearchPreset(string keyword)
 		{
-			return GooglePresetPanel.CreateGoogleSearchPreset(url, false);
+			return GooglePresetPanel.CreateGoogleSearchPreset(keyword, false);
 		}
-		private static PresetEventArgs CreateGoogleSearchPreset(string url, bool stop)
+		private static PresetEventArgs CreateGoogleSearchPreset(string keyword, bool unlockAdultFilter)
 		{
 			PresetEventArgs ps = new PresetEventArgs();
 			string[] urls = new string[50];
 			for (int i = 0; i < 50; i++)
 			{
 				string s = "http://www.google.co.jp/search?q=";
-				s += "%" + BitConverter.ToString(Encoding.UTF8.GetBytes(url)).Replace('-', '%');
+				s += "%" + BitConverter.ToString(Encoding.UTF8.GetBytes(keyword)).Replace('-', '%');
 				s += "&hl=ja&gbv=1&tbm=isch&prmd=ivns&start=";
 				s += (i * 20).ToString();
 				s += "&sa=N";
 
-				if (stop)
+				if (unlockAdultFilter)
 					s += "&safe=off";
 
 				urls[i] = s;

@@ -11,7 +11,7 @@ namespace Views
 		protected Button actionButton;
 		protected Label descriptionLabel;
 		
-		private SelectPresetHandler m_action;
+		private SelectPresetHandler m_selectPreset;
 
 		public PresetPanel()
 		{
@@ -23,8 +23,8 @@ namespace Views
 		/// </summary>
 		public event SelectPresetHandler SelectPreset
 		{
-			add { m_action += value; }
-			remove { m_action -= value; }
+			add { m_selectPreset += value; }
+			remove { m_selectPreset -= value; }
 		}
 
 		private void Init()
@@ -53,10 +53,10 @@ namespace Views
 		/// <summary>
 		/// プリセットを適用させます。
 		/// </summary>
-		protected void ActionSource(PresetEventArgs e)
+		protected void OnSelectPreset(PresetEventArgs e)
 		{
-			if (m_action != null)
-				m_action(this, e);
+			if (m_selectPreset != null)
+				m_selectPreset(this, e);
 		}
 
 		public class PresetEventArgs : EventArgs

@@ -19,27 +19,27 @@ namespace Views
 		}
 		void actionButton_Click(object sender, EventArgs e)
 		{
-			StringInputDialog formInputUrl = new StringInputDialog();
+			StringInputDialog dialog = new StringInputDialog();
 
-			formInputUrl.DialogTitle = "Yahoo!画像検索ページを登録する";
-			formInputUrl.PromptText = "検索キーワードを設定してください";
+			dialog.DialogTitle = "Yahoo!画像検索ページを登録する";
+			dialog.PromptText = "検索キーワードを設定してください";
 
-			DialogResult result = formInputUrl.ShowDialog();
+			DialogResult result = dialog.ShowDialog();
 
 			if (result != DialogResult.OK)
 				return;
 
-			PresetEventArgs pse = YahooPresetPanel.CreateYahooSearchPreset(formInputUrl.EnteredText);
+			PresetEventArgs pse = YahooPresetPanel.CreateYahooSearchPreset(dialog.EnteredText);
 
-			pse.Title = formInputUrl.EnteredText;
-			this.ActionSource(pse);
+			pse.Title = dialog.EnteredText;
+			this.OnSelectPreset(pse);
 		}
 		/// <summary>
 		/// Yahoo画像検索適用//
 		/// </summary>
-		/// <param name="url">検索キーワード</param>
+		/// <param name="keyword">検索キーワード</param>
 		/// <returns>適用されたプリセット設定</returns>
-		public static PresetEventArgs CreateYahooSearchPreset(string url)
+		public static PresetEventArgs CreateYahooSearchPreset(string keyword)
 		{
 			PresetEventArgs ps = new PresetEventArgs();
 
@@ -48,7 +48,7 @@ namespace Views
 			{
 				string s = @"http://image.search.yahoo.co.jp/search?p=";
 
-				s += "%" + BitConverter.ToString(Encoding.UTF8.GetBytes(url)).Replace('-', '%');
+				s += "%" + BitConverter.ToString(Encoding.UTF8.GetBytes(keyword)).Replace('-', '%');
 				s += "&n=72&b=";
 				s += ((i * 72) + 1).ToString();
 				s += "&ty=all";
