@@ -10,17 +10,17 @@ namespace Tabs
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        /// <param name="e">表示する管理オブジェクト</param>
-        /// <param name="x">パネルに渡す設定</param>
-        public ContentTab(Models.DownloadManager e, bool x)
+        /// <param name="manager">表示する管理オブジェクト</param>
+        /// <param name="canReset">パネルに渡す設定</param>
+        public ContentTab(Models.DownloadManager manager, bool canReset)
         {
-            bia();
-            StatisticsPanel panel = new StatisticsPanel(e, x);
+            InitializeComponent();
+            StatisticsPanel panel = new StatisticsPanel(manager, canReset);
             panel.Dock = DockStyle.Fill;
             this.Controls.Add(panel);
         }
 
-        private void bia()
+        private void InitializeComponent()
         {
             this.Text = "統計";
             this.UseVisualStyleBackColor = true;

@@ -23,19 +23,19 @@ namespace Tabs
 		/// </summary>
 		System.ComponentModel.Container _componentContainer;
 
-		DownloadManager SC;
+		DownloadManager manager;
 
-		public StatisticsPanel(DownloadManager sc, bool f)
+		public StatisticsPanel(DownloadManager manager, bool canReset)
 		{
 
 			InitializeComponent();
 
-			SC = sc;
+			this.manager = manager;
 
 			UpdateData();
 
-			_ClearHistory.Enabled = f;
-			_InitializationUrlList.Enabled = f;
+			_ClearHistory.Enabled = canReset;
+			_InitializationUrlList.Enabled = canReset;
 
 		}
 
@@ -349,9 +349,9 @@ namespace Tabs
 			if (result != DialogResult.OK)
 				return;
 
-			SC.Store.ClearHistory();
-			SC.Store.SaveData(SC.ItemsSnapshot);
-			SC.Store.SaveData(false);
+			manager.Store.ClearHistory();
+			manager.Store.SaveData(manager.ItemsSnapshot);
+			manager.Store.SaveData(false);
 
 			UpdateData();
 
@@ -368,8 +368,8 @@ namespace Tabs
 			if (result != DialogResult.OK)
 				return;
 
-			SC.InitializationUrlList();
-			SC.Store.SaveData(false);
+			manager.InitializationUrlList();
+			manager.Store.SaveData(false);
 
 			UpdateData();
 
@@ -380,7 +380,7 @@ namespace Tabs
 		/// </summary>
 		public void UpdateData()
 		{
-			UrlEntry2[] items = SC.ItemsSnapshot;
+			UrlEntry2[] items = manager.ItemsSnapshot;
 			System.Collections.Generic.HashSet<string> current = new System.Collections.Generic.HashSet<string>();
 			int saved = 0, notSaved = 0, errors = 0, savedH = 0, notSavedH = 0;
 			long size = 0, sizeH = 0;
@@ -397,7 +397,7 @@ namespace Tabs
 				else if (item.IsFinished)
 					notSaved++;
 			}
-			foreach (QueueEntry entry in SC.Store.Snapshot)
+			foreach (QueueEntry entry in manager.Store.Snapshot)
 			{
 				if (current.Contains(entry.Source.Key))
 					continue;
@@ -421,7 +421,7 @@ namespace Tabs
 			_NoFileSaveCountT.Text = (notSaved + notSavedH).ToString();
 			_SaveFileSizeT.Text = ((size + sizeH) / 1024).ToString("#,0") + "KB";
 			_DataFileRate.Text = items.Length == 0 ? "0%" : (saved * 100 / items.Length).ToString() + "%";
-			MakeDate.Text = SC.FilterSettings.Data.MakeDate.ToString();
+			MakeDate.Text = manager.FilterSettings.Data.MakeDate.ToString();
 		}
 
 	}
