@@ -157,7 +157,7 @@ namespace App.Authorization
 				AuthorizationListItem		item = (AuthorizationListItem) _DataList.FocusedItem;
 
 				// 認証情報編集ダイアログを開く
-				Scheduling.AuthorizationEntry	data = (Scheduling.AuthorizationEntry) item.Data;
+				Scheduling.AuthorizationEntry	data = item.Data;
 				AuthorizationDialog	dlg = new AuthorizationDialog( data );
 				DialogResult	result = dlg.ShowDialog( this.TopLevelControl );
 				if( result != DialogResult.OK )

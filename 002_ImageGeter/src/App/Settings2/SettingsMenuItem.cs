@@ -9,8 +9,7 @@ namespace App.Settings2
         {
             get
             {
-                System.Windows.Forms.ToolStripItem[] items = new System.Windows.Forms.ToolStripItem[] {((MenuIcons.ButtonMenuItem)settingsItem).ToolItem};
-                return items;
+                return new System.Windows.Forms.ToolStripItem[] {settingsItem.ToolItem};
             }
         }
 
@@ -33,8 +32,7 @@ namespace App.Settings2
         {
             settingsItem = new IconMenuItem("設定(&S)", Icons2.IconCatalog.MenuIcon.Config);
             settingsItem.Click += OnSettingsClick;
-            System.Windows.Forms.ToolStripItemCollection items = this.DropDownItems;
-            items.AddRange(new System.Windows.Forms.ToolStripItem[] {settingsItem});
+            this.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {settingsItem});
             return;
         }
 
