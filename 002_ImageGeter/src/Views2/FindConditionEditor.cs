@@ -59,7 +59,7 @@ namespace Views2
         {
             if (conditionGrid.SelectedCells.Count == 0)
                 return;
-            var dr = System.Windows.Forms.MessageBox.Show((System.Windows.Forms.IWin32Window)this.TopLevelControl, "この一致条件を削除します。\r\nよろしいですか？", "削除の確認", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Question);
+            var dr = System.Windows.Forms.MessageBox.Show(this.TopLevelControl, "この一致条件を削除します。\r\nよろしいですか？", "削除の確認", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Question);
             if (dr != System.Windows.Forms.DialogResult.OK)
                 return;
             conditionGrid.Rows.RemoveAt(conditionGrid.SelectedCells[0].RowIndex);

@@ -205,14 +205,14 @@ namespace App.Browser {
         private void LoadSettings() {
             FileInfo assembly_file = new FileInfo( Assembly.GetExecutingAssembly().Location );
             DirectoryInfo directory = assembly_file.Directory;
-            if( File.Exists( Path.Combine( directory.FullName, "usersetting.ini" ) ) ) {
+            if( File.Exists( Path.Combine( directory.FullName, global::Core.AppPaths.UserSettingFile ) ) ) {
                 _PortableSettingRadio.Checked = true;
             }
             else {
                 _StandardSettingRadio.Checked = true;
             }
             _MenuEntryList.LoadEntries();
-            _Binder.Bind( (object)global::Core.AppContext.Settings );
+            _Binder.Bind( global::Core.AppContext.Settings );
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace App.Browser {
 
             FileInfo assembly_file = new FileInfo( Assembly.GetExecutingAssembly().Location );
             DirectoryInfo directory = assembly_file.Directory;
-            string setting_path = Path.Combine( directory.FullName, "usersetting.ini" );
+            string setting_path = Path.Combine( directory.FullName, global::Core.AppPaths.UserSettingFile );
             bool exists = File.Exists( setting_path );
             if( exists && _StandardSettingRadio.Checked ) {
                 File.Delete( setting_path );
