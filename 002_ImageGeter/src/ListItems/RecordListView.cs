@@ -58,23 +58,23 @@ namespace ListItems {
 				model.ItemsAdded += new DownloadManager.ItemsEventHandler(OnItemsAdded);
 				model.ItemsChanged += new DownloadManager.ItemsEventHandler(OnItemsChanged);
 				model.StateChanged += new EventHandler(OnStateChanged);
-				UrlEntry2[] p;
-				UrlListItem[] r = new UrlListItem[(p = model.ItemsSnapshot).Length];
-				for(int i = 0;i < r.Length;i++)
-					r[i] = new UrlListItem(p[i]);
-				pending.Enqueue(r);
+				UrlEntry2[] entries = model.ItemsSnapshot;
+				UrlListItem[] items = new UrlListItem[entries.Length];
+				for(int i = 0;i < items.Length;i++)
+					items[i] = new UrlListItem(entries[i]);
+				pending.Enqueue(items);
 				ListViewItemSorter = listViewItemSorter;
 			}
 		}
 
 		///<summary>列の並び替え</summary>
-		public void SetColumns(CommandColumn[] s) {
-			CommandId[] so = new CommandId[s.Length];
-			for(int i = 0;i < s.Length;i++)
-				so[i] = s[i].Command;
-			UrlListItem.ColumnCommands = so;
+		public void SetColumns(CommandColumn[] columns) {
+			CommandId[] commands = new CommandId[columns.Length];
+			for(int i = 0;i < columns.Length;i++)
+				commands[i] = columns[i].Command;
+			UrlListItem.ColumnCommands = commands;
 			Columns.Clear();
-			Columns.AddRange(s);
+			Columns.AddRange(columns);
 		}
 		void OnItemsAdded(object sender,DownloadManager.ItemsEventArgs e) {
 			AddItems(e.Items);
@@ -176,12 +176,12 @@ namespace ListItems {
 		protected override void WndProc(ref Message m) {
 			base.WndProc(ref m);
 			switch(m.Msg) {
-			case 0x004E:
-			case 0x204E:
+			case (int)Native.WindowFlags.Notify:
+			case (int)Native.ExtendedFlags.ReflectedNotify:
 				if(updating)
-					m.Result = (IntPtr)64L;
+					m.Result = (IntPtr)(int)Native.StyleKind.NotifyPostErase;
 				else {
-					if(((Native.Header2)m.GetLParam(typeof(Native.Header2))).Code == Native.ErrorCode.ErrorMinor)
+					if(((Native.Header2)m.GetLParam(typeof(Native.Header2))).Code == Native.ErrorCode.CustomDraw)
 						Message_Notify(ref m);
 				}
 				break;
@@ -190,19 +190,19 @@ namespace ListItems {
 			}
 		}
 		void Message_Notify(ref Message m) {
-			Native.DrawState ndp = (Native.DrawState)m.GetLParam(typeof(Native.DrawState));
-			switch(ndp.Bounds.Palette) {
-			case Native.RecordKind.RecordThree:
-			case Native.RecordKind.RecordFour:
-				m.Result = (IntPtr)0;
+			Native.DrawState draw = (Native.DrawState)m.GetLParam(typeof(Native.DrawState));
+			switch(draw.CustomDraw.DrawStage) {
+			case Native.RecordKind.PreErase:
+			case Native.RecordKind.PostErase:
+				m.Result = (IntPtr)(int)Native.StyleKind.DoDefault;
 				break;
-			case Native.RecordKind.RecordOne:
-				m.Result = (IntPtr)32;
+			case Native.RecordKind.PrePaint:
+				m.Result = (IntPtr)(int)Native.StyleKind.NotifyItemDraw;
 				break;
-			case Native.RecordKind.RecordB:
-				int num = (int)ndp.Bounds.Count;
-				if(num < Items.Count)
-					((UrlListItem)Items[num]).BuildSubItems();
+			case Native.RecordKind.ItemPrePaint:
+				int index = (int)draw.CustomDraw.ItemSpec;
+				if(index < Items.Count)
+					((UrlListItem)Items[index]).BuildSubItems();
 				break;
 			}
 		}

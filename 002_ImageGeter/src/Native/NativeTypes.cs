@@ -5,13 +5,13 @@ namespace Native
 {
     public enum WindowFlags
     {
-        FlagAlpha = 78,
-        FlagLayered = 0x400,
+        Notify = 78,
+        User = 0x400,
     }
     public enum ExtendedFlags
     {
-        FlagNoActivate = 0x2000,
-        FlagToolWindow = FlagNoActivate | 0x4E
+        ReflectBase = 0x2000,
+        ReflectedNotify = ReflectBase | 0x4E
     }
     public struct HeaderInfo
     {
@@ -27,16 +27,16 @@ namespace Native
     public struct BitmapInfo
     {
         public Header2 Header;
-        public RecordKind Palette;
+        public RecordKind DrawStage;
         public nint Offset;
         public Rect16 Size;
-        public uint Count;
+        public uint ItemSpec;
         public uint Flags2;
         public nint Reserved2;
     }
     public struct DrawState
     {
-        public BitmapInfo Bounds;
+        public BitmapInfo CustomDraw;
         public int Left;
         public int Top;
         public int Order;
@@ -59,7 +59,7 @@ namespace Native
     public enum ErrorCode
     {
         ErrorNone = 0,
-        ErrorMinor = -12,
+        CustomDraw = -12,
     }
     public struct Point2
     {
@@ -79,23 +79,23 @@ namespace Native
     }
     public enum RecordKind
     {
-        RecordOne = 0x00000001,
-        RecordTwo = 0x00000002,
-        RecordThree = 0x00000003,
-        RecordFour = 0x00000004,
-        RecordA = 0x00010000,
-        RecordB = 0x00010001,
-        RecordC = 0x00010002,
-        RecordD = 0x00010003,
-        RecordE = 0x00010004,
-        RecordF = 0x00020000,
+        PrePaint = 0x00000001,
+        PostPaint = 0x00000002,
+        PreErase = 0x00000003,
+        PostErase = 0x00000004,
+        Item = 0x00010000,
+        ItemPrePaint = 0x00010001,
+        ItemPostPaint = 0x00010002,
+        ItemPreErase = 0x00010003,
+        ItemPostErase = 0x00010004,
+        SubItem = 0x00020000,
     }
     public enum StyleKind
     {
-        StyleNone = 0x0,
-        StyleBorder = 0x0010,
-        StyleFill = 0x0020,
-        StyleFill2 = 0x0020,
-        StyleShadow = 0x0040,
+        DoDefault = 0x0,
+        NotifyPostPaint = 0x0010,
+        NotifyItemDraw = 0x0020,
+        NotifySubItemDraw = 0x0020,
+        NotifyPostErase = 0x0040,
     }
 }
