@@ -118,14 +118,14 @@ namespace App.DragDrop {
             this.owner.Disposed += new EventHandler(this.DisposedProc);
             this.owner.MouseDown += new MouseEventHandler(this.MouseDownProc);
             this.owner.MouseMove += new MouseEventHandler(this.MouseMoveProc);
-            this.owner.DragEnter += new DragEventHandler(this.DropEntry);
-            this.owner.DragOver += new DragEventHandler(this.DropOverEntry);
+            this.owner.DragEnter += new DragEventHandler(this.DragEnterProc);
+            this.owner.DragOver += new DragEventHandler(this.DragOverProc);
             this.owner.DragDrop += new DragEventHandler(this.DropProc);
         }
         /// <summary>
         /// ドラッグされたデータを受け入れられるか判定します．
         /// </summary>
-        private void DropEntry(Object sender, DragEventArgs e) {
+        private void DragEnterProc(Object sender, DragEventArgs e) {
             this._PermittedDragDropEffects = DragDropEffects.None;
             IDataObject _IDataObject = e.Data;
 
@@ -176,7 +176,7 @@ namespace App.DragDrop {
         /// <summary>
         /// ドラッグ中のドロップ効果を決定します．
         /// </summary>
-        private void DropOverEntry(Object sender, DragEventArgs e) {
+        private void DragOverProc(Object sender, DragEventArgs e) {
             if (this._PermittedDragDropEffects == DragDropEffects.None) {
                 e.Effect = DragDropEffects.None;
                 return;

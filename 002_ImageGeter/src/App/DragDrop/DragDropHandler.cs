@@ -121,7 +121,7 @@ namespace App.DragDrop {
         /// <summary>
         /// 自分からのドラッグが始まるときに呼ばれます．前のドラッグの状態を消します．
         /// </summary>
-        public virtual void OnDragStarted(DragDropEffects e, String x) {
+        public virtual void OnDragStarted(DragDropEffects effect, String format) {
             _PermittedDragDropEffects = DragDropEffects.None;
         }
 
@@ -146,8 +146,8 @@ namespace App.DragDrop {
         private void DisposedProc(Object sender, EventArgs e) {
             owner.MouseDown -= new MouseEventHandler(MouseDownProc);
             owner.MouseMove -= new MouseEventHandler(MouseMoveProc);
-            owner.DragEnter -= new DragEventHandler(DropEntry);
-            owner.DragOver -= new DragEventHandler(DropOverEntry);
+            owner.DragEnter -= new DragEventHandler(DragEnterProc);
+            owner.DragOver -= new DragEventHandler(DragOverProc);
             owner.DragDrop -= new DragEventHandler(DropProc);
             owner.Disposed -= new EventHandler(DisposedProc);
         }

@@ -10,33 +10,33 @@ namespace App.DragDrop
 		private bool dragActive;
 		private Timer expandTimer;
 
-		public TreeDragHandler(TreeView e) : base(e)
+		public TreeDragHandler(TreeView treeView) : base(treeView)
 		{
 		}
 
 		protected override void OnBeginDrag(DragDropHandler.DragMouseEventArgs e)
 		{
-			TreeView treeView1 = (TreeView)owner;
-			TreeNode treeNode1 = treeView1.GetNodeAt(e.X, e.Y);
-			if (treeNode1 == null)
+			TreeView treeView = (TreeView)owner;
+			TreeNode node = treeView.GetNodeAt(e.X, e.Y);
+			if (node == null)
 			{
 				e.Cancel = true;
 			}
 			else
 			{
-				treeView1.SelectedNode = treeNode1;
+				treeView.SelectedNode = node;
 				base.OnBeginDrag(e);
 			}
 		}
 
-		public override void OnDragStarted(DragDropEffects e, string x)
+		public override void OnDragStarted(DragDropEffects effect, string format)
 		{
 			Dispose();	// 前回のドラッグの登録とタイマーを外す
 			owner.DragLeave += new EventHandler(this.OnOwnerDragLeave);
 			expandTimer = new Timer();
 			expandTimer.Interval = 1000;
 			expandTimer.Tick += new EventHandler(OnExpandTimerTick);
-			base.OnDragStarted(e, x);
+			base.OnDragStarted(effect, format);
 		}
 
 		public bool IsDragActive
@@ -49,68 +49,63 @@ namespace App.DragDrop
 
 		protected override void OnDragPrepare(DragDropHandler.DragEnterEventArgs e)
 		{
-			TreeView treeView1 = (TreeView)owner;
-			savedSelection = treeView1.SelectedNode;
+			savedSelection = ((TreeView)owner).SelectedNode;
 			dragActive = true;
 			base.OnDragPrepare(e);
 		}
 
 		protected override void OnDragOver(DragDropHandler.DragOverEventArgs e)
 		{
-			TreeView treeView1 = (TreeView)owner;
-			Point p = new Point(e.X, e.Y);
-			Point point1 = treeView1.PointToClient(p);
-			TreeNode treeNode1 = treeView1.GetNodeAt(point1);
-			if (treeNode1 == null)
+			TreeView treeView = (TreeView)owner;
+			TreeNode node = treeView.GetNodeAt(treeView.PointToClient(new Point(e.X, e.Y)));
+			if (node == null)
 			{
 				e.Rejected = true;
 			}
 			else
 			{
-				if (treeView1.SelectedNode != treeNode1)
+				if (treeView.SelectedNode != node)
 				{
-					treeView1.SelectedNode = treeNode1;
-					treeView1.Focus();
+					treeView.SelectedNode = node;
+					treeView.Focus();
 					expandTimer.Stop();
 					expandTimer.Start();
 				}
-				TreeDragHandler.NodeDragOverArgs obj1 = new TreeDragHandler.NodeDragOverArgs(e, treeNode1);
-				base.OnDragOver(obj1);
-				e.Rejected = obj1.Rejected;
+				TreeDragHandler.NodeDragOverArgs args = new TreeDragHandler.NodeDragOverArgs(e, node);
+				base.OnDragOver(args);
+				e.Rejected = args.Rejected;
 			}
 		}
 
 		protected override void OnDragEnd(DragDropHandler.DragDataEventArgs e)
 		{
 			expandTimer.Stop();
-			TreeView treeView1 = (TreeView)owner;
-			TreeNode treeNode1 = treeView1.SelectedNode;
-			treeView1.SelectedNode = savedSelection;
+			TreeView treeView = (TreeView)owner;
+			TreeNode target = treeView.SelectedNode;
+			treeView.SelectedNode = savedSelection;
 			dragActive = false;
-			base.OnDragEnd(new TreeDragHandler.NodeDragDropArgs(e, treeNode1));
+			base.OnDragEnd(new TreeDragHandler.NodeDragDropArgs(e, target));
 		}
 
-		private void OnOwnerDragLeave(object e, EventArgs x)
+		private void OnOwnerDragLeave(object sender, EventArgs e)
 		{
 			expandTimer.Stop();
-			TreeView treeView1 = (TreeView)owner;
-			treeView1.SelectedNode = savedSelection;
+			((TreeView)owner).SelectedNode = savedSelection;
 			dragActive = false;
 		}
 
 		public void Dispose()
 		{
-			((TreeView)owner).DragLeave -= new EventHandler(this.OnOwnerDragLeave);
+			owner.DragLeave -= new EventHandler(this.OnOwnerDragLeave);
 			if (expandTimer != null)
 			{
 				expandTimer.Dispose();
 			}
 		}
 
-		private void OnExpandTimerTick(object e, EventArgs x)
+		private void OnExpandTimerTick(object sender, EventArgs e)
 		{
-			TreeView treeView1 = (TreeView)owner;
-			treeView1.SelectedNode.Expand();
+			((TreeView)owner).SelectedNode.Expand();
 			expandTimer.Stop();
 		}
 
@@ -118,9 +113,9 @@ namespace App.DragDrop
 		{
 			public readonly TreeNode HoveredNode;
 
-			public NodeDragOverArgs(DragDropHandler.DragOverEventArgs e, TreeNode x) : base(e)
+			public NodeDragOverArgs(DragDropHandler.DragOverEventArgs e, TreeNode node) : base(e)
 			{
-				HoveredNode = x;
+				HoveredNode = node;
 				Rejected = e.Rejected;
 			}
 		}
@@ -129,9 +124,9 @@ namespace App.DragDrop
 		{
 			public readonly TreeNode TargetNode;
 
-			public NodeDragDropArgs(DragDropHandler.DragDataEventArgs e, TreeNode x) : base(e, e.DroppedObject, e.TypeName)
+			public NodeDragDropArgs(DragDropHandler.DragDataEventArgs e, TreeNode node) : base(e, e.DroppedObject, e.TypeName)
 			{
-				TargetNode = x;
+				TargetNode = node;
 			}
 		}
 

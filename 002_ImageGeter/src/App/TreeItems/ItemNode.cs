@@ -42,32 +42,27 @@ namespace App.TreeItems
 			if (ImageIndex != image) ImageIndex = SelectedImageIndex = image;
 		}
 
-		private void OnChildAdded(object e, Models.SiteNode.ChildEventArgs x)
+		private void OnChildAdded(object sender, Models.SiteNode.ChildEventArgs e)
 		{
 			if (TreeView != null && TreeView.InvokeRequired)
 			{
-				TreeView treeView1 = TreeView;
-				Models.SiteNode.ChildAddedHandler obj1 = new Models.SiteNode.ChildAddedHandler(this.OnChildAdded);
-				object[] objArray1 = new object[2];
-				objArray1[0] = (object)e;
-				objArray1[1] = (object)x;
-				treeView1.Invoke(obj1, objArray1);
+				TreeView.Invoke(new Models.SiteNode.ChildAddedHandler(this.OnChildAdded), new object[] { sender, e });
 			}
 			else
 			{
-				Nodes.Add(new ItemNode(x.Node));
+				Nodes.Add(new ItemNode(e.Node));
 				Expand();
 			}
 		}
 
-		private void OnChildRemoved(object e, Models.SiteNode.ChildEventArgs x)
+		private void OnChildRemoved(object sender, Models.SiteNode.ChildEventArgs e)
 		{
-			foreach (ItemNode node1 in Nodes)
+			foreach (ItemNode node in Nodes)
 			{
-				if (node1.Entry == x.Node)
+				if (node.Entry == e.Node)
 				{
-					Nodes.Remove(node1);
-					node1.Detach();
+					Nodes.Remove(node);
+					node.Detach();
 					break;
 				}
 			}

@@ -175,10 +175,10 @@ namespace App.TreeItems
             /// <summary>
             /// <see cref="NodeEventArgs"/> クラスのインスタンスを初期化します。
             /// </summary>
-            /// <param name="pp">リソース</param>
-            public NodeEventArgs(DownloadManager pp)
+            /// <param name="manager">リソース</param>
+            public NodeEventArgs(DownloadManager manager)
             {
-                Manager = pp;
+                Manager = manager;
             }
         }
     }
