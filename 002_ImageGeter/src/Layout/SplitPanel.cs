@@ -60,12 +60,12 @@ namespace Layout
             set
             {
                 if (expanded == value) return;
-                if (!value && !showOnRestore)
+                if (!value && !sidebarVisible)
                 {
-                    showOnRestore = true;
+                    sidebarVisible = true;
                 }
                 expanded = value;
-                det();
+                ApplyLayout();
                 OnLayoutChanged(EventArgs.Empty);
             }
         }
@@ -80,7 +80,7 @@ namespace Layout
             set 
             {
                 splitDistance = value;
-                det();
+                ApplyLayout();
             }
         }
 
@@ -132,7 +132,7 @@ namespace Layout
         /// <summary>
         /// 表示する状態
         /// </summary>
-        private bool showOnRestore = true;
+        private bool sidebarVisible = true;
 
         /// <summary>
         /// 表示しているかどうか
@@ -156,7 +156,7 @@ namespace Layout
         {
             splitter = new Splitter();
             splitter.MinSize = 25;
-            splitter.SplitterMoved += ben;
+            splitter.SplitterMoved += OnSplitterMoved;
         }
 
         /// <summary>
@@ -179,16 +179,16 @@ namespace Layout
             Controls.AddRange(new Control[] { content, splitter, dockedControl });
             Controls.SetChildIndex(dockedControl, Controls.GetChildIndex(splitter) + 1);
             Controls.SetChildIndex(content, Controls.GetChildIndex(splitter) - 1);
-            det();
+            ApplyLayout();
             ResumeLayout();
         }
 
         /// <summary>
         /// Dockする位置が変わった事が通知されたとき呼び出されます
         /// </summary>
+        /// <param name="sender"></param>
         /// <param name="e"></param>
-        /// <param name="x"></param>
-        private void OnContentDockChanged(object e, EventArgs x)
+        private void OnContentDockChanged(object sender, EventArgs e)
         {
             content.Dock = DockStyle.Fill;
         }
@@ -233,13 +233,13 @@ namespace Layout
         [DefaultValue(true), Browsable(false)]
         public bool SidebarVisible
         {
-            get { return showOnRestore; }
+            get { return sidebarVisible; }
             set
             {
-                if (showOnRestore == value) return;
-                showOnRestore = value;
+                if (sidebarVisible == value) return;
+                sidebarVisible = value;
                 if (!value) expanded = true;
-                det();
+                ApplyLayout();
                 OnLayoutChanged(EventArgs.Empty);
             }
         }
@@ -262,7 +262,7 @@ namespace Layout
         /// <summary>
         /// 表示状態とサイズをコントロールに反映します
         /// </summary>
-        private void det()
+        private void ApplyLayout()
         {
             if (dockedControl == null || content == null || !Controls.Contains(content)) return;
             SuspendLayout();
@@ -274,8 +274,8 @@ namespace Layout
                 if (IsVertical) dockedControl.Width = size;
                 else dockedControl.Height = size;
             }
-            dockedControl.Visible = showOnRestore;
-            splitter.Visible = showOnRestore && expanded;
+            dockedControl.Visible = sidebarVisible;
+            splitter.Visible = sidebarVisible && expanded;
             content.Visible = expanded;
             ResumeLayout();
         }
@@ -283,7 +283,7 @@ namespace Layout
         /// <summary>
         /// Splitterを動かしたときSidebarのサイズを覚える
         /// </summary>
-        private void ben(object sender, SplitterEventArgs e)
+        private void OnSplitterMoved(object sender, SplitterEventArgs e)
         {
             splitDistance = IsVertical ? dockedControl.Width : dockedControl.Height;
             OnLayoutChanged(EventArgs.Empty);
@@ -292,21 +292,21 @@ namespace Layout
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
-            det();
+            ApplyLayout();
         }
 
         void Binding.ControlBinder.ILayoutItem.ReadSettings(Binding.SettingsBinder binder)
         {
             SplitDistance = binder.readData(Name + "_SplitDistance", splitDistance);
             Expanded = binder.readData(Name + "_Expanded", expanded);
-            SidebarVisible = binder.readData(Name + "_SidebarVisible", showOnRestore);
+            SidebarVisible = binder.readData(Name + "_SidebarVisible", sidebarVisible);
         }
 
         void Binding.ControlBinder.ILayoutItem.WriteSettings(Binding.SettingsBinder binder)
         {
             binder.writeData(Name + "_SplitDistance", splitDistance);
             binder.writeData(Name + "_Expanded", expanded);
-            binder.writeData(Name + "_SidebarVisible", showOnRestore);
+            binder.writeData(Name + "_SidebarVisible", sidebarVisible);
         }
     }
 }
