@@ -65,7 +65,7 @@ namespace Dialogs
         /// </summary>
         public AboutPanel()
         {
-            dev();
+            InitializeComponent();
 
             initialSize = Size;
 
@@ -98,12 +98,12 @@ namespace Dialogs
         /// <summary>
         /// 使用中のリソースを解放します
         /// </summary>
-        /// <param name="e">マネージ リソースを破棄する場合は true</param>
-        protected override void Dispose(bool e)
+        /// <param name="disposing">マネージ リソースを破棄する場合は true</param>
+        protected override void Dispose(bool disposing)
         {
-            if (e && components != null) components.Dispose();
+            if (disposing && components != null) components.Dispose();
 
-            base.Dispose(e);
+            base.Dispose(disposing);
         }
     }
 }
@@ -175,7 +175,7 @@ namespace Dialogs
         /// <summary>
         /// コントロールの初期設定
         /// </summary>
-        private void dev()
+        private void InitializeComponent()
         {
             mascotPicture = new PictureBox();
             productNameLabel = new Label();

@@ -24,13 +24,13 @@ namespace Dialogs
         /// </summary>
         System.Windows.Forms.Label loadingMessage;
 
-        protected override void Dispose(bool e)
+        protected override void Dispose(bool disposing)
         {
-            if (e)
+            if (disposing)
             {
                 if (components != null) components.Dispose();
             }
-            base.Dispose(e);
+            base.Dispose(disposing);
         }
         #region Windows Form Designer generated code
         /// <summary>
@@ -85,7 +85,7 @@ namespace Dialogs
         /// <summary>
         /// 起動時に表示するフォーム
         /// </summary>
-        public SplashForm(AboutPanel e)
+        public SplashForm(AboutPanel panel)
         {
             //
             // Windows フォーム デザイナ サポートに必要
@@ -93,7 +93,7 @@ namespace Dialogs
             InitializeComponent();
 
             // 外部で作ったパネルを追加する
-            borderPanel.Controls.Add(e);
+            borderPanel.Controls.Add(panel);
 
             // 表示位置を算出して
             Point pt;
@@ -109,10 +109,10 @@ namespace Dialogs
         /// <summary>
         /// ログメッセージの表示をする
         /// </summary>
-        /// <param name="e"></param>
-        public void SetLoadingText(string e)
+        /// <param name="text"></param>
+        public void SetLoadingText(string text)
         {
-            loadingMessage.Text = "Loading .... " + e;
+            loadingMessage.Text = "Loading .... " + text;
             this.Refresh();
         }
     }

@@ -22,9 +22,9 @@ namespace Icons2
         private NotifyIcon notifyIcon;
 
         /// <summary>
-        /// イメージリスト
+        /// ウインドウを表示するメニュー
         /// </summary>
-        private IconMenuItem iconMenuItem;
+        private IconMenuItem showMenuItem;
 
         /// <summary>
         /// 複数のコントロールを格納する場合に使用します
@@ -51,13 +51,13 @@ namespace Icons2
         /// </summary>
         public TrayHost()
         {
-            dew();
+            InitializeComponent();
         }
 
         /// <summary>
         /// 最小化されたとき通知アイコンに切り替える
         /// </summary>
-        private void OnMainFormResize(object e, EventArgs x)
+        private void OnMainFormResize(object sender, EventArgs e)
         {
             if (mainForm.WindowState == FormWindowState.Minimized
                 && Core.AppContext.Settings.InTaskTryEnable)
@@ -70,7 +70,7 @@ namespace Icons2
         /// <summary>
         /// メインウインドウを表示する
         /// </summary>
-        private void OnNotifyIconDoubleClick(object e, EventArgs x)
+        private void OnNotifyIconDoubleClick(object sender, EventArgs e)
         {
             ShowMainForm();
         }
@@ -78,7 +78,7 @@ namespace Icons2
         /// <summary>
         /// メインウインドウを表示する
         /// </summary>
-        private void OnShowMenuClick(object e, EventArgs x)
+        private void OnShowMenuClick(object sender, EventArgs e)
         {
             ShowMainForm();
         }
@@ -86,7 +86,7 @@ namespace Icons2
         /// <summary>
         /// バージョン情報表示
         /// </summary>
-        private void OnVersionMenuClick(object e, EventArgs x)
+        private void OnVersionMenuClick(object sender, EventArgs e)
         {
             new AboutBox().ShowDialog(mainForm);
         }
@@ -124,20 +124,20 @@ namespace Icons2
         /// <summary>
         /// 通知アイコンとメニューを作ります
         /// </summary>
-        private void dew()
+        private void InitializeComponent()
         {
             components = new Container();
             notifyIcon = new NotifyIcon(components);
             contextMenu = new ContextMenuStrip(components);
-            iconMenuItem = new IconMenuItem("ウインドウを表示(&S)", IconCatalog.MenuIcon.App);
+            showMenuItem = new IconMenuItem("ウインドウを表示(&S)", IconCatalog.MenuIcon.App);
             windowTopMenuItem = new ToolStripMenuItem("常に手前に表示(&T)");
             versionMenuItem = new ToolStripMenuItem("バージョン情報(&A)");
-            iconMenuItem.Font = new System.Drawing.Font(iconMenuItem.Font, System.Drawing.FontStyle.Bold);
-            iconMenuItem.Click += new EventHandler(OnShowMenuClick);
+            showMenuItem.Font = new System.Drawing.Font(showMenuItem.Font, System.Drawing.FontStyle.Bold);
+            showMenuItem.Click += new EventHandler(OnShowMenuClick);
             windowTopMenuItem.CheckOnClick = true;
             windowTopMenuItem.CheckedChanged += delegate { mainForm.TopMost = windowTopMenuItem.Checked; };
             versionMenuItem.Click += new EventHandler(OnVersionMenuClick);
-            contextMenu.Items.AddRange(new ToolStripItem[] { iconMenuItem, windowTopMenuItem, new ToolStripSeparator(), versionMenuItem });
+            contextMenu.Items.AddRange(new ToolStripItem[] { showMenuItem, windowTopMenuItem, new ToolStripSeparator(), versionMenuItem });
             notifyIcon.ContextMenuStrip = contextMenu;
             notifyIcon.Icon = System.Drawing.Icon.FromHandle(((System.Drawing.Bitmap)IconCatalog.GetImage(IconCatalog.MenuIcon.App)).GetHicon());
             notifyIcon.Text = Application.ProductName;
