@@ -34,48 +34,23 @@ namespace App.Settings2
 			toolStripLabel3.Text = "Mbps";
 			connectionCount.Font = new Font("MS UI Gothic", 11f, FontStyle.Bold, GraphicsUnit.Point, 128);
 			connectionCount.NumberAlignment = HorizontalAlignment.Right;
-			ConnectionCountHost numericUpDown1 = connectionCount;
-			int[] numArray1 = new int[4];
-			numArray1[0] = 0x100;
-			numericUpDown1.Maximum = new decimal(numArray1);
-			ConnectionCountHost numericUpDown2 = connectionCount;
-			int[] numArray2 = new int[4];
-			numArray2[0] = 1;
-			numericUpDown2.Minimum = new decimal(numArray2);
+			connectionCount.Maximum = new decimal(new int[] { 256, 0, 0, 0 });
+			connectionCount.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
 			connectionCount.Name = "_ConnectionCount";
 			connectionCount.Size = new Size(50, 22);
 			connectionCount.Text = "1";
-			ConnectionCountHost numericUpDown3 = connectionCount;
-			int[] numArray3 = new int[4];
-			numArray3[0] = 1;
-			numericUpDown3.Value = new decimal(numArray3);
+			connectionCount.Value = new decimal(new int[] { 1, 0, 0, 0 });
 			connectionCount.ValueChanged += new EventHandler(this.OnConnectionCountChanged);
 			loadLimiter.Font = new Font("MS UI Gothic", 11f, FontStyle.Bold);
 			loadLimiter.NumberAlignment = HorizontalAlignment.Right;
-			ConnectionCountHost numericUpDown4 = loadLimiter;
-			int[] numArray4 = new int[4];
-			numArray4[0] = 0x400;
-			numericUpDown4.Maximum = new decimal(numArray4);
-			ConnectionCountHost numericUpDown5 = loadLimiter;
-			int[] numArray5 = new int[4];
-			numericUpDown5.Minimum = new decimal(numArray5);
+			loadLimiter.Maximum = new decimal(new int[] { 1024, 0, 0, 0 });
+			loadLimiter.Minimum = new decimal(new int[] { 0, 0, 0, 0 });
 			loadLimiter.Name = "_LoadLimiter";
 			loadLimiter.Size = new Size(0x3b, 22);
 			loadLimiter.Text = "1";
-			ConnectionCountHost numericUpDown6 = loadLimiter;
-			int[] numArray6 = new int[4];
-			numArray6[0] = 1;
-			numericUpDown6.Value = new decimal(numArray6);
+			loadLimiter.Value = new decimal(new int[] { 1, 0, 0, 0 });
 			loadLimiter.ValueChanged += new EventHandler(this.OnLoadLimitChanged);
-			ToolStripItemCollection items1 = base.Items;
-			ToolStripItem[] itemArray1 = new ToolStripItem[6];
-			itemArray1[0] = toolStripLabel1;
-			itemArray1[1] = connectionCount;
-			itemArray1[2] = toolStripSeparator1;
-			itemArray1[3] = toolStripLabel2;
-			itemArray1[4] = loadLimiter;
-			itemArray1[5] = toolStripLabel3;
-			items1.AddRange(itemArray1);
+			base.Items.AddRange(new ToolStripItem[] { toolStripLabel1, connectionCount, toolStripSeparator1, toolStripLabel2, loadLimiter, toolStripLabel3 });
 			base.ResumeLayout(false);
 		}
 
@@ -110,12 +85,12 @@ namespace App.Settings2
 			base.OnItemsClearing(e);
 		}
 
-		private void OnConnectionCountChanged(object e, EventArgs x)
+		private void OnConnectionCountChanged(object sender, EventArgs e)
 		{
 			Core.AppContext.Settings.MaxConnections = (int)connectionCount.Value;
 		}
 
-		private void OnLoadLimitChanged(object e, EventArgs x)
+		private void OnLoadLimitChanged(object sender, EventArgs e)
 		{
 			Core.AppContext.Settings.BandwidthLimit = (int)loadLimiter.Value;
 		}
