@@ -34,7 +34,7 @@ namespace MenuIcons {
 		}
 		public void AttachToContextMenu(ContextMenuStrip strip) {
 			strip.Opening += delegate(object o, CancelEventArgs e) {
-				RoadMenu(strip);
+				LoadMenu(strip);
 			};
 		}
 
@@ -50,7 +50,7 @@ namespace MenuIcons {
 		}
 
 		///<summary>メニューを更新する</summary>
-		void RoadMenu(ToolStripMenuItem menu) {
+		void LoadMenu(ToolStripMenuItem menu) {
 			OnRefresh(EventArgs.Empty);
 			if(extraMenuOwner == menu)
 				return;
@@ -60,7 +60,7 @@ namespace MenuIcons {
 			extraMenuOwner = menu;
 		}
 
-		void RoadMenu(ContextMenuStrip menu) {
+		void LoadMenu(ContextMenuStrip menu) {
 			popupOwnerControl = menu.SourceControl;
 			OnRefresh(EventArgs.Empty);
 			if(extraMenuOwner == menu)
@@ -72,7 +72,7 @@ namespace MenuIcons {
 		}
 
 		void OnDropDownOpening(object sender, EventArgs e) {
-			RoadMenu((ToolStripMenuItem)this);
+			LoadMenu(this);
 		}
 	}
 }

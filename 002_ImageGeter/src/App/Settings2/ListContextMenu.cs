@@ -8,40 +8,40 @@ using Icons2;
 namespace App.Settings2 {
 	partial class ListContextMenu: OpeningMenuItem, IMenuBuilder {
 		IconMenuItem openBrowserMenu;
-		IconMenuItem vMoveAllBackMenu;
-		IconMenuItem vMoveAllForwardMenu;
-		RecordListView imageListBox;
+		IconMenuItem moveBackMenu;
+		IconMenuItem moveForwardMenu;
+		RecordListView listView;
 
 		public ListContextMenu() {
 			InitializeComponent();
 		}
 
 		///<summary>選択数に応じてメニューを切り替える</summary>
-		void vMoveAllForward() {
-			int countItems = imageListBox.SelectedItems.Count;
+		void UpdateMenuItems() {
+			int countItems = listView.SelectedItems.Count;
 			switch(countItems) {
 			case 0:
-				vMoveAllBackMenu.SyncEnabled = false;
-				vMoveAllForwardMenu.SyncEnabled = false;
+				moveBackMenu.SyncEnabled = false;
+				moveForwardMenu.SyncEnabled = false;
 				break;
 			case 1:
-				vMoveAllBackMenu.SyncEnabled = true;
-				vMoveAllForwardMenu.SyncEnabled = true;
+				moveBackMenu.SyncEnabled = true;
+				moveForwardMenu.SyncEnabled = true;
 				break;
 			default:
-				vMoveAllBackMenu.SyncEnabled = false;
-				vMoveAllForwardMenu.SyncEnabled = true;
+				moveBackMenu.SyncEnabled = false;
+				moveForwardMenu.SyncEnabled = true;
 				break;
 			}
-			switch(imageListBox.SelectedItems.Count) {
+			switch(listView.SelectedItems.Count) {
 			case 0:
 				openBrowserMenu.SyncEnabled = false;
 				break;
 			case 1:
 				openBrowserMenu.SyncEnabled = false;
-				foreach(UrlListItem r in imageListBox.SelectedItems) {
-					UrlEntry2 ql = r.Entry;
-					if(ql.Status == UrlEntry2.ConnectStatus.Ready && ql.Activity != UrlEntry2.ActivityState.Finished) {
+				foreach(UrlListItem r in listView.SelectedItems) {
+					UrlEntry2 entry = r.Entry;
+					if(entry.Status == UrlEntry2.ConnectStatus.Ready && entry.Activity != UrlEntry2.ActivityState.Finished) {
 						openBrowserMenu.SyncEnabled = true;
 						break;
 					}
@@ -50,31 +50,31 @@ namespace App.Settings2 {
 			}
 		}
 		void OpenBrowserClick(object sender,EventArgs e) {
-			foreach(UrlListItem r in this.imageListBox.SelectedItems)
+			foreach(UrlListItem r in this.listView.SelectedItems)
 				Core.ProcessLauncher.OpenInPreferredBrowser(r.Entry.Label);
 		}
 		void MenuOpeningHandler(object sender,EventArgs e) {
-			vMoveAllForward();
+			UpdateMenuItems();
 		}
 
 		void InitializeComponent() {
 			openBrowserMenu = new IconMenuItem("ブラウザで開く(&B)", IconCatalog.MenuIcon.UrlConnect);
-			vMoveAllForwardMenu = new IconMenuItem("先に取得(&F)");
-			vMoveAllBackMenu = new IconMenuItem("後で取得(&L)");
+			moveForwardMenu = new IconMenuItem("先に取得(&F)");
+			moveBackMenu = new IconMenuItem("後で取得(&L)");
 			openBrowserMenu.Click += new EventHandler(OpenBrowserClick);
-			vMoveAllForwardMenu.Click += new EventHandler(MoveAllForwardClick);
-			vMoveAllBackMenu.Click += new EventHandler(MoveAllBackClick);
+			moveForwardMenu.Click += new EventHandler(MoveAllForwardClick);
+			moveBackMenu.Click += new EventHandler(MoveAllBackClick);
 			MenuOpening += new EventHandler(MenuOpeningHandler);
-			AddItems(new ToolStripItem[] { openBrowserMenu, new ToolStripSeparator(), vMoveAllForwardMenu, vMoveAllBackMenu });
+			AddItems(new ToolStripItem[] { openBrowserMenu, new ToolStripSeparator(), moveForwardMenu, moveBackMenu });
 		}
 
 		///<summary>表示するURL一覧</summary>
 		public RecordListView ListView {
-			get { return imageListBox; }
+			get { return listView; }
 			set {
-				imageListBox = value;
-				imageListBox.ContextMenuStrip = new ContextMenuStrip();
-				AttachToContextMenu(imageListBox.ContextMenuStrip);
+				listView = value;
+				listView.ContextMenuStrip = new ContextMenuStrip();
+				AttachToContextMenu(listView.ContextMenuStrip);
 			}
 		}
 
@@ -85,9 +85,9 @@ namespace App.Settings2 {
 		///<summary>選んだ項目を取得待ちの先頭か末尾に回す</summary>
 		void MoveSelected(bool forward) {
 			float weight = forward ? float.MinValue : float.MaxValue;
-			foreach(UrlEntry2 q in imageListBox.Model.ItemsSnapshot)
+			foreach(UrlEntry2 q in listView.Model.ItemsSnapshot)
 				weight = forward ? Math.Max(weight, q.Weight) : Math.Min(weight, q.Weight);
-			foreach(UrlListItem r in imageListBox.SelectedItems)
+			foreach(UrlListItem r in listView.SelectedItems)
 				r.Entry.Weight = forward ? weight + 1 : weight - 1;
 		}
 		void MoveAllForwardClick(object sender,EventArgs e) {
@@ -98,14 +98,14 @@ namespace App.Settings2 {
 		}
 	}
 	class IconMenuItem: ButtonMenuItem {
-		IconCatalog.MenuIcon roadMark;
+		IconCatalog.MenuIcon icon;
 		public IconMenuItem(string text,IconCatalog.MenuIcon icon)
 			: base(text) {
-			this.roadMark = icon;
+			this.icon = icon;
 			this.Image = IconCatalog.GetImage(icon);
 		}
 		public IconMenuItem(IconCatalog.MenuIcon icon) {
-			this.roadMark = icon;
+			this.icon = icon;
 			this.Image = IconCatalog.GetImage(icon);
 		}
 		public IconMenuItem(string text)
@@ -116,11 +116,11 @@ namespace App.Settings2 {
 		}
 		public IconCatalog.MenuIcon Icon {
 			set {
-				this.roadMark = value;
+				this.icon = value;
 				this.Image = IconCatalog.GetImage(this.Icon);
 			}
 			get {
-				return this.roadMark;
+				return this.icon;
 			}
 		}
 	}
