@@ -141,22 +141,22 @@ namespace Icons2 {
 			}
 		}
 		private void Binder_Loaded( object sender, EventArgs e ) {
-			LayoutState m = new LayoutState();
-			m.SiteListVisible = this.mainPanel.SidebarVisible;
-			m.UrlListVisible = this.siteViewPanel.SidebarVisible;
-			m.ThumbnailsVisible = this.siteViewPanel.Expanded;
-			m.PreviewVisible = this.thumbnailPanel.Expanded;
-			this.layoutMenu.State = m;
+			LayoutState state = new LayoutState();
+			state.SiteListVisible = this.mainPanel.SidebarVisible;
+			state.UrlListVisible = this.siteViewPanel.SidebarVisible;
+			state.ThumbnailsVisible = this.siteViewPanel.Expanded;
+			state.PreviewVisible = this.thumbnailPanel.Expanded;
+			this.layoutMenu.State = state;
 		}
 		private void LayoutMenu_StateChanged( object sender, LayoutMenuItem.LayoutStateEventArgs e ) {
-			bool wasLeftPanelVisible = this.mainPanel.SidebarVisible != e.State.SiteListVisible;
-			bool wasRightPanelVisible = this.siteViewPanel.SidebarVisible != e.State.UrlListVisible;
-			bool wasSiteViewFilled = this.siteViewPanel.Expanded != e.State.ThumbnailsVisible;
-			bool wasImagePanelVisible = this.thumbnailPanel.Expanded != e.State.PreviewVisible;
-			if( wasLeftPanelVisible ) { this.mainPanel.SidebarVisible = e.State.SiteListVisible; }
-			if( wasRightPanelVisible ) { this.siteViewPanel.SidebarVisible = e.State.UrlListVisible; }
-			if( wasSiteViewFilled ) { this.siteViewPanel.Expanded = e.State.ThumbnailsVisible; }
-			if( wasImagePanelVisible ) { this.thumbnailPanel.Expanded = e.State.PreviewVisible; }
+			bool siteListChanged = this.mainPanel.SidebarVisible != e.State.SiteListVisible;
+			bool urlListChanged = this.siteViewPanel.SidebarVisible != e.State.UrlListVisible;
+			bool thumbnailsChanged = this.siteViewPanel.Expanded != e.State.ThumbnailsVisible;
+			bool previewChanged = this.thumbnailPanel.Expanded != e.State.PreviewVisible;
+			if( siteListChanged ) { this.mainPanel.SidebarVisible = e.State.SiteListVisible; }
+			if( urlListChanged ) { this.siteViewPanel.SidebarVisible = e.State.UrlListVisible; }
+			if( thumbnailsChanged ) { this.siteViewPanel.Expanded = e.State.ThumbnailsVisible; }
+			if( previewChanged ) { this.thumbnailPanel.Expanded = e.State.PreviewVisible; }
 			if( this.siteViewPanel.SidebarVisible ) { this.urls.Model = this.manager; }
 			else { this.urls.Model = null; }
 			if( (this.siteViewPanel.Expanded) || (PreviewWindow.IsOpen) ) { this.thumbnailTab.Manager = this.manager; }
@@ -171,15 +171,15 @@ namespace Icons2 {
 		private void ImagePanel_ContentChanged( object sender, EventArgs e ) {
 			this.thumbnailPanel.Expanded = false;
 			this.imagePanel.ClearPreview();
-			LayoutState m = this.layoutMenu.State;
-			m.PreviewVisible = false;
-			this.layoutMenu.State = m;
+			LayoutState state = this.layoutMenu.State;
+			state.PreviewVisible = false;
+			this.layoutMenu.State = state;
 		}
 		private void FileWatcher_Changed( object sender, FileWatcher.FileEventArgs e ) {
 			lock( rootNode ) {
-				SessionHolder b = new SessionHolder( e.FullPath );
-				SiteNode h = rootNode.AddChild( b );
-				if( b.IsActive ) { h.Activate( false, false ); }
+				SessionHolder session = new SessionHolder( e.FullPath );
+				SiteNode node = rootNode.AddChild( session );
+				if( session.IsActive ) { node.Activate( false, false ); }
 			}
 		}
 		private void OptionMenu_Selected( object sender, EventArgs e ) {
