@@ -5,7 +5,7 @@ namespace ListItems {
 	class CommandColumn: ColumnHeader {
 		public static readonly CommandId[] DefaultCommands = {
 			CommandId.Label, CommandId.Title, CommandId.MediaType, CommandId.ContentLength, CommandId.Size, CommandId.Port,
-			CommandId.Length, CommandId.Depth, CommandId.CompletedCount, CommandId.Score, CommandId.Command12,
+			CommandId.Length, CommandId.Depth, CommandId.CompletedCount, CommandId.Score, CommandId.LinkSource,
 		};
 		static readonly string[] texts = { "", "URL", "タイトル", "サイズ", "取得サイズ", "応答", "内部リンク", "外部リンク", "対象数", "種類", "スコア", "", "リンク元" };
 		public readonly CommandId Command;
@@ -13,7 +13,7 @@ namespace ListItems {
 		public CommandColumn(CommandId command) {
 			Command = command;
 			Text = texts[(int)command];
-			Width = command == CommandId.Label || command == CommandId.Command12 ? 240 : 70;
+			Width = command == CommandId.Label || command == CommandId.LinkSource ? 240 : 70;
 		}
 
 		public static CommandColumn[] CreateColumns(CommandId[] commands) {

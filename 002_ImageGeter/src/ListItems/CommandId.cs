@@ -13,6 +13,6 @@ namespace ListItems
         MediaType,
         Score,
         Command11,
-        Command12,
+        LinkSource,
     }
 }

@@ -75,8 +75,7 @@ namespace ListItems
                         //ポート
                         if (urlEntry.Headers != null)
                         {
-                            int s = urlEntry.Headers.Port;
-                            Msg = s.ToString();
+                            Msg = urlEntry.Headers.Port.ToString();
                         }
                         break;
                     case CommandId.CompletedCount:
@@ -290,7 +289,7 @@ namespace ListItems
                         //スコア
                         sItem.Text = urlEntry.Score.ToString("0.00");
                         break;
-                    case CommandId.Command12:
+                    case CommandId.LinkSource:
                         if (urlEntry.Parent != null)
                         {
                             sItem.Text = urlEntry.Parent.Label;
@@ -323,39 +322,39 @@ namespace ListItems
         /// </summary>
         private void UpdateImage()
         {
-            Icons2.IconCatalog.ItemImage sNo = 0;
+            Icons2.IconCatalog.ItemImage image = 0;
             switch (urlEntry.Status)
             {
                 case UrlEntry2.ConnectStatus.Busy:
-                    sNo = Icons2.IconCatalog.ItemImage.Connecting;
+                    image = Icons2.IconCatalog.ItemImage.Connecting;
                     break;
                 case UrlEntry2.ConnectStatus.Failed:
-                    sNo = Icons2.IconCatalog.ItemImage.Failed;
+                    image = Icons2.IconCatalog.ItemImage.Failed;
                     break;
                 case UrlEntry2.ConnectStatus.Ready:
                     if (urlEntry.IsPaused == true)
                     {
-                        sNo = Icons2.IconCatalog.ItemImage.Paused;
+                        image = Icons2.IconCatalog.ItemImage.Paused;
                         break;
                     }
 
                     switch (urlEntry.Mode)
                     {
                         case UrlEntry2.FetchMode.Manual:
-                            sNo = Icons2.IconCatalog.ItemImage.Queued;
+                            image = Icons2.IconCatalog.ItemImage.Queued;
                             break;
                         case UrlEntry2.FetchMode.Fixed:
                             if (urlEntry.State == UrlEntry2.StateFlags.Limited)
                             {
-                                sNo = Icons2.IconCatalog.ItemImage.Limited;
+                                image = Icons2.IconCatalog.ItemImage.Limited;
                             }
                             else
                             {
-                                sNo = Icons2.IconCatalog.ItemImage.Running;
+                                image = Icons2.IconCatalog.ItemImage.Running;
                             }
                             break;
                         case UrlEntry2.FetchMode.Auto:
-                            sNo = Icons2.IconCatalog.ItemImage.Idle;
+                            image = Icons2.IconCatalog.ItemImage.Idle;
                             break;
                         default:
                             break;
@@ -365,9 +364,9 @@ namespace ListItems
                     break;
             }
 
-            if (this.ImageIndex != (int)sNo)
+            if (this.ImageIndex != (int)image)
             {
-                this.ImageIndex = (int)sNo;
+                this.ImageIndex = (int)image;
             }
         }
 
