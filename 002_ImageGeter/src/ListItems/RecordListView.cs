@@ -93,19 +93,19 @@ namespace ListItems {
 			Model = null;
 			Model = current;
 		}
-		void AddItems(UrlEntry2[] e) {
-			List<UrlListItem> l = new List<UrlListItem>();
-			int num = 0;
-			foreach(UrlEntry2 m in e) {
-				l.Add(new UrlListItem(m));
-				num++;
-				if(renewNum <= num) {
-					pending.Enqueue(l.ToArray());
-					l.Clear();
-					num = 0;
+		void AddItems(UrlEntry2[] entries) {
+			List<UrlListItem> items = new List<UrlListItem>();
+			int count = 0;
+			foreach(UrlEntry2 entry in entries) {
+				items.Add(new UrlListItem(entry));
+				count++;
+				if(renewNum <= count) {
+					pending.Enqueue(items.ToArray());
+					items.Clear();
+					count = 0;
 				}
 			}
-			pending.Enqueue(l.ToArray());
+			pending.Enqueue(items.ToArray());
 		}
 
 		///<summary>要素を更新する</summary>
