@@ -266,10 +266,10 @@ namespace MenuIcons
         /// <summary>
         /// 逆さの凹状態のボタン作る
         /// </summary>
-        /// <param name="e">Graphicsオブジェクト</param>
+        /// <param name="g">Graphicsオブジェクト</param>
         /// <param name="rc">作る箇所の四角</param>
         /// <param name="isBackDown">n状態か</param>
-        void DrawRaisedBorder(Graphics e, Rectangle rc, bool isBackDown)
+        void DrawRaisedBorder(Graphics g, Rectangle rc, bool isBackDown)
         {
             var points = new Point[3];
             if (isBackDown)
@@ -277,18 +277,18 @@ namespace MenuIcons
                 points[0] = new Point(rc.Left, rc.Bottom - 1);
                 points[1] = new Point(rc.Left, rc.Top);
                 points[2] = new Point(rc.Right - 1, rc.Top);
-                e.DrawLines(SystemPens.ControlDark, points);
+                g.DrawLines(SystemPens.ControlDark, points);
                 points[1] = new Point(rc.Right - 1, rc.Bottom - 1);
-                e.DrawLines(SystemPens.ControlLightLight, points);
+                g.DrawLines(SystemPens.ControlLightLight, points);
             }
             else
             {
                 points[0] = new Point(rc.Left, rc.Bottom - 1);
                 points[1] = new Point(rc.Left, rc.Top);
                 points[2] = new Point(rc.Right - 1, rc.Top);
-                e.DrawLines(SystemPens.ControlLightLight, points);
+                g.DrawLines(SystemPens.ControlLightLight, points);
                 points[1] = new Point(rc.Right - 1, rc.Bottom - 1);
-                e.DrawLines(SystemPens.ControlDark, points);
+                g.DrawLines(SystemPens.ControlDark, points);
             }
         }
 
