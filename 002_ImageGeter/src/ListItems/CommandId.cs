@@ -6,13 +6,13 @@ namespace ListItems
         Title,
         ContentLength,
         Size,
-        Port,
+        StatusCode,
         Length,
         Depth,
         CompletedCount,
         MediaType,
         Score,
         Command11,
-        Command12,
+        LinkSource,
     }
 }

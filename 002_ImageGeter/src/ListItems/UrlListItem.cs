@@ -71,12 +71,11 @@ namespace ListItems
                             Msg = urlEntry.Size.ToString();
                         }
                         break;
-                    case CommandId.Port:
-                        //ポート
+                    case CommandId.StatusCode:
+                        //応答
                         if (urlEntry.Headers != null)
                         {
-                            int s = urlEntry.Headers.StatusCode;
-                            Msg = s.ToString();
+                            Msg = urlEntry.Headers.StatusCode.ToString();
                         }
                         break;
                     case CommandId.CompletedCount:
@@ -130,7 +129,7 @@ namespace ListItems
             { 
                 CommandId.ContentLength,
                 CommandId.Size,
-                CommandId.Port,
+                CommandId.StatusCode,
                 CommandId.CompletedCount,
                 CommandId.MediaType,
                 CommandId.Score,
@@ -252,8 +251,8 @@ namespace ListItems
                             sItem.Text = string.Empty;
                         }
                         break;
-                    case CommandId.Port:
-                        //ポート
+                    case CommandId.StatusCode:
+                        //応答
                         if (urlEntry.Headers != null)
                         {
                             sItem.Text = urlEntry.Headers.StatusCode.ToString();
@@ -290,7 +289,7 @@ namespace ListItems
                         //スコア
                         sItem.Text = urlEntry.Score.ToString("0.00");
                         break;
-                    case CommandId.Command12:
+                    case CommandId.LinkSource:
                         if (urlEntry.Parent != null)
                         {
                             sItem.Text = urlEntry.Parent.Label;
@@ -323,39 +322,39 @@ namespace ListItems
         /// </summary>
         private void UpdateImage()
         {
-            Icons2.IconCatalog.ItemImage sNo = 0;
+            Icons2.IconCatalog.ItemImage image = 0;
             switch (urlEntry.Status)
             {
                 case UrlEntry2.ConnectStatus.Busy:
-                    sNo = Icons2.IconCatalog.ItemImage.Connecting;
+                    image = Icons2.IconCatalog.ItemImage.Connecting;
                     break;
                 case UrlEntry2.ConnectStatus.Failed:
-                    sNo = Icons2.IconCatalog.ItemImage.Failed;
+                    image = Icons2.IconCatalog.ItemImage.Failed;
                     break;
                 case UrlEntry2.ConnectStatus.Ready:
                     if (urlEntry.IsPaused == true)
                     {
-                        sNo = Icons2.IconCatalog.ItemImage.Paused;
+                        image = Icons2.IconCatalog.ItemImage.Paused;
                         break;
                     }
 
                     switch (urlEntry.Mode)
                     {
                         case UrlEntry2.FetchMode.Manual:
-                            sNo = Icons2.IconCatalog.ItemImage.Queued;
+                            image = Icons2.IconCatalog.ItemImage.Queued;
                             break;
                         case UrlEntry2.FetchMode.Fixed:
                             if (urlEntry.State == UrlEntry2.StateFlags.Limited)
                             {
-                                sNo = Icons2.IconCatalog.ItemImage.Limited;
+                                image = Icons2.IconCatalog.ItemImage.Limited;
                             }
                             else
                             {
-                                sNo = Icons2.IconCatalog.ItemImage.Running;
+                                image = Icons2.IconCatalog.ItemImage.Running;
                             }
                             break;
                         case UrlEntry2.FetchMode.Auto:
-                            sNo = Icons2.IconCatalog.ItemImage.Idle;
+                            image = Icons2.IconCatalog.ItemImage.Idle;
                             break;
                         default:
                             break;
@@ -365,9 +364,9 @@ namespace ListItems
                     break;
             }
 
-            if (this.ImageIndex != (int)sNo)
+            if (this.ImageIndex != (int)image)
             {
-                this.ImageIndex = (int)sNo;
+                this.ImageIndex = (int)image;
             }
         }
 
@@ -396,7 +395,7 @@ namespace ListItems
                     if (urlEntry.Headers == null)
                         break;
                     ApplyUpdate(CommandId.ContentLength, urlEntry.Headers.ContentLength.ToString());
-                    ApplyUpdate(CommandId.Port, urlEntry.Headers.StatusCode.ToString());
+                    ApplyUpdate(CommandId.StatusCode, urlEntry.Headers.StatusCode.ToString());
                     ApplyUpdate(CommandId.MediaType, urlEntry.Headers.MediaType + "/" + urlEntry.Headers.MediaSubType);
                     break;
 
